@@ -1,0 +1,41 @@
+using System;
+using System.Runtime.CompilerServices;
+
+namespace Ellavio.Common
+{
+  [Serializable]
+  public class ConnectionChangedEventWrapper : MarshalByRefObject
+  {
+    private ConnectionChangedEventHandler onConnectionChangedLocal;
+
+    public event ConnectionChangedEventHandler OnConnectionChangedLocal
+    {
+      // Synchronized locks this instance, so concurrent subscribe and unsubscribe calls cannot
+      // lose a handler.
+      [MethodImpl(MethodImplOptions.Synchronized)]
+      add { onConnectionChangedLocal += value; }
+      [MethodImpl(MethodImplOptions.Synchronized)]
+      remove { onConnectionChangedLocal -= value; }
+    }
+
+    public ConnectionChangedEventWrapper()
+    {
+    }
+
+    public void LocallyHandleConnectionChange(object sender, ConnectionChangedEventArgs e)
+    {
+      // Does nothing when no listener is attached.
+      if (onConnectionChangedLocal != null)
+        onConnectionChangedLocal(sender, e);
+    }
+
+    /// <summary>
+    /// Returning null gives this remoted object an infinite lease, so listeners stay reachable
+    /// across domains instead of expiring.
+    /// </summary>
+    public override object InitializeLifetimeService()
+    {
+      return null;
+    }
+  }
+}

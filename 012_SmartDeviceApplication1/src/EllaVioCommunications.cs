@@ -1,0 +1,30 @@
+using SmartDeviceApplication1.FindEmployeeProxy;
+namespace SmartDeviceApplication1
+{
+	/// <summary>
+	/// Thin wrapper around the generated FindEmployeeService proxy; each call builds a fresh
+	/// request.
+	/// </summary>
+	public class EllaVioCommunications
+	{
+	   	private FindEmployeeService FindEmployeeService;
+		
+		public EllaVioCommunications(string URL = "http://10.100.110.2:5000/HRSystem/Employee%20Services/FindEmployeeService.asmx")
+		{
+			FindEmployeeService = new FindEmployeeService();
+			FindEmployeeService.Url = URL;
+		}
+
+		/// <summary>
+		/// Returns the proxy response typed as object, so callers must cast it to
+		/// FindEmployeeResponse.
+		/// </summary>
+		public object EmployeeSearch(string NameOrID) {
+			FindEmployeeRequest Request = new FindEmployeeRequest();
+			FindEmployeeResponse Response = new FindEmployeeResponse();
+			Request.NameOrID = NameOrID;
+			Response = FindEmployeeService.FindEmployee(Request);
+			return Response;
+		}
+	}
+}
