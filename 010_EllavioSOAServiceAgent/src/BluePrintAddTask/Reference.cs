@@ -133,4 +133,24 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintAddTask {
         
         public string Description;
     }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/TaskSystem/AddTaskService")]
+    public enum AddTaskRequestTaskType {
+        
+        Personal,
+        
+        Review,
+        
+        ExpenseReport,
+    }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/TaskSystem/AddTaskService")]
+    public enum AddTaskRequestTaskStatus {
+        
+        NotStarted,
+        
+        InProgress,
+        
+        Completed,
+    }
 }

@@ -152,4 +152,17 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport {
         [System.Xml.Serialization.XmlElementAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
         public bool ReceiptsVerified;
     }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.HRSystem")]
+    public enum EmployeeTypeEnum {
+        Employee,
+        Manager,
+        Accountant,
+    }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.HRSystem")]
+    public enum ReportStatusEnum {
+        Approved,
+        Declined,
+    }
 }

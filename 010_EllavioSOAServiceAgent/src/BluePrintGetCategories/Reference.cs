@@ -80,4 +80,31 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetCategories {
             return ((GetCategoriesResponseCategory[])(results[0]));
         }
     }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/ProductSystem/GetCategoriesService")]
+    public class GetCategoriesRequest {
+        
+        [System.Xml.Serialization.XmlElementAttribute("NameContains", typeof(string))]
+        [System.Xml.Serialization.XmlChoiceIdentifierAttribute("ItemElementName")]
+        public string Item;
+        
+        [System.Xml.Serialization.XmlIgnoreAttribute()]
+        public ItemChoiceType ItemElementName;
+    }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/ProductSystem/GetCategoriesService", IncludeInSchema=false)]
+    public enum ItemChoiceType {
+        
+        NameContains,
+    }
+    
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/ProductSystem/GetCategoriesService")]
+    public class GetCategoriesResponseCategory {
+        
+        public string Id;
+        
+        public string Name;
+        
+        public string ShortDescription;
+    }
 }

@@ -125,4 +125,11 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports {
         [System.Xml.Serialization.XmlArrayItemAttribute("Type", Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
         public Report[] Reports;
     }
+
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.HRSystem")]
+    public enum EmployeeTypeEnum {
+        Employee,
+        Manager,
+        Accountant,
+    }
 }

@@ -132,4 +132,11 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetReviews
 		[System.Xml.Serialization.XmlArrayAttribute(Form=System.Xml.Schema.XmlSchemaForm.Unqualified)]
 		public getReviewsItem[] Reviews;
 	}
+
+	[System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EllaVio.com/HRSystem")]
+	public enum EmployeeTypeEnum {
+		Employee,
+		Manager,
+		HR,
+	}
 }

@@ -54,6 +54,36 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintVerifyRating {
         }
     }
     
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.ComponentModel.DesignerCategoryAttribute("code")]
+    [System.Web.Services.WebServiceBindingAttribute(Name="EmployeeReviews_VerifyRating_VerifyRatingPortSoap", Namespace="http://Ellavio.EmployeeReviews/")]
+    public partial class EmployeeReviews_VerifyRating_VerifyRatingPortWse : Microsoft.Web.Services2.WebServicesClientProtocol {
+        
+        public EmployeeReviews_VerifyRating_VerifyRatingPortWse() {
+            this.Url = "http://reviews-dev.example:10009/EmployeeReviews_VerifyRating_VerifyRatingPort.asmx";
+        }
+        
+        [System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://Ellavio.EmployeeReviews/EmployeeReviews_VerifyRating_VerifyRatingPort/V" +
+            "erifyRating", RequestNamespace="http://Ellavio.EmployeeReviews/", ResponseNamespace="http://Ellavio.EmployeeReviews/", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Wrapped)]
+        [return: System.Xml.Serialization.XmlElementAttribute("reviewConfirmation", Namespace="http://EllaVio.HRSystem")]
+        public reviewConfirmation VerifyRating([System.Xml.Serialization.XmlElementAttribute(Namespace="http://EmployeeReviews.verifyRating")] verifyRating verifyRating) {
+            object[] results = this.Invoke("VerifyRating", new object[] {
+                        verifyRating});
+            return ((reviewConfirmation)(results[0]));
+        }
+    }
+    
+    /// <remarks/>
+    [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EmployeeReviews.verifyRating")]
+    public enum RatingReviewEnum {
+        
+        /// <remarks/>
+        Disputed,
+        
+        /// <remarks/>
+        Agreed,
+    }
+    
     /// <remarks/>
     [System.Xml.Serialization.XmlTypeAttribute(Namespace="http://EmployeeReviews.verifyRating")]
     public partial class verifyRating {

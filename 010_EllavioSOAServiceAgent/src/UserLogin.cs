@@ -1,0 +1,117 @@
+using System;
+using System.Diagnostics;
+using Microsoft.ApplicationBlocks.SmartClient.Offline;
+
+using Ellavio.Common;
+using Ellavio.SOA.ServiceAgent.BluePrintAuthentication;
+
+namespace Ellavio.SOA.ServiceAgent
+{
+	/// <summary>
+	/// The user's session with the SOA systems: the id and token the Authenticate service gives,
+	/// which every WSE proxy sends as its username token, and the offline block's connection
+	/// state, whose changes are raised as OnConnectionChanged.
+	/// </summary>
+	public class UserLogin
+	{
+		private static UserLogin instance = new UserLogin();
+
+		private bool loggedIn;
+		private int userId;
+		private string authToken;
+
+		public event ConnectionChangedEventHandler OnConnectionChanged;
+
+		private UserLogin()
+		{
+			OfflineBlockBuilder.Instance.ConnectionManager.ConnectionStateChangedEvent += new ConnectionStateChangedEventHandler(ConnectionManager_ConnectionStateChanged);
+		}
+
+		public static UserLogin Instance
+		{
+			get { return instance; }
+		}
+
+		/// <summary>
+		/// True while a user is logged in and the offline block is connected.
+		/// </summary>
+		public bool IsOnline
+		{
+			get { return loggedIn && OfflineBlockBuilder.Instance.ConnectionManager.ConnectionState == ConnectionState.Online; }
+		}
+
+		public int UserId
+		{
+			get { return userId; }
+		}
+
+		public string AuthToken
+		{
+			get { return authToken; }
+		}
+
+		public void Login(string callerName, string userName, string password)
+		{
+			if (loggedIn)
+				throw new ServiceAgentException("A user is already logged in", null, ServiceAgentExceptionType.LoginAlreadyExists);
+
+			AuthenticateService service = new AuthenticateService();
+			service.Url = UrlConverter.UpdateUrl(service.Url, SystemConfigurationInfo.Instance.GetServerUrl(DefaultSystemIndentifiers.AdminSystem));
+
+			AuthenticateRequest request = new AuthenticateRequest();
+			request.UserName = userName;
+			request.Password = password;
+
+			AuthenticateResponse response;
+			try
+			{
+				response = service.Authenticate(request);
+			}
+			catch (Exception ex)
+			{
+				throw new ServiceAgentException("Could not reach the authentication service: " + ex.Message, ex, ServiceAgentExceptionType.NoConnection);
+			}
+
+			if (response == null || response.UserID == 0)
+				throw new ServiceAgentException(response == null ? "Login refused" : response.FailureReason, null, ServiceAgentExceptionType.InvalidCredentials);
+
+			Trace.WriteLine("UserLogin: " + callerName + " logged in as " + response.UserID);
+			userId = response.UserID;
+			authToken = response.AuthToken;
+
+			OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
+			loggedIn = true;
+			RaiseConnectionChanged(IsOnline, ConnectionChangedEventReason.UserLogin);
+		}
+
+		public void Logoff(string callerName)
+		{
+			if (!loggedIn)
+				throw new ServiceAgentException("No user is logged in", null, ServiceAgentExceptionType.NotLoggedIn);
+
+			Trace.WriteLine("UserLogin: " + callerName + " logged off " + userId);
+			loggedIn = false;
+			userId = 0;
+			authToken = null;
+
+			OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+			RaiseConnectionChanged(false, ConnectionChangedEventReason.UserLogoff);
+		}
+
+		private void ConnectionManager_ConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
+		{
+			// Only a change the user did not ask for is news here; Login and Logoff report their own.
+			if (loggedIn && e.CurrentState == ConnectionState.Offline)
+				RaiseConnectionChanged(false, ConnectionChangedEventReason.ConnectionLost);
+			else if (loggedIn && e.CurrentState == ConnectionState.Online)
+				RaiseConnectionChanged(true, ConnectionChangedEventReason.ConnectionRestored);
+		}
+
+		private void RaiseConnectionChanged(bool isConnected, ConnectionChangedEventReason reason)
+		{
+			ConnectionChangedEventHandler handler = OnConnectionChanged;
+			if (handler != null)
+				handler(this, new ConnectionChangedEventArgs(isConnected, reason));
+		}
+	}
+}
