@@ -88,7 +88,8 @@ namespace Microsoft.Solutions.Common
 
 				refElementName = sb.ToString();
 
-				reference = reference.Replace(oldOpenTag, refElementName);
+				int at = reference.IndexOf(oldOpenTag);
+				reference = reference.Remove(at, oldOpenTag.Length).Insert(at, refElementName);
 			}
 
 			//Remove the xml prolog
