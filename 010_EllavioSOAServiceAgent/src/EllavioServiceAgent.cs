@@ -13,7 +13,7 @@ namespace Ellavio.SOA.ServiceAgent
     /// Base for agents that send requests through the offline block and block the calling thread
     /// until a callback signals completion, matched by request number.
     /// </summary>
-    public abstract class EllavioServiceAgent : ServiceAgent
+    public abstract class EllavioServiceAgent : Microsoft.ApplicationBlocks.SmartClient.Offline.ServiceAgent
     {
         #region Member Variables
         protected const string CurrentEmployeeCacheKey = "CurrentEmployee";

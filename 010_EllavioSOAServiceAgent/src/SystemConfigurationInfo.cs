@@ -19,6 +19,7 @@ namespace Ellavio.SOA.ServiceAgent
 		private SystemConfigurationInfo()
 		{
 			offlineBlockBuilderInstance = OfflineBlockBuilder.Instance;
+			config = RetrieveServiceAgentCacheEntry();
 		}
 
 		public static SystemConfigurationInfo Instance
@@ -95,8 +96,8 @@ namespace Ellavio.SOA.ServiceAgent
 			Uri serverUrl = null;
 			try
 			{
-				// Uses the field as last loaded by ServiceAgentConfig; before that load, or for an
-				// unknown system, the lookup throws and null is returned.
+				// Uses the settings as last loaded or set; with none, or for an unknown system, the
+				// lookup throws and null is returned.
 				ServiceAgentConfiguration.SystemInfoRow systemInfoRow = config.SystemInfo.FindBySystemId(systemId);
 				// Builds a plain http address from the configured server name and port.
 				UriBuilder url = new UriBuilder("http", systemInfoRow.ServerName, systemInfoRow.Port);

@@ -24,7 +24,6 @@ namespace Ellavio.SOA.ServiceAgent
 
 		private UserLogin()
 		{
-			OfflineBlockBuilder.Instance.ConnectionManager.ConnectionStateChangedEvent += new ConnectionStateChangedEventHandler(ConnectionManager_ConnectionStateChanged);
 		}
 
 		public static UserLogin Instance
@@ -81,7 +80,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 			OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
 			loggedIn = true;
-			RaiseConnectionChanged(IsOnline, ConnectionChangedEventReason.UserLogin);
+			RaiseConnectionChanged(IsOnline, ConnectionChangedEventReason.UserRequest);
 		}
 
 		public void Logoff(string callerName)
@@ -95,16 +94,7 @@ namespace Ellavio.SOA.ServiceAgent
 			authToken = null;
 
 			OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
-			RaiseConnectionChanged(false, ConnectionChangedEventReason.UserLogoff);
-		}
-
-		private void ConnectionManager_ConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
-		{
-			// Only a change the user did not ask for is news here; Login and Logoff report their own.
-			if (loggedIn && e.CurrentState == ConnectionState.Offline)
-				RaiseConnectionChanged(false, ConnectionChangedEventReason.ConnectionLost);
-			else if (loggedIn && e.CurrentState == ConnectionState.Online)
-				RaiseConnectionChanged(true, ConnectionChangedEventReason.ConnectionRestored);
+			RaiseConnectionChanged(false, ConnectionChangedEventReason.UserRequest);
 		}
 
 		private void RaiseConnectionChanged(bool isConnected, ConnectionChangedEventReason reason)
