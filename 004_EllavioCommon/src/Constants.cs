@@ -19,7 +19,14 @@ namespace Ellavio.Common
 		/// failed request and carry no result.
 		/// </summary>
 		Informational,
-		Error
+		Error,
+		OutGoingRequest,
+		ServerResponse,
+		Request = Informational,
+		Information = Informational,
+		Info = Informational,
+		Success = Informational,
+		Failure = Error
 	}
 	#endregion
 
@@ -39,7 +46,13 @@ namespace Ellavio.Common
 		Login,
 		Product,
 		SystemInformation,
-		Task
+		Task,
+		None,
+		Operation = Connection,
+		// The tray program listens for Session messages; the agent sends login and logoff as Login.
+		Session = Login,
+		ExpenseReportAgent = ExpenseReport,
+		Tasks = Task
 	}
 	#endregion
 
@@ -62,7 +75,30 @@ namespace Ellavio.Common
 		NetworkDrop,
 		ChangePassword,
 		SystemInformation,
-		CacheUpdate
+		CacheUpdate,
+		None,
+		BeginEdit,
+		Synchronize,
+		UserForcedLogout,
+		// Writes are sent as Create/Add, Modify/Update and Delete, and the Outlook add-in and the
+		// callback's switch read the same numbers under their own names.
+		Create = Add,
+		InsertRow = Add,
+		Modify = Update,
+		UpdateRow = Update,
+		DeleteRow = Delete,
+		// Data requests are all one action, the one whose result is read from the cache and not kept.
+		Get = Retrieve,
+		View = Retrieve,
+		List = Retrieve,
+		RequestData = Retrieve,
+		LoginPressed = Login,
+		LogoffPressed = Logoff,
+		// The agent reports a connect as NoAction; the tray program reads it as ConnectionRestored.
+		ConnectionRestored = Connect,
+		NoAction = Connect,
+		UnExpectedReconnect = Disconnect,
+		ConnectionLost = NetworkDrop
 	}
 	#endregion
 
@@ -85,7 +121,18 @@ namespace Ellavio.Common
 		RatingsDisputed,
 		RatingsConfirmed,
 		Processing,
-		Completed
+		Completed,
+		HRAgentAcceptedRating,
+		Save = Saved,
+		Submitted = ConfirmCriteria,
+		EmployeeAcceptedCriteria = CriteriaConfirmed,
+		EmployeeDisputedCriteria = CriteriaDisputed,
+		HRAgentAcceptedCriteria = CriteriaAgreed,
+		EmployeeReviewRateSubmitted = Rated,
+		EmployeeAcceptedRating = RatingsConfirmed,
+		EmployeeDisputedRating = RatingsDisputed,
+		HRAgentProcessedReview = Processing,
+		Complete = Completed
 	}
 	#endregion
 
@@ -106,7 +153,15 @@ namespace Ellavio.Common
 		Rate,
 		DisputeRatings,
 		AcceptRatings,
-		SubmitForProcessing
+		SubmitForProcessing,
+		SaveReview = Save,
+		SubmitReview = Submit,
+		EmployeeAcceptCriteria = ConfirmCriteria,
+		HRAgentAcceptCriteria = AgreeCriteria,
+		RateReview = Rate,
+		DisputeReviewRating = DisputeRatings,
+		EmployeeAcceptRating = AcceptRatings,
+		ProcessReview = SubmitForProcessing
 	}
 	#endregion
 
@@ -137,6 +192,105 @@ namespace Ellavio.Common
 	}
 	#endregion
 
+	/// <summary>
+	/// Level of a message the service agent raises itself (login, logoff, connection changes).
+	/// </summary>
+	[Serializable]
+	public enum MessageLevel
+	{
+		Information,
+		Warning
+	}
+
+	/// <summary>
+	/// Role ids as the server returns them for the current employee.
+	/// </summary>
+	[Serializable]
+	public enum EmployeeRole
+	{
+		Employee = 1,
+		Manager,
+		HRAgent,
+		Accountant,
+		HR = HRAgent
+	}
+
+	/// <summary>
+	/// Why the agent's connection changed.
+	/// </summary>
+	[Serializable]
+	public enum ConnectionChangedEventReason
+	{
+		UserRequest,
+		ConnectionLost
+	}
+
+	/// <summary>
+	/// Workflow state of an expense report, kept in its Status row. Starts at 1 like ReviewStatus.
+	/// </summary>
+	[Serializable]
+	public enum ExpenseReportStatus
+	{
+		Saved = 1,
+		Submitted,
+		ManagerApproved,
+		Approved,
+		ManagerAccountingRejected
+	}
+
+	[Serializable]
+	public enum ExpenseReportViewActionType
+	{
+		GetExpenseReportItemTypes
+	}
+
+	[Serializable]
+	public enum ExpenseReportModifyActionType
+	{
+		SaveExpenseReport,
+		SubmitExpenseReport,
+		AuthorizeFromManager,
+		RejectFromManager,
+		AuthorizeFromAccounting,
+		RejectFromAccounting
+	}
+
+	/// <summary>
+	/// An id set to one of these asks the agent to create a new review or report. It lies outside
+	/// the server's ids and the temporary offline ids (-100, -101, ...).
+	/// </summary>
+	public static class CreateNewIdentifiers
+	{
+		public const int CreateNewEmployeeReviewId = -1;
+		public const int CreateNewExpenseReportId = -1;
+	}
+
+	/// <summary>
+	/// The SystemId keys of the ServiceAgentConfiguration rows.
+	/// </summary>
+	public static class DefaultSystemIndentifiers
+	{
+		public const string ProductSystem = "ProductSystem";
+		public const string AdminSystem = "AdminSystem";
+		public const string TaskSystem = "TaskSystem";
+		public const string ReviewSystem = "ReviewSystem";
+		public const string EmployeeDirectorySystem = "EmployeeDirectorySystem";
+		public const string ExpenseReportSystem = "ExpenseReportSystem";
+		public const string ExpenseReportItemSystem = "ExpenseReportItemSystem";
+	}
+
+	/// <summary>
+	/// A role of the current employee in one system (SystemId -1 when none is linked).
+	/// </summary>
+	[Serializable]
+	public struct CurrentEmployeeRole
+	{
+		public int RoleId;
+		public string Name;
+		public string Description;
+		public int SystemId;
+	}
+
 
 
 	// **********************************************************************
@@ -149,4 +303,6 @@ namespace Ellavio.Common
 	/// </summary>
 	public delegate void MessageEventHandler(object sender, MessageEventArgs e);
 	#endregion
+
+	public delegate void ConnectionChangedEventHandler(object sender, ConnectionChangedEventArgs e);
 }

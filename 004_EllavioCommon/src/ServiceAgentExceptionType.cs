@@ -54,7 +54,26 @@ namespace Ellavio.Common
 		/// <summary>
 		/// Raised when reading or writing the local cache fails.
 		/// </summary>
-		CacheProblem
+		CacheProblem,
+		ServiceAgentError,
+		SystemError,
+		System,
+		Database,
+		Initialization,
+		GeneralError,
+		Error,
+		UndefinedServiceAgentFailure,
+		SA_OTHER_EXCEPTION,
+		InvalidLoginCredentials = InvalidCredentials,
+		DuplicateUser = LoginAlreadyExists,
+		Connection = NoConnection,
+		ServerCommunicationFailure = NoConnection,
+		NotAuthenticated = InvalidRole,
+		TimedOut = ServerTimeOut,
+		ConnectionTimeout = ServerTimeOut,
+		ServiceFailure = ServerException,
+		CacheCorrupt = CacheProblem,
+		CacheError = CacheProblem
 	}
 	#endregion
 
