@@ -3,6 +3,7 @@ using Xunit;
 
 namespace EmployeeSearchSP.Tests
 {
+    [Collection("User.config")]
     public class UserConfigTests
     {
         [Fact]
