@@ -24,6 +24,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 		private UserLogin()
 		{
+			OfflineBlockBuilder.Instance.ConnectionManager.ConnectionStateChangedEvent += new ConnectionStateChangedEventHandler(ConnectionManager_ConnectionStateChanged);
 		}
 
 		public static UserLogin Instance
@@ -95,6 +96,16 @@ namespace Ellavio.SOA.ServiceAgent
 
 			OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
 			RaiseConnectionChanged(false, ConnectionChangedEventReason.UserRequest);
+		}
+
+		/// <summary>
+		/// A change the user did not ask for, such as the connection dropping or coming back, while
+		/// logged in; Login and Logoff report their own.
+		/// </summary>
+		private void ConnectionManager_ConnectionStateChanged(object sender, ConnectionStateChangedEventArgs e)
+		{
+			if (loggedIn)
+				RaiseConnectionChanged(e.CurrentState == ConnectionState.Online, e.CurrentState == ConnectionState.Online ? ConnectionChangedEventReason.UserRequest : ConnectionChangedEventReason.ConnectionLost);
 		}
 
 		private void RaiseConnectionChanged(bool isConnected, ConnectionChangedEventReason reason)

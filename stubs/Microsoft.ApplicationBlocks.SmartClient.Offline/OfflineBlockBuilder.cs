@@ -73,14 +73,36 @@ namespace Microsoft.ApplicationBlocks.SmartClient.Offline
     {
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.Offline;
 
+        /// <summary>Raised when the state changes, whoever changes it.</summary>
+        public event ConnectionStateChangedEventHandler ConnectionStateChangedEvent;
+
         /// <summary>Sends the payloads queued while offline, in order, before returning.</summary>
         public void GoOnline()
         {
-            ConnectionState = ConnectionState.Online;
+            ChangeState(ConnectionState.Online);
             OfflineBlockBuilder.Instance.PayloadConsumer.Run();
         }
 
-        public void GoOffline() { ConnectionState = ConnectionState.Offline; }
+        public void GoOffline() { ChangeState(ConnectionState.Offline); }
+
+        void ChangeState(ConnectionState state)
+        {
+            if (ConnectionState == state)
+                return;
+            ConnectionState = state;
+            ConnectionStateChangedEventHandler handler = ConnectionStateChangedEvent;
+            if (handler != null)
+                handler(this, new ConnectionStateChangedEventArgs(state));
+        }
+    }
+
+    public delegate void ConnectionStateChangedEventHandler(object sender, ConnectionStateChangedEventArgs e);
+
+    public class ConnectionStateChangedEventArgs : EventArgs
+    {
+        public ConnectionStateChangedEventArgs(ConnectionState currentState) { CurrentState = currentState; }
+
+        public ConnectionState CurrentState { get; private set; }
     }
 
     public class DataLoaderManager
