@@ -102,7 +102,7 @@ namespace Ellavio.SOA.ServiceAgent
             string title = "";
             string message = "";
 
-            RequestCategory category = RequestCategory.None;
+            RequestCategory category = RequestCategory.Category;
             RequestAction action = requestInfo.Action;
             int subAction = requestInfo.RequestSubAction;
 

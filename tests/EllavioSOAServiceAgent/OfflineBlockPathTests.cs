@@ -13,6 +13,10 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         // Nothing listens on port 1, so every online proxy fails for want of a server.
         public OfflineBlockPathTests() { AgentFixture.PointAt(1); }
 
+        // The offline block calls back the last agent made of a type, so this test's agent has a
+        // type of its own and leaves the remote object's category agent in place.
+        class OwnCategoryAgent : CategoryServiceAgent { }
+
         [Fact]
         public void RequestInfoPoolGivesEachLeaseANewNumberAndMarksReturnedRecords()
         {
@@ -35,7 +39,7 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         [Fact]
         public void DataRequestRunsTheOnlineProxyAndReportsItsFailureToTheWaitingCaller()
         {
-            CategoryServiceAgent agent = new CategoryServiceAgent();
+            CategoryServiceAgent agent = new OwnCategoryAgent();
             ArrayList messages = new ArrayList();
             agent.OnMessage += delegate(object sender, MessageEventArgs e) { messages.Add(e); };
             OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
