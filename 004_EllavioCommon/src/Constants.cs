@@ -47,7 +47,6 @@ namespace Ellavio.Common
 		Product,
 		SystemInformation,
 		Task,
-		None,
 		Operation = Connection,
 		// The tray program listens for Session messages; the agent sends login and logoff as Login.
 		Session = Login,
