@@ -1027,6 +1027,7 @@ namespace Ellavio.SOA.ServiceAgent
             Ellavio.Common.ReviewInfo reviewInfo = null;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewInfo = this.reviewAgent.GetReviews(callerName);
             }
             catch (Exception ex)
@@ -1049,6 +1050,7 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewId = this.reviewAgent.SaveReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1072,6 +1074,7 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewId = this.reviewAgent.SubmitReview(callerName, review);
             }
             catch (Exception ex)
@@ -1100,6 +1103,7 @@ namespace Ellavio.SOA.ServiceAgent
 
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.EmployeeVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1123,6 +1127,7 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.HRVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1145,6 +1150,7 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.RateReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1182,6 +1188,7 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.EmployeeVerifyReviewRating( callerName, reviewInfo,
                     reviewAccepted, disputeReason );
             }
@@ -1221,6 +1228,7 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.ProcessReview( callerName, reviewId, salaryChange, bonusPayment );
             }
             catch (Exception ex)

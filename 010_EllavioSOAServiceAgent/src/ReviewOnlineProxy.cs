@@ -204,6 +204,8 @@ namespace Ellavio.SOA.ServiceAgent
 				GetReviewsForRole(reviewInfo, request, EmployeeRole.Employee);
 				foreach (CurrentEmployeeInfo.RoleRow rowRole in roles.Rows)
 				{
+					if (rowRole.RolesRow.SAOSystemRow.Name != DefaultSystemIndentifiers.ReviewSystem)
+						continue;
 					if (rowRole.Id == (int) EmployeeRole.Manager)
 						GetReviewsForRole(reviewInfo, request, EmployeeRole.Manager);
 					else if (rowRole.Id == (int)EmployeeRole.HR)

@@ -147,9 +147,8 @@ namespace Ellavio.SOA.ServiceAgent
                 {
                     try
                     {
-                        // The cached set has no rows left when this was its only review, so the
-                        // add can fail; the failure is ignored and the changed review is then
-                        // missing from the cached set.
+                        // The add fails on a review without a role row, after its other rows
+                        // are in; the failure is ignored.
                         AddReviewToReviewInfo(cachedReviewInfo, reviewInfo);
                     }
                     catch (Exception e)
@@ -572,7 +571,6 @@ namespace Ellavio.SOA.ServiceAgent
             CheckInRole(EmployeeRole.Manager);
             try
             {
-                requestInfo = GetRequestInfo();
                 bool isOnline = loginInstance.IsOnline;
                 requestInfo = GetRequestInfo();
                 requestInfo.ConnectionStateIsOnline = isOnline;
@@ -618,7 +616,6 @@ namespace Ellavio.SOA.ServiceAgent
             bool isOnline = loginInstance.IsOnline;
             try
             {
-                requestInfo = GetRequestInfo();
                 requestInfo = GetRequestInfo();
                 requestInfo.ConnectionStateIsOnline = isOnline;
                 object[] args = new object[]{reviewInfo, disputedReason, EmployeeRole.Employee};
@@ -672,7 +669,6 @@ namespace Ellavio.SOA.ServiceAgent
             bool isOnline = loginInstance.IsOnline;
             try
             {
-                requestInfo = GetRequestInfo();
                 requestInfo = GetRequestInfo();
                 requestInfo.ConnectionStateIsOnline = isOnline;
                 object[] args = new object[]{reviewInfo, disputedReason, EmployeeRole.Employee};
@@ -815,7 +811,7 @@ namespace Ellavio.SOA.ServiceAgent
             CloneReviewRow(reviewRow, newReview.Review[0]);
 
             // relations
-            reviewRow.ReviewListRow = reviewInfo.ReviewList[0];
+            reviewRow.ReviewListRow = reviewInfo.ReviewList.Count > 0 ? reviewInfo.ReviewList[0] : reviewInfo.ReviewList.AddReviewListRow();
 
             // paranoid check (on the add since we did not delete)
             reviewInfo.Review.AddReviewRow(reviewRow);
