@@ -188,7 +188,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 				request.Success = true;
 				request.FailureReason = null;
-				request.Results = reportInfo;
+				request.Arguments[0] = request.Results = AsOnServer(reportRow.Id, (int)request.NewId, (EmployeeRole)request.Arguments[2]);
 			}
 			catch (Exception e)
 			{
@@ -203,7 +203,8 @@ namespace Ellavio.SOA.ServiceAgent
 
 		/// <summary>
 		/// Saves the first report of Arguments[0] with its items; an id of zero or below (new or
-		/// made offline) makes a new report, whose id comes back in NewId.
+		/// made offline) makes a new report, whose id comes back in NewId. Arguments[0] then holds the
+		/// report as the server has it (AsOnServer), as after an authorization.
 		/// </summary>
 		private Payload SendReport(Payload refDataPayload, DateTime submitted)
 		{
@@ -267,7 +268,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 				request.Success = true;
 				request.FailureReason = null;
-				request.Results = reportInfo;
+				request.Arguments[0] = request.Results = AsOnServer(reportRow.Id, (int)request.NewId, EmployeeRole.Employee);
 			}
 			catch (Exception e)
 			{
@@ -296,41 +297,56 @@ namespace Ellavio.SOA.ServiceAgent
 			if (list == null || list.Reports == null)
 				return;
 
+			foreach (BluePrintGetExpenseReports.Report listed in list.Reports)
+				AddReport(reportInfo, listRow, listed.ID, role);
+		}
+
+		/// <summary>
+		/// A written report as the server now has it (ids, status, dates, payment), under the id it
+		/// was sent with, which the agent's cache update replaces by NewId.
+		/// </summary>
+		private ExpenseReportInfo AsOnServer(int sentId, int id, EmployeeRole role)
+		{
+			ExpenseReportInfo reportInfo = new ExpenseReportInfo();
+			AddReport(reportInfo, reportInfo.ExpenseReports.AddExpenseReportsRow(), id, role);
+			reportInfo.Report[0].Id = sentId;
+			return reportInfo;
+		}
+
+		private void AddReport(ExpenseReportInfo reportInfo, ExpenseReportInfo.ExpenseReportsRow listRow, int id, EmployeeRole role)
+		{
 			BluePrintGetExpenseReport.ExpenseReportOrchestration_GetExpenseReport_WSGetExpenseReportPortWse reportService = new BluePrintGetExpenseReport.ExpenseReportOrchestration_GetExpenseReport_WSGetExpenseReportPortWse();
 			Prepare(reportService, DefaultSystemIndentifiers.ExpenseReportSystem);
-			foreach (BluePrintGetExpenseReports.Report listed in list.Reports)
+			BluePrintGetExpenseReport.getExpenseReport reportRequest = new BluePrintGetExpenseReport.getExpenseReport();
+			reportRequest.ID = id;
+			BluePrintGetExpenseReport.singleReport report = reportService.GetExpenseReport(reportRequest);
+
+			ExpenseReportInfo.ReportRow reportRow = reportInfo.Report.AddReportRow(report.ID, report.Title, listRow);
+			reportInfo.Status.AddStatusRow(report.Status.ID, report.Status.StatusText, reportRow);
+			BluePrintGetExpenseReport.ReportDates dates = report.ReportDates;
+			ExpenseReportInfo.DatesRow datesRow = reportInfo.Dates.AddDatesRow(dates.Submitted, dates.ManagerApproved, dates.AccountingApproved, dates.Paid, reportRow);
+			if (!dates.ManagerApprovedSpecified)
+				datesRow.SetManagerApprovedNull();
+			if (!dates.AccountingApprovedSpecified)
+				datesRow.SetAccountingApprovedNull();
+			if (!dates.PaidSpecified)
+				datesRow.SetPaidNull();
+			reportInfo.Payment.AddPaymentRow(report.Payment.ReferenceNumber, report.Payment.Amount, reportRow);
+			reportInfo.Employee.AddEmployeeRow(report.Employee.ID, report.Employee.Name, reportRow);
+			reportInfo.Role.AddRoleRow((int)role, role.ToString(), reportRow);
+
+			ExpenseReportInfo.ItemsRow itemsRow = reportInfo.Items.AddItemsRow(reportRow);
+			if (report.Items == null)
+				return;
+			foreach (BluePrintGetExpenseReport.SingleReportItem item in report.Items)
 			{
-				BluePrintGetExpenseReport.getExpenseReport reportRequest = new BluePrintGetExpenseReport.getExpenseReport();
-				reportRequest.ID = listed.ID;
-				BluePrintGetExpenseReport.singleReport report = reportService.GetExpenseReport(reportRequest);
-
-				ExpenseReportInfo.ReportRow reportRow = reportInfo.Report.AddReportRow(report.ID, report.Title, listRow);
-				reportInfo.Status.AddStatusRow(report.Status.ID, report.Status.StatusText, reportRow);
-				BluePrintGetExpenseReport.ReportDates dates = report.ReportDates;
-				ExpenseReportInfo.DatesRow datesRow = reportInfo.Dates.AddDatesRow(dates.Submitted, dates.ManagerApproved, dates.AccountingApproved, dates.Paid, reportRow);
-				if (!dates.ManagerApprovedSpecified)
-					datesRow.SetManagerApprovedNull();
-				if (!dates.AccountingApprovedSpecified)
-					datesRow.SetAccountingApprovedNull();
-				if (!dates.PaidSpecified)
-					datesRow.SetPaidNull();
-				reportInfo.Payment.AddPaymentRow(report.Payment.ReferenceNumber, report.Payment.Amount, reportRow);
-				reportInfo.Employee.AddEmployeeRow(report.Employee.ID, report.Employee.Name, reportRow);
-				reportInfo.Role.AddRoleRow((int)role, role.ToString(), reportRow);
-
-				ExpenseReportInfo.ItemsRow itemsRow = reportInfo.Items.AddItemsRow(reportRow);
-				if (report.Items == null)
-					continue;
-				foreach (BluePrintGetExpenseReport.SingleReportItem item in report.Items)
-				{
-					ExpenseReportInfo._ItemRow itemRow = reportInfo._Item.Add_ItemRow(item.ID, item.Description, item.DailyRate, item.Justification, item.Prepaid, item.Total, itemsRow);
-					reportInfo.ItemType.AddItemTypeRow(item.TypeID, item.TypeText, itemRow);
-					ExpenseReportInfo.ItemDatesRow itemDatesRow = reportInfo.ItemDates.AddItemDatesRow(item.Dates.Days, item.Dates.From, item.Dates.To, itemRow);
-					if (!item.Dates.ToSpecified)
-						itemDatesRow.SetToNull();
-					reportInfo.Receipts.AddReceiptsRow(item.Receipts.Verified, item.Receipts.Required, item.Receipts.Available, itemRow);
-					reportInfo.Mileage.AddMileageRow(item.Mileage.Miles, item.Mileage.Rate, itemRow);
-				}
+				ExpenseReportInfo._ItemRow itemRow = reportInfo._Item.Add_ItemRow(item.ID, item.Description, item.DailyRate, item.Justification, item.Prepaid, item.Total, itemsRow);
+				reportInfo.ItemType.AddItemTypeRow(item.TypeID, item.TypeText, itemRow);
+				ExpenseReportInfo.ItemDatesRow itemDatesRow = reportInfo.ItemDates.AddItemDatesRow(item.Dates.Days, item.Dates.From, item.Dates.To, itemRow);
+				if (!item.Dates.ToSpecified)
+					itemDatesRow.SetToNull();
+				reportInfo.Receipts.AddReceiptsRow(item.Receipts.Verified, item.Receipts.Required, item.Receipts.Available, itemRow);
+				reportInfo.Mileage.AddMileageRow(item.Mileage.Miles, item.Mileage.Rate, itemRow);
 			}
 		}
 

@@ -275,7 +275,9 @@ namespace Ellavio.SOA.ServiceAgent
 				if (online)
 				{
 					// Online, the id comes back from the server and replaces the temporary one. If
-					// there are no results, the caller gets the local id.
+					// there are no results, the caller gets the local id; a refusal is raised.
+					if (Results != null && !((RequestInfo)Results).Success)
+						throw new ServiceAgentException(((RequestInfo)Results).FailureReason, null, ServiceAgentExceptionType.SA_OTHER_EXCEPTION);
 					if (Results != null)
 						newId = (int)((RequestInfo)Results).NewId;
 				}
@@ -353,6 +355,8 @@ namespace Ellavio.SOA.ServiceAgent
 
 				if (online)
 				{
+					if (Results != null && !((RequestInfo)Results).Success)
+						throw new ServiceAgentException(((RequestInfo)Results).FailureReason, null, ServiceAgentExceptionType.SA_OTHER_EXCEPTION);
 					if (Results != null)
 						newId = (int)((RequestInfo)Results).NewId;
 				}
@@ -436,6 +440,8 @@ namespace Ellavio.SOA.ServiceAgent
 				}
 
 				object Results = SendData(requestInfo);
+				if (Results != null && !((RequestInfo)Results).Success)
+					throw new ServiceAgentException(((RequestInfo)Results).FailureReason, null, ServiceAgentExceptionType.SA_OTHER_EXCEPTION);
 			}
 			catch (Exception e)
 			{
@@ -468,9 +474,12 @@ namespace Ellavio.SOA.ServiceAgent
 			try
 			{
 				bool online = loginInstance.IsOnline;
-				// Only the id of the passed report is used. The data that gets changed and sent is
-				// the cached copy for that id.
+				// The cached copy for the passed report's id is changed and sent, with the receipt
+				// checks the accountant made on the passed report.
 				ExpenseReportInfo reportInfo = RetrieveExpenseReportInfoFromCache(expenseReport.Report[0].Id);
+				foreach (ExpenseReportInfo.ReceiptsRow receipts in expenseReport.Receipts)
+					foreach (ExpenseReportInfo._ItemRow item in reportInfo._Item.Select("Id = " + receipts._ItemRow.Id))
+						item.GetReceiptsRows()[0].Verified = receipts.Verified;
 				
 				requestInfo = GetRequestInfo();
 				requestInfo.ConnectionStateIsOnline	= online;
@@ -507,6 +516,8 @@ namespace Ellavio.SOA.ServiceAgent
 				}
 
 				object Results = SendData(requestInfo);
+				if (Results != null && !((RequestInfo)Results).Success)
+					throw new ServiceAgentException(((RequestInfo)Results).FailureReason, null, ServiceAgentExceptionType.SA_OTHER_EXCEPTION);
 			}
 			catch (Exception e)
 			{
@@ -535,10 +546,8 @@ namespace Ellavio.SOA.ServiceAgent
 				if (requestInfo.FailureReason != null)
 					messageType = MessageType.Failure;
 
-				//new message consists of type, target, sub type
-				ExpenseReportInfo reportInfo = (ExpenseReportInfo)requestInfo.Arguments[0];
-
-				int reportId = reportInfo.Report[0].Id;
+				//new message consists of type, target, sub type; a read names no report
+				int reportId = requestInfo.Arguments == null ? 0 : ((ExpenseReportInfo)requestInfo.Arguments[0]).Report[0].Id;
 				int newId = 0;
 				// A new id is reported only for Add requests. Every other action reports "0".
 				if (requestInfo.Action == RequestAction.Add)
@@ -673,6 +682,8 @@ namespace Ellavio.SOA.ServiceAgent
 						string temp = ee.Message;
 					}
 				}
+				else if (requestInfo.ConnectionStateIsOnline)
+					return;	// no list cached: the next read fetches the whole list from the server
 				else
 					reportInfo = expenseReport;
 				
