@@ -16,7 +16,7 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetTask
 		}
 
 		/// <remarks/>
-		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails")]
+		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails", Namespace="http://EllaVio.com/TaskSystem/GetTaskService/Response")]
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://EllaVio.com/TaskSystem/GetTaskService/GetTask", RequestNamespace="http://EllaVio.com/TaskSystem/GetTaskService", ResponseNamespace="http://EllaVio.com/TaskSystem/GetTaskService", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
 		public GetTaskResponse GetTask(GetTaskRequest TaskDetails) {
 			// With Bare style and no element name on the parameter, the parameter name TaskDetails
@@ -57,7 +57,7 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetTask
 		}
 
 		/// <remarks/>
-		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails")]
+		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails", Namespace="http://EllaVio.com/TaskSystem/GetTaskService/Response")]
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://EllaVio.com/TaskSystem/GetTaskService/GetTask", RequestNamespace="http://EllaVio.com/TaskSystem/GetTaskService", ResponseNamespace="http://EllaVio.com/TaskSystem/GetTaskService", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
 		public GetTaskResponse GetTask(GetTaskRequest TaskDetails) {
 			// Keep the parameter name, the method name string and the attributes identical to the

@@ -17,7 +17,7 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetTasks
 		}
 
 		/// <remarks/>
-		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails")]
+		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails", Namespace="http://EllaVio.com/TaskSystem/GetTasksService/Response")]
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://EllaVio.com/TaskSystem/GetTasksService/GetTasks", RequestNamespace="http://EllaVio.com/TaskSystem/GetTasksService", ResponseNamespace="http://EllaVio.com/TaskSystem/GetTasksService", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
 		public GetTasksResponse GetTasks(GetTasksRequest TaskDetails) {
 			// The parameter name TaskDetails is the request element name. Employee.Status is
@@ -58,7 +58,7 @@ namespace Ellavio.SOA.ServiceAgent.BluePrintGetTasks
 		}
 
 		/// <remarks/>
-		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails")]
+		[return: System.Xml.Serialization.XmlElementAttribute("TaskDetails", Namespace="http://EllaVio.com/TaskSystem/GetTasksService/Response")]
 		[System.Web.Services.Protocols.SoapDocumentMethodAttribute("http://EllaVio.com/TaskSystem/GetTasksService/GetTasks", RequestNamespace="http://EllaVio.com/TaskSystem/GetTasksService", ResponseNamespace="http://EllaVio.com/TaskSystem/GetTasksService", Use=System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle=System.Web.Services.Protocols.SoapParameterStyle.Bare)]
 		public GetTasksResponse GetTasks(GetTasksRequest TaskDetails) {
 			// Must stay identical to the WSE proxy in method name, parameter name and attributes.

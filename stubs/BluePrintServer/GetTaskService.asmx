@@ -1,0 +1,1 @@
+<%@ WebService Class="BluePrintServer.GetTaskService, BluePrintServer" %>
