@@ -73,6 +73,7 @@ namespace Ellavio.SOA.ServiceAgent
 				// Parse throw, and the add fails.
 				soAddTaskRequest.Task.Status = (Ellavio.SOA.ServiceAgent.BluePrintAddTask.AddTaskRequestTaskStatus) Enum.Parse ( typeof( Ellavio.SOA.ServiceAgent.BluePrintAddTask.AddTaskRequestTaskStatus) , ((TaskStatus)taskRow.Status).ToString());
 				
+				soAddTaskRequest.Task.Type = (Ellavio.SOA.ServiceAgent.BluePrintAddTask.AddTaskRequestTaskType) Enum.Parse(typeof(Ellavio.SOA.ServiceAgent.BluePrintAddTask.AddTaskRequestTaskType), taskRow.Type);
 				soAddTaskRequest.Task.Subject = taskRow.Subject;
 				soAddTaskRequest.Employee = new Ellavio.SOA.ServiceAgent.BluePrintAddTask.AddTaskRequestEmployee();
 				soAddTaskRequest.Employee.Id = loginInstance.UserId;
@@ -329,10 +330,11 @@ namespace Ellavio.SOA.ServiceAgent
 					task.TaskId = getTask.Id;
 					task.Subject = getTask.Subject;
 					task.Description = getTask.Description;
-					// These assignments copy the values without a null check, so they rely on the
-					// detail response always carrying DueDate and CompletedDate.
-					task.DueDate = getTask.DueDate;
-					task.CompletionDate = getTask.CompletedDate;
+					// Dates the detail response leaves out stay null.
+					if (getTask.DueDateSpecified)
+						task.DueDate = getTask.DueDate;
+					if (getTask.CompletedDateSpecified)
+						task.CompletionDate = getTask.CompletedDate;
 					task.Type = getTask.Type;
 
 					// The status is parsed case-insensitively; an unknown name throws, which fails

@@ -228,21 +228,27 @@ namespace Ellavio.SOA.ServiceAgent
 			{
 				TaskInfo.TaskRow sent = ((TaskInfo)requestInfo.Arguments[0]).Task[0];
 				TaskInfo cached = (TaskInfo)offlineBlockBuilderInstance.ReferenceDataCache.Retrieve(CacheKey);
+				// With no list cached there is nothing to keep in step; one row would pass for the whole list.
 				if (cached == null)
-				{
-					cached = new TaskInfo();
-					cached.TaskList.AddTaskListRow(cached.TaskList.NewTaskListRow());
-				}
+					return;
 
+				// The server keeps a task's type on update.
+				string type = sent.Type;
 				foreach (TaskInfo.TaskRow row in cached.Task.Select("TaskId = " + sent.TaskId.ToString(CultureInfo.InvariantCulture)))
+				{
+					type = row.Type;
 					cached.Task.RemoveTaskRow(row);
+				}
 
 				if (replacing)
 				{
 					TaskInfo.TaskRow row = cached.Task.NewTaskRow();
-					row.ItemArray = sent.ItemArray;
+					// By name: a TaskInfo read back from the cache or queue holds its columns in another order.
+					foreach (System.Data.DataColumn column in sent.Table.Columns)
+						row[column.ColumnName] = sent[column];
 					row.TaskListRow = cached.TaskList[0];
 					row.TaskId = (int)requestInfo.NewId;
+					row.Type = type;
 					cached.Task.AddTaskRow(row);
 				}
 

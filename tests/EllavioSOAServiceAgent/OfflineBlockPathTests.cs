@@ -65,13 +65,14 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             ArrayList messages = new ArrayList();
             agent.OnMessage += delegate(object sender, MessageEventArgs e) { messages.Add(e); };
             OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+            agent.ClearCache("test");
             int queued = OfflineBlockBuilder.Instance.QueueManager.Size;
 
             int taskId = agent.AddTask("test", "Write report", "Quarterly", DateTime.Today, TaskStatus.NotStarted);
 
             Assert.True(taskId < 0);
             Assert.Equal(queued + 1, OfflineBlockBuilder.Instance.QueueManager.Size);
-            Assert.Equal("Write report", ((TaskInfo.TaskRow)agent.GetTasks("test").Task.Select("TaskId = " + taskId)[0]).Subject);
+            Assert.Null(agent.GetTasks("test")); // with no list cached, one row would pass for the whole list
             Assert.Empty(messages);
 
             OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
