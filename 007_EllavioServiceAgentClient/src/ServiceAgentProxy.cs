@@ -20,7 +20,7 @@ namespace Ellavio.ServiceAgent.Client
 	/// the original kept as the inner exception. The timeout catch must stay ahead of the general
 	/// remoting catch because RemotingTimeoutException derives from RemotingException.
 	/// </summary>
-	public class ServiceAgentProxy : IMessageEvents
+	public class ServiceAgentProxy : IMessageEvents, IServiceAgent
 	{
 		#region Declarations/Constructors
 		private Ellavio.ServiceAgent.Server.ServiceAgentProxy serviceAgent = null;
@@ -53,7 +53,7 @@ namespace Ellavio.ServiceAgent.Client
 
 		#region IDisposable Implementation
 		/// <summary>
-		/// Dispose is written never to throw. It unsubscribes, drops the server reference and
+		/// Dispose is written never to throw. It unsubscribes, releases the server component and
 		/// flushes the trace, and any error from unsubscribing is only logged. Any call made after
 		/// Dispose uses a null serviceAgent, which the catch-all handlers report as a Database-type
 		/// ServiceAgentException.
@@ -66,6 +66,7 @@ namespace Ellavio.ServiceAgent.Client
 				try
 				{
 					Deactivate();
+					serviceAgent.Dispose();
 				}
 				catch (Exception disErr)
 				{

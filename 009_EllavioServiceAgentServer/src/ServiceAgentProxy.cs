@@ -87,6 +87,7 @@ namespace Ellavio.ServiceAgent.Server
         {
             // After the object returns to the pool, the agent reference is cleared. Any member
             // call before the next Activate would hit a null agent.
+            serviceAgent.OnMessage -= new MessageEventHandler(serviceAgent_OnMessage);
             serviceAgent = null;
             Trace.WriteLine("ServerProxy Deactivate called");
             Trace.Flush();
