@@ -21,8 +21,9 @@ namespace EmployeeSearchSP
 		public ContactsListView()
 		{
 			//Graphics is needed to calculate the height of each row, which depends on 
-			//the font we will use.
-			Graphics g = this.CreateGraphics();
+			//the font we will use. A bitmap's Graphics, since CreateGraphics would create the handle
+			//and resize the list while ItemHeight is still unset.
+			Graphics g = Graphics.FromImage(new Bitmap(1, 1));
 			Font f = new Font(this.Font.Name, 10, FontStyle.Bold);
 			// The row height is the font height plus 10% padding. For example, a measured 16 px
 			// gives 17 px per row, so ItemHeight is 34.

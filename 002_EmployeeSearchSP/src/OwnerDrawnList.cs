@@ -158,6 +158,9 @@ namespace EmployeeSearchSP
 				this.SelectedIndexChanged(this, e);
 		}
 
+		// Up and Down are navigation keys for the form unless the list claims them (Mono).
+		protected override bool IsInputKey(Keys keyData) { return keyData == Keys.Up || keyData == Keys.Down || base.IsInputKey(keyData); }
+
 		/// <summary>
 		/// Key handler to allow keyboard navigation
 		/// </summary>

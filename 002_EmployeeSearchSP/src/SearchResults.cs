@@ -28,17 +28,19 @@ namespace EmployeeSearchSP
 
             clv = new ContactsListView();
             clv.Parent = this;
-            // Set after Parent so the list fills this form's client area.
-            clv.Bounds = new Rectangle(0, 0, ClientSize.Width, ClientSize.Height);
 
             // The list holds the proxy objects themselves, and FindAndViewEmployee casts them back
             // to that type.
             foreach (FindEmployeeProxy.FindEmployeeResponseEmployees employee in employees)
                 clv.Items.Add(employee);
+            // Set after Parent so the list fills this form's client area, and after the items so
+            // its resize sizes the scroll range to them.
+            clv.Bounds = new Rectangle(0, 0, ClientSize.Width, ClientSize.Height);
 
             clv.KeyDown += new KeyEventHandler(clv_KeyDown);
 
             findEmployeeSvc = new FindEmployeeProxy.FindEmployeeService();
+            findEmployeeSvc.Url = UserConfig.GetConfig().Url;
 		}
 
 		/// <summary>
