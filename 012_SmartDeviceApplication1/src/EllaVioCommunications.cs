@@ -9,10 +9,11 @@ namespace SmartDeviceApplication1
 	{
 	   	private FindEmployeeService FindEmployeeService;
 		
-		public EllaVioCommunications(string URL = "http://10.100.110.2:5000/HRSystem/Employee%20Services/FindEmployeeService.asmx")
+		// Without a URL, the FindEmployeeServiceUrl setting of the app's config.
+		public EllaVioCommunications(string URL = null)
 		{
 			FindEmployeeService = new FindEmployeeService();
-			FindEmployeeService.Url = URL;
+			FindEmployeeService.Url = URL ?? System.Configuration.ConfigurationManager.AppSettings["FindEmployeeServiceUrl"];
 		}
 
 		/// <summary>

@@ -158,8 +158,7 @@ namespace SmartDeviceApplication1
 
 		private void EmployeeSearch_Load(object sender, EventArgs e)
 		{
-            // This overrides the constructor default with the same address.
-            FindEmpService =new EllaVioCommunications(URL:"http://10.100.110.2:5000/HRSystem/Employee%20Services/FindEmployeeService.asmx");
+            FindEmpService =new EllaVioCommunications();
             FindEmployeeRequest = new FindEmployeeProxy.FindEmployeeRequest();
             EmployeeDataSet = new DataSet();
             // Column order matters: the grid cell reads by column index, and EmployeeID must stay
@@ -183,8 +182,10 @@ namespace SmartDeviceApplication1
 			DataRow EmployeeRow;
 
             // A null Employees array is read as a single match returned in Employee, which carries
-            // BusinessPhone instead of Phone.
-            if ((FindEmployeeResponse.Employees == null)) {
+            // BusinessPhone instead of Phone; with neither there is no match.
+            if ((FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null)) {
+                MessageBox.Show("No employees found.", "EllaVio");
+            } else if ((FindEmployeeResponse.Employees == null)) {
                 EmployeeRow = EmployeeTable.NewRow();
                 EmployeeRow["EmployeeID"] = FindEmployeeResponse.Employee.ID;
                 EmployeeRow["FirstName"] = FindEmployeeResponse.Employee.FirstName;
@@ -219,11 +220,6 @@ namespace SmartDeviceApplication1
 			if ((FindEmployeeResponse == null)) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
 			}
-			
-            else
-            {
-                MessageBox.Show(FindEmployeeResponse.Employee.Title);
-            }
             // The response is handed over and the form shown even when it is null.
             EmployeeDetailsForm.EmployeeResponse = FindEmployeeResponse;
             EmployeeDetailsForm.Show();

@@ -1,6 +1,6 @@
 #pragma warning disable 1591
 
-namespace SmartDeviceApplication1.FindEmployee {
+namespace SmartDeviceApplication1.FindEmployeeProxy {
     using System;
     using System.Web.Services;
     using System.Diagnostics;
