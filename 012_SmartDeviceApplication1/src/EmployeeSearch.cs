@@ -142,6 +142,8 @@ namespace SmartDeviceApplication1
 			this.DataGrid1.Location = new System.Drawing.Point(8, 104);
 			this.DataGrid1.Size = new System.Drawing.Size(224, 160);
 			this.DataGrid1.Text = "DataGrid1";
+			// Sorted by last name only, as on the device: Mono's header sort moves rows under the open cell editor.
+			this.DataGrid1.AllowSorting = false;
 			this.Label1.Font = new System.Drawing.Font("Tahoma", 9f, System.Drawing.FontStyle.Bold);
 			this.Label1.Location = new System.Drawing.Point(112, 8);
 			this.Label1.Size = new System.Drawing.Size(112, 16);
@@ -178,6 +180,8 @@ namespace SmartDeviceApplication1
 		{
             // The call is synchronous, so the UI is blocked until the service answers.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(TextBox1.Text);
+			// Unbound while refilled: Mono's grid would keep a scroll position past the new rows.
+			DataGrid1.DataSource = null;
 			EmployeeTable.Clear();
 			DataRow EmployeeRow;
 
@@ -207,12 +211,16 @@ namespace SmartDeviceApplication1
 			// Sorting the default view reorders the grid, so CurrentRowIndex refers to the sorted
 			// order, not the order rows were added.
 			EmployeeTable.DefaultView.Sort = "LastName ASC";
+			DataGrid1.DataSource = EmployeeTable;
 			
 		}
 
 		private void DataGrid1_Click(object sender, EventArgs e)
 		{
 			int currentrow = DataGrid1.CurrentRowIndex;
+			// Only a click on an employee's row looks up (not the header, the new row or the space below).
+			int clicked = DataGrid1.HitTest(DataGrid1.PointToClient(Control.MousePosition)).Row;
+			if (clicked < 0 || clicked >= EmployeeTable.Rows.Count) return;
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
