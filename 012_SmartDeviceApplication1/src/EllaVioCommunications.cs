@@ -9,11 +9,12 @@ namespace SmartDeviceApplication1
 	{
 	   	private FindEmployeeService FindEmployeeService;
 		
-		// Without a URL, the FindEmployeeServiceUrl setting of the app's config.
+		// Without a URL, the FindEmployeeServiceUrl setting of the app's config, read from the file
+		// (on Mono a web service proxy switches AppSettings over to web.config settings).
 		public EllaVioCommunications(string URL = null)
 		{
 			FindEmployeeService = new FindEmployeeService();
-			FindEmployeeService.Url = URL ?? System.Configuration.ConfigurationManager.AppSettings["FindEmployeeServiceUrl"];
+			FindEmployeeService.Url = URL ?? System.Configuration.ConfigurationManager.OpenExeConfiguration(System.Configuration.ConfigurationUserLevel.None).AppSettings.Settings["FindEmployeeServiceUrl"].Value;
 		}
 
 		/// <summary>
