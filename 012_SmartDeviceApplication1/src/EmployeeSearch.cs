@@ -171,8 +171,8 @@ namespace SmartDeviceApplication1
 			EmployeeTable.Columns.Add("Phone", Type.GetType("System.String"));
 			EmployeeTable.Columns.Add("EmployeeID", Type.GetType("System.String"));
 			EmployeeDataSet.Tables.Add(EmployeeTable);
-            // Binding the table directly means Clear and Rows.Add on it update the grid with no
-            // rebinding.
+            // Binding the table directly means Clear and Rows.Add on it update the grid (Search_Click
+            // still unbinds it while refilling, for Mono).
             DataGrid1.DataSource = EmployeeTable;
 		}
 
