@@ -142,6 +142,8 @@ namespace SmartDeviceApplication1
 			this.DataGrid1.Location = new System.Drawing.Point(8, 104);
 			this.DataGrid1.Size = new System.Drawing.Size(224, 160);
 			this.DataGrid1.Text = "DataGrid1";
+			// Sorted by last name only, as on the device: Mono's header sort moves rows under the open cell editor.
+			this.DataGrid1.AllowSorting = false;
 			this.Label1.Font = new System.Drawing.Font("Tahoma", 9f, System.Drawing.FontStyle.Bold);
 			this.Label1.Location = new System.Drawing.Point(112, 8);
 			this.Label1.Size = new System.Drawing.Size(112, 16);
@@ -158,8 +160,7 @@ namespace SmartDeviceApplication1
 
 		private void EmployeeSearch_Load(object sender, EventArgs e)
 		{
-            // This overrides the constructor default with the same address.
-            FindEmpService =new EllaVioCommunications(URL:"http://10.100.110.2:5000/HRSystem/Employee%20Services/FindEmployeeService.asmx");
+            FindEmpService =new EllaVioCommunications();
             FindEmployeeRequest = new FindEmployeeProxy.FindEmployeeRequest();
             EmployeeDataSet = new DataSet();
             // Column order matters: the grid cell reads by column index, and EmployeeID must stay
@@ -170,8 +171,8 @@ namespace SmartDeviceApplication1
 			EmployeeTable.Columns.Add("Phone", Type.GetType("System.String"));
 			EmployeeTable.Columns.Add("EmployeeID", Type.GetType("System.String"));
 			EmployeeDataSet.Tables.Add(EmployeeTable);
-            // Binding the table directly means Clear and Rows.Add on it update the grid with no
-            // rebinding.
+            // Binding the table directly means Clear and Rows.Add on it update the grid (Search_Click
+            // still unbinds it while refilling, for Mono).
             DataGrid1.DataSource = EmployeeTable;
 		}
 
@@ -179,12 +180,16 @@ namespace SmartDeviceApplication1
 		{
             // The call is synchronous, so the UI is blocked until the service answers.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(TextBox1.Text);
+			// Unbound while refilled: Mono's grid would keep a scroll position past the new rows.
+			DataGrid1.DataSource = null;
 			EmployeeTable.Clear();
 			DataRow EmployeeRow;
 
             // A null Employees array is read as a single match returned in Employee, which carries
-            // BusinessPhone instead of Phone.
-            if ((FindEmployeeResponse.Employees == null)) {
+            // BusinessPhone instead of Phone; with neither there is no match.
+            if ((FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null)) {
+                MessageBox.Show("No employees found.", "EllaVio");
+            } else if ((FindEmployeeResponse.Employees == null)) {
                 EmployeeRow = EmployeeTable.NewRow();
                 EmployeeRow["EmployeeID"] = FindEmployeeResponse.Employee.ID;
                 EmployeeRow["FirstName"] = FindEmployeeResponse.Employee.FirstName;
@@ -206,12 +211,16 @@ namespace SmartDeviceApplication1
 			// Sorting the default view reorders the grid, so CurrentRowIndex refers to the sorted
 			// order, not the order rows were added.
 			EmployeeTable.DefaultView.Sort = "LastName ASC";
+			DataGrid1.DataSource = EmployeeTable;
 			
 		}
 
 		private void DataGrid1_Click(object sender, EventArgs e)
 		{
 			int currentrow = DataGrid1.CurrentRowIndex;
+			// Only a click on an employee's row looks up (not the header, the new row or the space below).
+			int clicked = DataGrid1.HitTest(DataGrid1.PointToClient(Control.MousePosition)).Row;
+			if (clicked < 0 || clicked >= EmployeeTable.Rows.Count) return;
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
@@ -219,11 +228,6 @@ namespace SmartDeviceApplication1
 			if ((FindEmployeeResponse == null)) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
 			}
-			
-            else
-            {
-                MessageBox.Show(FindEmployeeResponse.Employee.Title);
-            }
             // The response is handed over and the form shown even when it is null.
             EmployeeDetailsForm.EmployeeResponse = FindEmployeeResponse;
             EmployeeDetailsForm.Show();
