@@ -51,7 +51,21 @@ namespace ExpenseReportSolution
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
+                if ((_thisWorkbook != null))
+                {
+                    _thisWorkbook.Open -= new WorkbookEvents_OpenEventHandler(thisWorkbook_Open);
+                    _thisWorkbook.SheetFollowHyperlink -= new WorkbookEvents_SheetFollowHyperlinkEventHandler(thisWorkbook_SheetFollowHyperlink);
+                    _thisWorkbook.BeforeXmlImport -= new WorkbookEvents_BeforeXmlImportEventHandler(thisWorkbook_BeforeXmlImport);
+                    _thisWorkbook.BeforeClose -= new WorkbookEvents_BeforeCloseEventHandler(thisWorkbook_BeforeClose);
+                }
                 _thisWorkbook = value;
+                if ((_thisWorkbook != null))
+                {
+                    _thisWorkbook.Open += new WorkbookEvents_OpenEventHandler(thisWorkbook_Open);
+                    _thisWorkbook.SheetFollowHyperlink += new WorkbookEvents_SheetFollowHyperlinkEventHandler(thisWorkbook_SheetFollowHyperlink);
+                    _thisWorkbook.BeforeXmlImport += new WorkbookEvents_BeforeXmlImportEventHandler(thisWorkbook_BeforeXmlImport);
+                    _thisWorkbook.BeforeClose += new WorkbookEvents_BeforeCloseEventHandler(thisWorkbook_BeforeClose);
+                }
             }
         }
         
@@ -140,7 +154,15 @@ namespace ExpenseReportSolution
             [MethodImpl(MethodImplOptions.Synchronized)]
             set
             {
+                if ((_approvalbutton != null))
+                {
+                    _approvalbutton.Click -= new CommandButtonEvents_ClickEventHandler(approvalbutton_Click);
+                }
                 _approvalbutton = value;
+                if ((_approvalbutton != null))
+                {
+                    _approvalbutton.Click += new CommandButtonEvents_ClickEventHandler(approvalbutton_Click);
+                }
             }
         }
         
@@ -346,7 +368,7 @@ namespace ExpenseReportSolution
                 currentPivotTable = ((PivotTable)(this.pivotWorksheet.PivotTables(1)));
                 // The pivot is repointed to the list's current A1 address, so it picks up however
                 // many rows the import produced.
-                currentPivotTable.PivotCache().SourceData = targetSheet.ListObjects["AllData_Map"].Range.get_Address(Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value);
+                currentPivotTable.PivotCache().SourceData = targetSheet.ListObjects["AllData_List"].Range.get_Address(Missing.Value, Missing.Value, XlReferenceStyle.xlA1, Missing.Value, Missing.Value);
                 currentPivotTable.PivotCache().Refresh();
                 // The Data sheet is hidden only after the pivot has been refreshed from it.
                 targetSheet.Visible = XlSheetVisibility.xlSheetHidden;
@@ -390,7 +412,7 @@ namespace ExpenseReportSolution
                         return;
                     }
                     string tmpValue;
-                    long reportTotal;
+                    decimal reportTotal;
                     for(int i = 1; i <= reportHeaders.DataBodyRange.Rows.Count; i++)
                     {
                         // Column 1 of the header list is mapped to ns1:Id in CreateListObject, and
@@ -407,11 +429,8 @@ namespace ExpenseReportSolution
                             // "c" prefix. It must match the namespace registered above. A missing
                             // Total element makes this line throw.
                             tmpValue = reportLine["Total", "http://Ellavio/ExpenseReport.xsd"].InnerText;
-                            // Each item total is added to the running total as a decimal, and the
-                            // sum is then rounded to a whole number by Convert.ToInt64, which
-                            // rounds halves to the nearest even value. Rounding happens at every
-                            // step, so 10.50 then 2.25 gives 10, then 12.
-                            reportTotal = Convert.ToInt64((reportTotal + decimal.Parse(tmpValue)));
+                            // Each item total is added to the running total as a decimal.
+                            reportTotal = reportTotal + decimal.Parse(tmpValue);
                         }
                         ((Range)(reportHeaders.DataBodyRange[i, 6])).set_Value(Missing.Value, reportTotal);
                     }
@@ -441,14 +460,17 @@ namespace ExpenseReportSolution
                     lastName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 1])).get_Value(Missing.Value));
                     sheetName = (employeeFirstName + ("_" + lastName));
 
+                    bool sheetExists = false;
                     foreach (Worksheet workSheet in this.thisWorkbook.Sheets)
                     {
                         if(workSheet.Name == sheetName)
                         {
+                            sheetExists = true;
                             break;
                         }
                     }
-                    this.AddWorksheetTab(sheetName, lastName);
+                    if (!sheetExists)
+                        this.AddWorksheetTab(sheetName, lastName);
                     // Links each employee cell to A1 of that report's sheet. The sheet name is
                     // quoted so that names with spaces still resolve.
                     this.mainWorksheet.Hyperlinks.Add(reportHeaders.DataBodyRange[i, 2], "", ("\'" + (sheetName + "\'!A1")), Missing.Value, Missing.Value);
