@@ -495,10 +495,12 @@ namespace SOANotificationSupport
                 messages.Add(e);
             }
 
-            // Connection messages only show a notice; they do not change isOnline or the tray
-            // text.
+            // A connection change moves the tray text too: a connect (a login or a restored
+            // connection) is online, a disconnect or a dropped connection offline.
             if (e.Category == RequestCategory.Connection)
             {
+                isOnline = (e.Action == RequestAction.ConnectionRestored);
+                UpdateStatus();
                 if (e.Action == RequestAction.ConnectionRestored)
                 {
                     // On restore, a failure reason replaces the default text. On loss, any failure
@@ -521,7 +523,8 @@ namespace SOANotificationSupport
                 DisplayNotificationForm(title, mesg);
             }
 
-            else if (e.Category == RequestCategory.Session)
+            // A failed login or logoff comes back as a ServerResponse and changes nothing.
+            else if (e.Category == RequestCategory.Session && e.Type != MessageType.ServerResponse)
             {
                 // Any Session action other than Login counts as offline, UserForcedLogout
                 // included.
