@@ -14,8 +14,9 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         public OfflineBlockPathTests() { AgentFixture.PointAt(1); }
 
         // The offline block calls back the last agent made of a type, so this test's agent has a
-        // type of its own and leaves the remote object's category agent in place.
+        // type of its own and leaves the remote object's agent in place.
         class OwnCategoryAgent : CategoryServiceAgent { }
+        class OwnTasksAgent : TasksServiceAgent { }
 
         [Fact]
         public void RequestInfoPoolGivesEachLeaseANewNumberAndMarksReturnedRecords()
@@ -65,7 +66,7 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         [Fact]
         public void WriteIsQueuedWhileOfflineAndReplayedThroughTheOnlineProxyOnReconnect()
         {
-            TasksServiceAgent agent = new TasksServiceAgent();
+            TasksServiceAgent agent = new OwnTasksAgent();
             ArrayList messages = new ArrayList();
             agent.OnMessage += delegate(object sender, MessageEventArgs e) { messages.Add(e); };
             OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
