@@ -7,6 +7,9 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Ellavio.Common;
 using Ellavio.ServiceAgent.Client;
+using Ellavio.OutlookAddin.Today;
+using Events = ServiceAgentProxyEvents;
+using ProxyWrapper = Ellavio.OutlookAddin.Today.TodayProxyWrapper;
 using Office = Microsoft.Office.Core;
 using Outlook = Microsoft.Office.Interop.Outlook;
 
@@ -29,9 +32,9 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 		/// <summary>
 		/// Messages whose CallerId equals this name are our own broadcasts and are skipped, so a
-		/// change is not applied twice.
+		/// change is not applied twice: the name the add-in's TodayProxyWrapper calls the service by.
 		/// </summary>
-		private const string clientName = "Outlook Add-in";
+		private const string clientName = "Outlook Add-in, Today Page";
 		#endregion
 
 		#region Class Methods
@@ -72,8 +75,6 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 			try
 			{
-				// The check reads Events.explorerEventsEnabled, not the field declared here.
-				if (Events.explorerEventsEnabled) MessageBox.Show("Proxy Message Received: " + e.Action.ToString());
 				string clientId = e.CallerId;
 
 				// ignore if we sent the message
@@ -110,7 +111,9 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 
 									// A positive id is a stored task. A negative id with a
 									// positive new id is a temporary id being replaced, for
-									// example -3 becoming 57.
+									// example -3 becoming 57; when no item of the folder has
+									// it, it is another client's new task, stored as 57.
+									if ((SOATask < 0) && (wrapper.FindEllavioTask(SOATask) == null)) SOATask = SOATaskNewId;
 									if (SOATask > 0)
 									{
 										//Create the Outlook item from the proxy data...
@@ -253,20 +256,22 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 						case RequestAction.Synchronize:
 						{
 							// Muted so that item changes made during resynchronization are not
-							// handled as incoming messages. An exception inside leaves this false,
-							// and later messages stay ignored.
+							// handled as incoming messages.
 							Events.ellavioTaskEventsEnabled = false;
+							try
+							{
+								ProxyWrapper wrapper = EllavioOutlookAddin.ServiceAgentProxyWrapper;
 
-							ProxyWrapper wrapper = EllavioOutlookAddin.ServiceAgentProxyWrapper;
+								//set the URL
+								EllavioOutlookAddin.EllavioRootFolder.WebViewURL = wrapper.WebViewUrl;
 
-							//set the URL
-							EllavioOutlookAddin.EllavioRootFolder.WebViewURL = wrapper.WebViewUrl;
-
-							//do synchronizeTasks
-							wrapper.SynchronizeTasks();
-
-							// Re-enables handling only when SynchronizeTasks returns normally.
-							Events.ellavioTaskEventsEnabled = true;
+								//do synchronizeTasks
+								wrapper.SynchronizeTasks();
+							}
+							finally
+							{
+								Events.ellavioTaskEventsEnabled = true;
+							}
 						}
 						break;
 

@@ -408,11 +408,7 @@ namespace Ellavio.SOA.ServiceAgent
 
                 MessageEventArgs message = FormatMessage(requestInfo);
 
-                if (onMessageHandler != null)
-                    onMessageHandler(this, message);
-
-                // Cache changes happen only after subscribers are notified, so handlers read the
-                // cache before it changes.
+                // The cache changes before subscribers are notified, so handlers read the change.
                 switch (requestInfo.Action)
                 {
                     case RequestAction.Create:
@@ -441,6 +437,9 @@ namespace Ellavio.SOA.ServiceAgent
                        
                         break;
                 }
+
+                if (onMessageHandler != null)
+                    onMessageHandler(this, message);
 
                 FreeTheUserThread(requestInfo);
             }

@@ -547,6 +547,7 @@ namespace Ellavio.OutlookAddin.Today
 					folderTask.DueDate	= dueDate;
 					folderTask.Status	= status;
 					folderTask.DateCompleted = completionDate;
+					folderTask.Save();
 				}
 			}
 			catch(Exception ex)
@@ -691,6 +692,66 @@ namespace Ellavio.OutlookAddin.Today
 				EllavioTrace.TraceMEnd();
 			}
 			return null;
+		}
+
+		/// <summary>
+		/// Brings the task folder in step with the user's tasks: a task item per task, known by its
+		/// SOATaskId property and filled from the task; items whose task is gone are deleted, and
+		/// the entry ids are rebuilt. Offline with no tasks cached, the folder is left as it is.
+		/// </summary>
+		public void SynchronizeTasks()
+		{
+			EllavioTrace.TraceMStart();
+			try
+			{
+				TaskInfo tasks = null;
+				if (ServiceAgentAvailable)
+					tasks = _SAProxy.GetTasksDS();
+				if (tasks == null)
+					return;
+
+				_entryIds.Clear();
+				ArrayList items = new ArrayList();
+				foreach (object o in ellavioTaskFolder.Items)
+					items.Add(o);
+				Hashtable found = new Hashtable();
+				foreach (TaskItem item in items)
+				{
+					UserProperty soaTaskId = item.UserProperties["SOATaskId"];
+					if (soaTaskId == null)
+						continue;
+					int taskId = Convert.ToInt32(soaTaskId.Value);
+					if (TaskRowExists(ref tasks, taskId) && !found.ContainsKey(taskId))
+						found[taskId] = item;
+					else
+						item.Delete();
+				}
+
+				foreach (TaskInfo.TaskRow row in tasks.Task)
+				{
+					TaskItem item = (TaskItem)found[row.TaskId];
+					if (item == null)
+					{
+						item = (TaskItem)ellavioTaskFolder.Items.Add(OlItemType.olTaskItem);
+						item.UserProperties.Add("SOATaskId", OlUserPropertyType.olText, false, Missing.Value).Value = row.TaskId;
+					}
+					if (!row.IsCompletionDateNull())	item.DateCompleted	= row.CompletionDate;
+					if (!row.IsStatusNull())			item.Status			= GetOutlookTaskStatus((Ellavio.Common.TaskStatus)row.Status);
+					if (!row.IsDescriptionNull())		item.Body			= row.Description;
+					if (!row.IsDueDateNull())			item.DueDate		= row.DueDate;
+					if (!row.IsSubjectNull())			item.Subject		= row.Subject;
+					item.Save();
+					_entryIds.Add(row.TaskId, item.EntryID);
+				}
+			}
+			catch(Exception ex)
+			{
+				EllavioTrace.TraceUnhandled(ex);
+			}
+			finally
+			{
+				EllavioTrace.TraceMEnd();
+			}
 		}
 
 		/// <summary>
