@@ -57,7 +57,7 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         static ExpenseReportInfo.ReportRow Find(ExpenseReportInfo info, int id) { return info.Report.Cast<ExpenseReportInfo.ReportRow>().SingleOrDefault(r => r.Id == id); }
 
         /// <summary>A report as a client builds it: title, a status row and one airfare item.</summary>
-        static ExpenseReportInfo NewReport(int id, string title)
+        internal static ExpenseReportInfo NewReport(int id, string title)
         {
             ExpenseReportInfo info = new ExpenseReportInfo();
             ExpenseReportInfo.ReportRow report = info.Report.AddReportRow(id, title, info.ExpenseReports.AddExpenseReportsRow());

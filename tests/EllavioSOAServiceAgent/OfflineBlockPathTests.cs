@@ -13,9 +13,10 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         // Nothing listens on port 1, so every online proxy fails for want of a server.
         public OfflineBlockPathTests() { AgentFixture.PointAt(1); }
 
-        // The offline block calls back the last agent made of a type, so this test's agent has a
-        // type of its own and leaves the remote object's category agent in place.
+        // The offline block calls back the last agent made of a type, so these tests' agents have a
+        // type of their own and leave the remote object's agents in place.
         class OwnCategoryAgent : CategoryServiceAgent { }
+        class OwnTasksAgent : TasksServiceAgent { }
 
         [Fact]
         public void RequestInfoPoolGivesEachLeaseANewNumberAndMarksReturnedRecords()
@@ -65,7 +66,7 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         [Fact]
         public void WriteIsQueuedWhileOfflineAndReplayedThroughTheOnlineProxyOnReconnect()
         {
-            TasksServiceAgent agent = new TasksServiceAgent();
+            TasksServiceAgent agent = new OwnTasksAgent();
             ArrayList messages = new ArrayList();
             agent.OnMessage += delegate(object sender, MessageEventArgs e) { messages.Add(e); };
             OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();

@@ -37,7 +37,7 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         }
 
         /// <summary>A review (Priya Raman's by default) as the manager's form holds it, ratings and comments filled in.</summary>
-        static ReviewInfo Form(int id, int employeeId = 3, string firstName = "Priya", string lastName = "Raman")
+        internal static ReviewInfo Form(int id, int employeeId = 3, string firstName = "Priya", string lastName = "Raman")
         {
             ReviewInfo info = new ReviewInfo();
             ReviewInfo.ReviewRow review = info.Review.AddReviewRow(id, 0, "", true, new DateTime(2024, 1, 15), DateTime.MinValue,
