@@ -3,7 +3,6 @@ using System.Diagnostics;
 using System.Globalization;
 
 using Microsoft.ApplicationBlocks.SmartClient.Offline;
-using Microsoft.Web.Services2.Security.Tokens;
 
 using Ellavio.Common;
 using Ellavio.SOA.ServiceAgent.BluePrintFindEmployee;
@@ -116,7 +115,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 				GetPossibleRolesServiceWse service = new GetPossibleRolesServiceWse();
 				service.Url = UrlConverter.UpdateUrl(service.Url, config.GetServerUrl(DefaultSystemIndentifiers.AdminSystem));
-				AddToken(service);
+				loginInstance.AddToken(service);
 				GetPossibleRolesRequest rolesRequest = new GetPossibleRolesRequest();
 				rolesRequest.ID = loginInstance.UserId;
 				GetPossibleRolesResponse roles = service.GetPossibleRoles(rolesRequest);
@@ -155,19 +154,11 @@ namespace Ellavio.SOA.ServiceAgent
 		{
 			FindEmployeeServiceWse service = new FindEmployeeServiceWse();
 			service.Url = UrlConverter.UpdateUrl(service.Url, config.GetServerUrl(DefaultSystemIndentifiers.EmployeeDirectorySystem));
-			AddToken(service);
+			loginInstance.AddToken(service);
 
 			FindEmployeeRequest findRequest = new FindEmployeeRequest();
 			findRequest.NameOrID = nameOrId;
 			return service.FindEmployee(findRequest);
-		}
-
-		private void AddToken(Microsoft.Web.Services2.WebServicesClientProtocol service)
-		{
-			UsernameToken utoken = new UsernameToken(loginInstance.UserId.ToString(NumberFormatInfo.CurrentInfo), loginInstance.AuthToken, PasswordOption.SendPlainText);
-			service.RequestSoapContext.Security.Tokens.Clear();
-			service.RequestSoapContext.Security.Tokens.Add(utoken);
-			service.PreAuthenticate = true;
 		}
 	}
 }

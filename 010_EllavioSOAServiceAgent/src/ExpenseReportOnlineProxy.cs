@@ -4,7 +4,6 @@ using System.Diagnostics;
 using System.Globalization;
 
 using Microsoft.ApplicationBlocks.SmartClient.Offline;
-using Microsoft.Web.Services2.Security.Tokens;
 
 using Ellavio.Common;
 
@@ -356,10 +355,7 @@ namespace Ellavio.SOA.ServiceAgent
 		private void Prepare(Microsoft.Web.Services2.WebServicesClientProtocol service, string systemId)
 		{
 			service.Url = UrlConverter.UpdateUrl(service.Url, config.GetServerUrl(systemId));
-			UsernameToken utoken = new UsernameToken(loginInstance.UserId.ToString(NumberFormatInfo.CurrentInfo), loginInstance.AuthToken, PasswordOption.SendPlainText);
-			service.RequestSoapContext.Security.Tokens.Clear();
-			service.RequestSoapContext.Security.Tokens.Add(utoken);
-			service.PreAuthenticate = true;
+			loginInstance.AddToken(service);
 		}
 
 		/// <summary>

@@ -1,6 +1,8 @@
 using System;
 using System.Diagnostics;
+using System.Globalization;
 using Microsoft.ApplicationBlocks.SmartClient.Offline;
+using Microsoft.Web.Services2.Security.Tokens;
 
 using Ellavio.Common;
 using Ellavio.SOA.ServiceAgent.BluePrintAuthentication;
@@ -48,6 +50,17 @@ namespace Ellavio.SOA.ServiceAgent
 		public string AuthToken
 		{
 			get { return authToken; }
+		}
+
+		/// <summary>
+		/// Sends the user's id and auth token with the service's calls as its username token.
+		/// </summary>
+		public void AddToken(Microsoft.Web.Services2.WebServicesClientProtocol service)
+		{
+			UsernameToken utoken = new UsernameToken(userId.ToString(NumberFormatInfo.CurrentInfo), authToken, PasswordOption.SendPlainText);
+			service.RequestSoapContext.Security.Tokens.Clear();
+			service.RequestSoapContext.Security.Tokens.Add(utoken);
+			service.PreAuthenticate = true;
 		}
 
 		public void Login(string callerName, string userName, string password)
