@@ -12,7 +12,8 @@ namespace Ellavio.SOA.ServiceAgent
 	/// <summary>
 	/// The user's session with the SOA systems: the id and token the Authenticate service gives,
 	/// which every WSE proxy sends as its username token, and the offline block's connection
-	/// state, whose changes are raised as OnConnectionChanged.
+	/// state, which follows the admin system's server while logged in and whose changes are raised
+	/// as OnConnectionChanged.
 	/// </summary>
 	public class UserLogin
 	{
@@ -68,8 +69,9 @@ namespace Ellavio.SOA.ServiceAgent
 			if (loggedIn)
 				throw new ServiceAgentException("A user is already logged in", null, ServiceAgentExceptionType.LoginAlreadyExists);
 
+			Uri server = SystemConfigurationInfo.Instance.GetServerUrl(DefaultSystemIndentifiers.AdminSystem);
 			AuthenticateService service = new AuthenticateService();
-			service.Url = UrlConverter.UpdateUrl(service.Url, SystemConfigurationInfo.Instance.GetServerUrl(DefaultSystemIndentifiers.AdminSystem));
+			service.Url = UrlConverter.UpdateUrl(service.Url, server);
 
 			AuthenticateRequest request = new AuthenticateRequest();
 			request.UserName = userName;
@@ -93,6 +95,7 @@ namespace Ellavio.SOA.ServiceAgent
 			authToken = response.AuthToken;
 
 			OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
+			OfflineBlockBuilder.Instance.ConnectionManager.Server = server;
 			loggedIn = true;
 			RaiseConnectionChanged(IsOnline, ConnectionChangedEventReason.UserRequest);
 		}
@@ -107,6 +110,7 @@ namespace Ellavio.SOA.ServiceAgent
 			userId = 0;
 			authToken = null;
 
+			OfflineBlockBuilder.Instance.ConnectionManager.Server = null;
 			OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
 			RaiseConnectionChanged(false, ConnectionChangedEventReason.UserRequest);
 		}

@@ -1,12 +1,15 @@
 // Replacement of the offline application block: the builder, connection state, data loader,
-// write queue and reference-data cache. Work runs synchronously on the caller's thread; the queue
-// and cache are kept in files under the user's application data folder.
+// write queue and reference-data cache. Work runs synchronously on the caller's thread, but for the
+// connection checks, which run on a timer; the queue and cache are kept in files under the user's
+// application data folder.
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Net.Sockets;
 using System.Reflection;
 using System.Runtime.Serialization.Formatters.Binary;
+using System.Threading;
 
 namespace Microsoft.ApplicationBlocks.SmartClient.Offline
 {
@@ -71,7 +74,25 @@ namespace Microsoft.ApplicationBlocks.SmartClient.Offline
 
     public class ConnectionManager
     {
+        const int CheckInterval = 3000;
+        readonly Timer timer;
+        Uri server;
+
+        public ConnectionManager() { timer = new Timer(Check); }
+
         public ConnectionState ConnectionState { get; private set; } = ConnectionState.Offline;
+
+        /// <summary>While set, the server's host and port are checked every few seconds: a refused
+        /// connection takes the state offline, an accepted one brings it back online as GoOnline
+        /// does. Null stops the checks.</summary>
+        public Uri Server
+        {
+            set
+            {
+                server = value;
+                timer.Change(value == null ? Timeout.Infinite : CheckInterval, Timeout.Infinite);
+            }
+        }
 
         /// <summary>Raised when the state changes, whoever changes it.</summary>
         public event ConnectionStateChangedEventHandler ConnectionStateChangedEvent;
@@ -84,6 +105,27 @@ namespace Microsoft.ApplicationBlocks.SmartClient.Offline
         }
 
         public void GoOffline() { ChangeState(ConnectionState.Offline); }
+
+        void Check(object state)
+        {
+            Uri checkedServer = server;
+            if (checkedServer == null)
+                return;
+            bool reached;
+            try
+            {
+                using (TcpClient client = new TcpClient())
+                    reached = client.ConnectAsync(checkedServer.Host, checkedServer.Port).Wait(CheckInterval);
+            }
+            catch (AggregateException) { reached = false; }
+            if (server != checkedServer)
+                return;
+            if (!reached)
+                ChangeState(ConnectionState.Offline);
+            else if (ConnectionState == ConnectionState.Offline)
+                GoOnline();
+            timer.Change(CheckInterval, Timeout.Infinite);
+        }
 
         void ChangeState(ConnectionState state)
         {

@@ -1,7 +1,10 @@
 // Stands in for NetComAdmin, the interop assembly of the COM+ admin catalog: one store per
 // process of named collections (TransientSubscriptions, Applications). Adds and removals on a
-// collection count only after SaveChanges; Populate reads what is saved.
+// collection count only after SaveChanges; Populate reads what is saved. A subscriber set into
+// the catalog keeps its apartment, as COM marshals an interface pointer: the thread that set it
+// and that thread's synchronization context (SubscriberThread, SubscriberContext).
 using System.Collections;
+using System.Threading;
 
 namespace NetComAdmin
 {
@@ -99,6 +102,14 @@ namespace NetComAdmin
 
         public object Name { get { return values["Name"]; } }
         public object get_Value(string bstrPropName) { return values[bstrPropName]; }
-        public void set_Value(string bstrPropName, object value) { values[bstrPropName] = value; }
+        public void set_Value(string bstrPropName, object value)
+        {
+            values[bstrPropName] = value;
+            if (bstrPropName == "SubscriberInterface")
+            {
+                values["SubscriberThread"] = Thread.CurrentThread;
+                values["SubscriberContext"] = SynchronizationContext.Current;
+            }
+        }
     }
 }

@@ -2,13 +2,16 @@
 // goes through ServicedComponentProxy, as COM+ interposes on every serviced component: the
 // component is activated when handed out and deactivated by Dispose, and each call passes on to
 // it. For an [EventClass] the proxy delivers each call of its interfaces to every transient
-// subscription of that class and interface in the catalog instead, on the caller's thread.
+// subscription of that class and interface in the catalog instead, on the caller's thread; a
+// call from another thread goes to a subscriber through the synchronization context it subscribed
+// from (a window's message loop), if it had one, without the caller waiting.
 using System.Reflection;
 using System.Runtime.Remoting;
 using System.Runtime.Remoting.Activation;
 using System.Runtime.Remoting.Messaging;
 using System.Runtime.Remoting.Proxies;
 using System.Runtime.Serialization;
+using System.Threading;
 using NetComAdmin;
 
 namespace System.EnterpriseServices
@@ -81,7 +84,15 @@ namespace System.EnterpriseServices
                     ICatalogObject subscription = (ICatalogObject)subscriptions[i];
                     if ((string)subscription.get_Value("EventCLSID") == "{" + eventClass.GUID + "}"
                         && (string)subscription.get_Value("InterfaceID") == "{" + sink.GUID + "}")
-                        map.InterfaceMethods[index].Invoke(subscription.get_Value("SubscriberInterface"), call.Args);
+                    {
+                        SynchronizationContext apartment = (SynchronizationContext)subscription.get_Value("SubscriberContext");
+                        MethodInfo method = map.InterfaceMethods[index];
+                        object subscriber = subscription.get_Value("SubscriberInterface");
+                        if (apartment == null || subscription.get_Value("SubscriberThread") == Thread.CurrentThread)
+                            method.Invoke(subscriber, call.Args);
+                        else
+                            apartment.Post(delegate { method.Invoke(subscriber, call.Args); }, null);
+                    }
                 }
                 return true;
             }

@@ -18,9 +18,11 @@ namespace Ellavio.SOA.ServiceAgent.Tests
     {
         readonly EllavioRemoteObject agent = EllavioRemoteObject.Instance;
         readonly ArrayList messages = new ArrayList();
+        readonly BluePrintServerFixture server;
 
         public CatalogTests(BluePrintServerFixture server)
         {
+            this.server = server;
             agent.ConfigSettings = AgentFixture.PointAt(new Uri(server.BaseUrl).Port);
             agent.OnMessage += OnMessage;
             agent.Login("test", "praman", "priya-03");
@@ -80,11 +82,13 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             Assert.Throws<ServiceAgentException>(() => agent.GetProducts("test", "4"));
             Assert.Equal(MessageType.Error, messages.Cast<MessageEventArgs>().Last(m => m.Category == RequestCategory.Product).Type);
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+            server.Stop();
+            BluePrintServerFixture.WaitFor(() => !agent.IsOnline);
 
             Assert.Equal(3, agent.GetProducts("test", "3").Product.Count);
             Assert.Null(agent.GetProducts("test", "4"));
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
+            server.Start();
+            BluePrintServerFixture.WaitFor(() => agent.IsOnline);
         }
     }
 }

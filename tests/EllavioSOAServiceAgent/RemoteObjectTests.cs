@@ -1,5 +1,5 @@
 using System;
-using System.Collections;
+using System.Collections.Concurrent;
 using System.Linq;
 using Ellavio.Common;
 using Ellavio.Tests;
@@ -16,11 +16,13 @@ namespace Ellavio.SOA.ServiceAgent.Tests
     public class RemoteObjectTests : IClassFixture<BluePrintServerFixture>, IDisposable
     {
         readonly EllavioRemoteObject agent = EllavioRemoteObject.Instance;
-        readonly ArrayList messages = new ArrayList();
+        readonly ConcurrentQueue<MessageEventArgs> messages = new ConcurrentQueue<MessageEventArgs>();
         readonly int port;
+        readonly BluePrintServerFixture server;
 
         public RemoteObjectTests(BluePrintServerFixture server)
         {
+            this.server = server;
             port = new Uri(server.BaseUrl).Port;
             agent.ConfigSettings = AgentFixture.PointAt(port);
             agent.OnMessage += OnMessage;
@@ -33,9 +35,9 @@ namespace Ellavio.SOA.ServiceAgent.Tests
                 agent.Logoff("test");
         }
 
-        void OnMessage(object sender, MessageEventArgs e) { messages.Add(e); }
+        void OnMessage(object sender, MessageEventArgs e) { messages.Enqueue(e); }
 
-        MessageEventArgs[] Messages(RequestCategory category) { return messages.Cast<MessageEventArgs>().Where(m => m.Category == category).ToArray(); }
+        MessageEventArgs[] Messages(RequestCategory category) { return messages.Where(m => m.Category == category).ToArray(); }
 
         [Fact]
         public void ConfigSettingsKeepWhatWasSet()
@@ -121,17 +123,17 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             agent.Login("test", "praman", "priya-03");
             agent.FindEmployees("test", "");
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+            server.Stop();
 
+            BluePrintServerFixture.WaitFor(() => Messages(RequestCategory.Connection).Last().Action == RequestAction.ConnectionLost);
             Assert.False(agent.IsOnline);
-            Assert.Equal(RequestAction.ConnectionLost, Messages(RequestCategory.Connection).Last().Action);
             Assert.Equal(3, agent.FindEmployees("test", "Raman").Employee[0].ID);
             Assert.Null(agent.GetEmployee("test", 5));
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
+            server.Start();
 
+            BluePrintServerFixture.WaitFor(() => Messages(RequestCategory.Connection).Last().Action == RequestAction.ConnectionRestored);
             Assert.True(agent.IsOnline);
-            Assert.Equal(RequestAction.ConnectionRestored, Messages(RequestCategory.Connection).Last().Action);
         }
     }
 }

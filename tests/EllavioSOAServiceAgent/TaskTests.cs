@@ -1,7 +1,9 @@
 using System;
-using System.Collections;
+using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using Ellavio.Common;
+using Ellavio.ServiceAgent.Client;
 using Ellavio.Tests;
 using Microsoft.ApplicationBlocks.SmartClient.Offline;
 using Xunit;
@@ -16,10 +18,12 @@ namespace Ellavio.SOA.ServiceAgent.Tests
     public class TaskTests : IClassFixture<BluePrintServerFixture>, IDisposable
     {
         readonly EllavioRemoteObject agent = EllavioRemoteObject.Instance;
-        readonly ArrayList messages = new ArrayList();
+        readonly ConcurrentQueue<MessageEventArgs> messages = new ConcurrentQueue<MessageEventArgs>();
+        readonly BluePrintServerFixture server;
 
         public TaskTests(BluePrintServerFixture server)
         {
+            this.server = server;
             agent.ConfigSettings = AgentFixture.PointAt(new Uri(server.BaseUrl).Port);
             agent.OnMessage += OnMessage;
         }
@@ -30,9 +34,9 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             try { agent.Logoff("test"); } catch (ServiceAgentException) { } // also after a dropped connection
         }
 
-        void OnMessage(object sender, MessageEventArgs e) { messages.Add(e); }
+        void OnMessage(object sender, MessageEventArgs e) { messages.Enqueue(e); }
 
-        MessageEventArgs Message(RequestAction action) { return messages.Cast<MessageEventArgs>().Single(m => m.Category == RequestCategory.Task && m.Action == action); }
+        MessageEventArgs Message(RequestAction action) { return messages.Single(m => m.Category == RequestCategory.Task && m.Action == action); }
 
         void LoginAs(string user, string password)
         {
@@ -102,30 +106,43 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             Assert.Empty(ShownAndOnServer());
         }
 
+        /// <summary>The whole path of a dropped connection, as an Office client sees it through its
+        /// client proxy.</summary>
         [Fact]
         public void WritesWhileOfflineAreShownAtOnceAndReplayedOnReconnect()
         {
-            LoginAs("jmeyer", "julia-05");
-            agent.GetTasks("test");
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+            // The agent hands a message to its first listener only: here that is the client's
+            // component. The client has no message loop, so it is called on the caller's thread.
+            agent.OnMessage -= OnMessage;
+            SynchronizationContext.SetSynchronizationContext(null);
+            ServiceAgentProxy client = new ServiceAgentProxy();
+            client.Initialize("test");
+            client.OnMessage += OnMessage;
+            client.Login("jmeyer", "julia-05");
+            client.ClearUserCache();
+            client.GetTasksDS();
+            server.Stop();
+            BluePrintServerFixture.WaitFor(() => messages.Any(m => m.Action == RequestAction.ConnectionLost));
 
-            int tempId = agent.AddTask("test", "Order samples", "For the trade show", new DateTime(2025, 6, 10), TaskStatus.NotStarted);
-            agent.UpdateTask("test", 6, "Update the customer list", "Contacts added", new DateTime(2025, 3, 18), TaskStatus.InProgress, DateTime.MinValue);
-            agent.DeleteTask("test", 7);
+            int tempId = client.AddTask("Order samples", "For the trade show", new DateTime(2025, 6, 10), TaskStatus.NotStarted);
+            client.UpdateTask(6, "Update the customer list", "Contacts added", new DateTime(2025, 3, 18), TaskStatus.InProgress, DateTime.MinValue);
+            client.DeleteTask(7);
 
             Assert.True(tempId < 0);
             Assert.Equal(3, OfflineBlockBuilder.Instance.QueueManager.Size);
             Assert.Equal(new[] { tempId + "|Order samples|For the trade show|2025-06-10||Personal|NotStarted",
-                "6|Update the customer list|Contacts added|2025-03-18||Personal|InProgress" }, Rows(agent.GetTasks("test")));
+                "6|Update the customer list|Contacts added|2025-03-18||Personal|InProgress" }, Rows(client.GetTasksDS()));
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
-
+            server.Start();
+            BluePrintServerFixture.WaitFor(() => messages.Any(m => m.Category == RequestCategory.Task && m.Action == RequestAction.Delete));
             Assert.Equal(0, OfflineBlockBuilder.Instance.QueueManager.Size);
+
             MessageEventArgs added = Message(RequestAction.Add);
             Assert.Equal(tempId.ToString(), added.ObjectId);
             int id = int.Parse(added.ObjectNewId);
             Assert.Equal(new[] { "6|Update the customer list|Contacts added|2025-03-18||Personal|InProgress",
                 id + "|Order samples|For the trade show|2025-06-10||Personal|NotStarted" }, ShownAndOnServer());
+            client.Dispose();
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Linq;
 using System.Threading;
 using System.Windows.Forms;
@@ -29,12 +30,14 @@ namespace SOANotificationSupport.Tests
         }
 
         readonly int port;
+        readonly BluePrintServerFixture server;
         readonly NotifyIcon icon = new NotifyIcon();
         readonly TrayMenu menu = new TrayMenu();
         NotificationHandler handler;
 
         public NotificationHandlerTests(BluePrintServerFixture server)
         {
+            this.server = server;
             port = new Uri(server.BaseUrl).Port;
             AgentFixture.PointAt(port);
         }
@@ -46,7 +49,34 @@ namespace SOANotificationSupport.Tests
                 EllavioRemoteObject.Instance.Logoff("test");
         }
 
-        void Start() { handler = new NotificationHandler(icon, menu); }
+        /// <summary>
+        /// The tray's message loop, as the test pumps it: what other threads post to it runs on the
+        /// test's thread. (Mono's WindowsFormsSynchronizationContext posts to the first thread that
+        /// used Windows Forms in the process, which in a test run may be another test's.)
+        /// </summary>
+        class MessageLoop : SynchronizationContext
+        {
+            readonly ConcurrentQueue<Action> posted = new ConcurrentQueue<Action>();
+
+            public override void Post(SendOrPostCallback d, object state) { posted.Enqueue(() => d(state)); }
+
+            public void Pump()
+            {
+                Action call;
+                while (posted.TryDequeue(out call))
+                    call();
+                Application.DoEvents();
+            }
+        }
+
+        readonly MessageLoop loop = new MessageLoop();
+
+        /// <summary>Makes the tray on this thread's message loop, as the program's Main does.</summary>
+        void Start()
+        {
+            SynchronizationContext.SetSynchronizationContext(loop);
+            handler = new NotificationHandler(icon, menu);
+        }
 
         void Click(int item) { menu.MenuItems[item].PerformClick(); }
 
@@ -186,14 +216,14 @@ namespace SOANotificationSupport.Tests
             Login("praman", "priya-03");
             Notice();
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOffline();
+            server.Stop();
 
+            BluePrintServerFixture.WaitFor(() => { loop.Pump(); return icon.Text == "Ellavio: offline"; });
             Assert.Equal("Ellavio: offline: Ellavio: offline", Notice());
-            Assert.Equal("Ellavio: offline", icon.Text);
 
-            OfflineBlockBuilder.Instance.ConnectionManager.GoOnline();
+            server.Start();
 
-            Assert.Equal("Ellavio: online", icon.Text);
+            BluePrintServerFixture.WaitFor(() => { loop.Pump(); return icon.Text == "Ellavio: online"; });
         }
 
         [Fact]
