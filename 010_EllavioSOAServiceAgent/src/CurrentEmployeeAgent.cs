@@ -12,8 +12,12 @@ namespace Ellavio.SOA.ServiceAgent
 	/// </summary>
 	public class CurrentEmployeeAgent : EllavioServiceAgent
 	{
+		/// <summary>The agent the remote object made, which GetCurrentRoles asks.</summary>
+		private static CurrentEmployeeAgent instance;
+
 		public CurrentEmployeeAgent() : base("Ellavio.SOA.ServiceAgent.EmployeeOnlineProxy")
 		{
+			instance = this;
 		}
 
 		/// <summary>
@@ -52,11 +56,12 @@ namespace Ellavio.SOA.ServiceAgent
 		}
 
 		/// <summary>
-		/// The roles of the cached current employee, or null when none is cached.
+		/// The roles of the current employee, as RetrieveUserInformation gives it (asked again from
+		/// the server once the cached entry has expired), or null when there is none.
 		/// </summary>
 		public static CurrentEmployeeInfo.RoleDataTable GetCurrentRoles()
 		{
-			CurrentEmployeeInfo info = (CurrentEmployeeInfo)OfflineBlockBuilder.Instance.ReferenceDataCache.Retrieve(CurrentEmployeeCacheKey);
+			CurrentEmployeeInfo info = instance.RetrieveUserInformation(string.Empty);
 
 			return info == null ? null : info.Role;
 		}

@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Ellavio.Common;
 using Ellavio.Tests;
+using Microsoft.ApplicationBlocks.SmartClient.Offline;
 using Xunit;
 
 namespace Ellavio.SOA.ServiceAgent.Tests
@@ -171,6 +172,18 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             agent.ManagerAuthorizeExpenseReport("test", id, false, "No receipt for the dinner");
 
             Assert.Equal("ManagerAccountingRejected", Listed("praman", id).GetStatusRows()[0].StatusText);
+        }
+
+        [Fact]
+        public void RoleCheckAsksTheServerOnceTheCachedEmployeeHasExpired()
+        {
+            int id = Submitted("Client lunch");
+            Listed("dokafor", id);
+            OfflineBlockBuilder.Instance.ReferenceDataCache.Remove("CurrentEmployee"); // as its expiry does
+
+            agent.ManagerAuthorizeExpenseReport("test", id, true, null);
+
+            Assert.Equal("ManagerApproved", Listed("praman", id).GetStatusRows()[0].StatusText);
         }
 
         [Fact]
