@@ -1027,7 +1027,6 @@ namespace Ellavio.SOA.ServiceAgent
             Ellavio.Common.ReviewInfo reviewInfo = null;
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewInfo = this.reviewAgent.GetReviews(callerName);
             }
             catch (Exception ex)
@@ -1050,7 +1049,6 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewId = this.reviewAgent.SaveReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1074,7 +1072,6 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 reviewId = this.reviewAgent.SubmitReview(callerName, review);
             }
             catch (Exception ex)
@@ -1103,7 +1100,6 @@ namespace Ellavio.SOA.ServiceAgent
 
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.EmployeeVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1127,7 +1123,6 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.HRVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1150,7 +1145,6 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.RateReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1188,7 +1182,6 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.EmployeeVerifyReviewRating( callerName, reviewInfo,
                     reviewAccepted, disputeReason );
             }
@@ -1228,7 +1221,6 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
-                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
                 this.reviewAgent.ProcessReview( callerName, reviewId, salaryChange, bonusPayment );
             }
             catch (Exception ex)

@@ -32,7 +32,7 @@ namespace SmartDeviceApplication1
         public Contact(SmartDeviceApplication1.FindEmployeeProxy.FindEmployeeResponseEmployee employee)
             : this() {
 			FirstName = employee.FirstName;
-			LastName = employee.LastName;
+			Lastname = employee.LastName;
 			JobTitle = employee.Title;
 			// employee.Department must be non-null or this throws after the native objects are
 			// already created.
@@ -76,7 +76,7 @@ namespace SmartDeviceApplication1
 				fName = value;
 			}
 		}
-		public string LastName {
+		public string Lastname {
 			get { return lName; }
 			set {
 				NativeMethods.ThrowExceptionForHR(NativeMethods.SetLastName(pContact, value));

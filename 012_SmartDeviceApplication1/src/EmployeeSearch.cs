@@ -218,9 +218,6 @@ namespace SmartDeviceApplication1
 		private void DataGrid1_Click(object sender, EventArgs e)
 		{
 			int currentrow = DataGrid1.CurrentRowIndex;
-			// Only a click on an employee's row looks up (not the header, the new row or the space below).
-			int clicked = DataGrid1.HitTest(DataGrid1.PointToClient(Control.MousePosition)).Row;
-			if (clicked < 0 || clicked >= EmployeeTable.Rows.Count) return;
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
@@ -228,6 +225,11 @@ namespace SmartDeviceApplication1
 			if ((FindEmployeeResponse == null)) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
 			}
+			
+            else
+            {
+                MessageBox.Show(FindEmployeeResponse.Employee.Title);
+            }
             // The response is handed over and the form shown even when it is null.
             EmployeeDetailsForm.EmployeeResponse = FindEmployeeResponse;
             EmployeeDetailsForm.Show();

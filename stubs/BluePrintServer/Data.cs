@@ -6,15 +6,16 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Reflection;
-using System.Web;
 using System.Web.Services.Protocols;
-using System.Xml;
 using System.Xml.Linq;
 
 namespace BluePrintServer
 {
     public static class Data
     {
+        /// <summary>The namespace of the HR system's messages, which the review and expense report services share.</summary>
+        public const string HRSystemNamespace = "http://EllaVio.HRSystem";
+
         public static readonly XElement Root = XDocument.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "BluePrintData.xml")).Root;
 
         public static IEnumerable<XElement> All(string section) { return Root.Element(section).Elements(); }
@@ -22,6 +23,12 @@ namespace BluePrintServer
         public static XElement Find(string section, object id)
         {
             return All(section).FirstOrDefault(e => (string)e.Attribute("ID") == Convert.ToString(id, CultureInfo.InvariantCulture));
+        }
+
+        /// <summary>The ID of the system of that name.</summary>
+        public static string SystemId(string name)
+        {
+            return (string)All("Systems").Single(system => (string)system.Attribute("Name") == name).Attribute("ID");
         }
 
         /// <summary>A message type filled from the element's attributes of the same names as its fields.</summary>
@@ -33,12 +40,9 @@ namespace BluePrintServer
                     f.SetValue(item, Convert.ChangeType(e.Attribute(f.Name).Value, f.FieldType, CultureInfo.InvariantCulture));
             return item;
         }
-
-        /// <summary>The WS-Security UsernameToken's user of this request (the WSE proxies send the employee ID).</summary>
-        public static string User { get { return HttpContext.Current.Items["User"] as string; } }
     }
 
-    /// <summary>Takes every SOAP header as understood (the services ignore them) and keeps the UsernameToken's user.</summary>
+    /// <summary>Takes every SOAP header (the WSE proxies' UsernameToken among them) as understood: the services ignore them.</summary>
     public class SoapHeaders : SoapExtension
     {
         public override object GetInitializer(Type serviceType) { return null; }
@@ -49,15 +53,8 @@ namespace BluePrintServer
         {
             if (message.Stage != SoapMessageStage.AfterDeserialize)
                 return;
-            XmlNamespaceManager ns = new XmlNamespaceManager(new NameTable());
-            ns.AddNamespace("wsse", "http://docs.oasis-open.org/wss/2004/01/oasis-200401-wss-wssecurity-secext-1.0.xsd");
             foreach (SoapHeader header in message.Headers)
-            {
                 header.DidUnderstand = true;
-                XmlNode user = (header as SoapUnknownHeader)?.Element.SelectSingleNode("self::wsse:Security/wsse:UsernameToken/wsse:Username", ns);
-                if (user != null)
-                    HttpContext.Current.Items["User"] = user.InnerText;
-            }
         }
     }
 }

@@ -8,11 +8,6 @@ using System.Web.Services.Protocols;
 using System.Xml.Linq;
 using System.Xml.Serialization;
 using Ellavio.Common;
-using ER = Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport;
-using IT = Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReportItemTypes;
-using GR = Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports;
-using SR = Ellavio.SOA.ServiceAgent.BluePrintSaveReport;
-using AR = Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport;
 using Ellavio.SOA.ServiceAgent.BluePrintGetTransactions;
 
 namespace BluePrintServer
@@ -21,9 +16,9 @@ namespace BluePrintServer
     static class ExpenseReports
     {
         public static readonly XElement All = new XElement("ExpenseReports");
-        public const string Ns = "http://Ellavio.ExpenseReports/", HR = "http://EllaVio.HRSystem";
+        public const string Ns = "http://Ellavio.ExpenseReports/";
 
-        public static XElement Find(int id) { return All.Elements().FirstOrDefault(r => (int)r.Attribute("ID") == id); }
+        public static XElement Find(int id) { return All.Elements().FirstOrDefault(report => (int)report.Attribute("ID") == id); }
 
         public static ExpenseReportStatus Status(XElement report) { return (ExpenseReportStatus)(int)report.Attribute("Status"); }
 
@@ -38,12 +33,12 @@ namespace BluePrintServer
             if (role == "Manager")
                 return Status(report) == ExpenseReportStatus.Submitted && (int?)Data.Find("Employees", owner).Attribute("ManagerID") == employeeId;
             return role == "Accountant" && Status(report) == ExpenseReportStatus.ManagerApproved && owner != employeeId
-                && Data.Find("Employees", employeeId).Elements("Role").Any(r => (string)r.Attribute("SystemID") == "6" && (int)r.Attribute("RoleID") == (int)EmployeeRole.Accountant);
+                && Data.Find("Employees", employeeId).Elements("Role").Any(employeeRole => (string)employeeRole.Attribute("SystemID") == Data.SystemId("ExpenseReportSystem") && (int)employeeRole.Attribute("RoleID") == (int)EmployeeRole.Accountant);
         }
 
-        public static DateTime? Date(XElement e, string name) { return e.Attribute(name) == null ? (DateTime?)null : (DateTime)e.Attribute(name); }
+        public static DateTime? Date(XElement element, string name) { return element.Attribute(name) == null ? (DateTime?)null : (DateTime)element.Attribute(name); }
 
-        public static int NextId(System.Collections.Generic.IEnumerable<XElement> elements) { return elements.Select(e => (int)e.Attribute("ID")).DefaultIfEmpty(0).Max() + 1; }
+        public static int NextId(System.Collections.Generic.IEnumerable<XElement> elements) { return elements.Select(element => (int)element.Attribute("ID")).DefaultIfEmpty(0).Max() + 1; }
     }
 
     [WebService(Namespace = ExpenseReports.Ns)]
@@ -52,10 +47,10 @@ namespace BluePrintServer
     {
         [WebMethod]
         [SoapDocumentMethod(ExpenseReports.Ns + "ExpenseReportOrchestration_GetItemTypes_WSGetItemTypesPort/GetItemTypes", RequestNamespace = ExpenseReports.Ns, ResponseNamespace = ExpenseReports.Ns, Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        [return: XmlElement("listOfItemTypes", Namespace = ExpenseReports.HR)]
-        public IT.listOfItemTypes GetItemTypes([XmlElement(Namespace = "http://ExpenseReportOrchestration.getItemTypes")] IT.getItemTypes getItemTypes)
+        [return: XmlElement("listOfItemTypes", Namespace = Data.HRSystemNamespace)]
+        public Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReportItemTypes.listOfItemTypes GetItemTypes([XmlElement(Namespace = "http://ExpenseReportOrchestration.getItemTypes")] Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReportItemTypes.getItemTypes getItemTypes)
         {
-            return new IT.listOfItemTypes { ItemTypes = Data.All("ItemTypes").Select(Data.Read<IT.ItemType>).ToArray() };
+            return new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReportItemTypes.listOfItemTypes { ItemTypes = Data.All("ItemTypes").Select(Data.Read<Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReportItemTypes.ItemType>).ToArray() };
         }
     }
 
@@ -66,18 +61,18 @@ namespace BluePrintServer
         /// <summary>An employee's own reports, or those a manager or accountant acts on now.</summary>
         [WebMethod]
         [SoapDocumentMethod(ExpenseReports.Ns + "ExpenseReportOrchestration_GetReports_WSGetReportsPort/GetReports", RequestNamespace = ExpenseReports.Ns, ResponseNamespace = ExpenseReports.Ns, Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        [return: XmlElement("listOfReports", Namespace = ExpenseReports.HR)]
-        public GR.listOfReports GetReports([XmlElement(Namespace = ExpenseReports.HR)] GR.getReports getReports)
+        [return: XmlElement("listOfReports", Namespace = Data.HRSystemNamespace)]
+        public Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports.listOfReports GetReports([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports.getReports getReports)
         {
-            int id = getReports.EmployeeID;
+            int employeeId = getReports.EmployeeID;
             string role = getReports.EmployeeIDType.ToString();
             lock (Data.Root)
-                return new GR.listOfReports
+                return new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports.listOfReports
                 {
-                    Reports = ExpenseReports.All.Elements().Where(r => role == "Employee" ? (int)r.Attribute("EmployeeID") == id : ExpenseReports.ActsOn(r, id, role)).Select(r => new GR.Report
+                    Reports = ExpenseReports.All.Elements().Where(report => role == "Employee" ? (int)report.Attribute("EmployeeID") == employeeId : ExpenseReports.ActsOn(report, employeeId, role)).Select(report => new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReports.Report
                     {
-                        ID = (int)r.Attribute("ID"), Title = (string)r.Attribute("Title"), Status = ExpenseReports.Status(r).ToString(),
-                        SubmittedDate = ExpenseReports.Date(r, "Submitted") ?? DateTime.MinValue
+                        ID = (int)report.Attribute("ID"), Title = (string)report.Attribute("Title"), Status = ExpenseReports.Status(report).ToString(),
+                        SubmittedDate = ExpenseReports.Date(report, "Submitted") ?? DateTime.MinValue
                     }).ToArray()
                 };
         }
@@ -93,37 +88,37 @@ namespace BluePrintServer
         [WebMethod]
         [SoapDocumentMethod(ExpenseReports.Ns + "ExpenseReportOrchestration_GetExpenseReport_WSGetExpenseReportPort/GetExpenseReport", RequestNamespace = ExpenseReports.Ns, ResponseNamespace = ExpenseReports.Ns, Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElement("singleReport", Namespace = SingleNs)]
-        public ER.singleReport GetExpenseReport([XmlElement(Namespace = SingleNs)] ER.getExpenseReport getExpenseReport)
+        public Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.singleReport GetExpenseReport([XmlElement(Namespace = SingleNs)] Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.getExpenseReport getExpenseReport)
         {
             lock (Data.Root)
             {
-                XElement r = ExpenseReports.Find(getExpenseReport.ID);
-                if (r == null)
+                XElement report = ExpenseReports.Find(getExpenseReport.ID);
+                if (report == null)
                     throw new SoapException("No expense report " + getExpenseReport.ID, SoapException.ClientFaultCode);
-                XElement employee = Data.Find("Employees", (int)r.Attribute("EmployeeID"));
-                ExpenseReportStatus status = ExpenseReports.Status(r);
-                DateTime? manager = ExpenseReports.Date(r, "ManagerApproved"), accounting = ExpenseReports.Date(r, "AccountingApproved");
-                return new ER.singleReport
+                XElement employee = Data.Find("Employees", (int)report.Attribute("EmployeeID"));
+                ExpenseReportStatus status = ExpenseReports.Status(report);
+                DateTime? manager = ExpenseReports.Date(report, "ManagerApproved"), accounting = ExpenseReports.Date(report, "AccountingApproved");
+                return new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.singleReport
                 {
-                    ID = (int)r.Attribute("ID"),
-                    Title = (string)r.Attribute("Title"),
-                    Employee = new ER.Employee { ID = (int)employee.Attribute("ID"), Name = employee.Attribute("FirstName").Value + " " + employee.Attribute("LastName").Value },
-                    Status = new ER.Status { ID = (int)status, StatusText = status.ToString() },
-                    ReportDates = new ER.ReportDates
+                    ID = (int)report.Attribute("ID"),
+                    Title = (string)report.Attribute("Title"),
+                    Employee = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.Employee { ID = (int)employee.Attribute("ID"), Name = employee.Attribute("FirstName").Value + " " + employee.Attribute("LastName").Value },
+                    Status = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.Status { ID = (int)status, StatusText = status.ToString() },
+                    ReportDates = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.ReportDates
                     {
-                        Submitted = ExpenseReports.Date(r, "Submitted") ?? DateTime.MinValue,
+                        Submitted = ExpenseReports.Date(report, "Submitted") ?? DateTime.MinValue,
                         ManagerApproved = manager ?? DateTime.MinValue, ManagerApprovedSpecified = manager != null,
                         AccountingApproved = accounting ?? DateTime.MinValue, AccountingApprovedSpecified = accounting != null
                     },
-                    Payment = new ER.Payment { ReferenceNumber = (string)r.Attribute("ReferenceNumber"), Amount = r.Elements().Sum(i => (decimal)i.Attribute("Total") - ((decimal?)i.Attribute("Prepaid") ?? 0)) },
-                    Items = r.Elements().Select(i => new ER.SingleReportItem
+                    Payment = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.Payment { ReferenceNumber = (string)report.Attribute("ReferenceNumber"), Amount = report.Elements().Sum(item => (decimal)item.Attribute("Total") - ((decimal?)item.Attribute("Prepaid") ?? 0)) },
+                    Items = report.Elements().Select(item => new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.SingleReportItem
                     {
-                        ID = (int)i.Attribute("ID"), TypeID = (int)i.Attribute("TypeID"), TypeText = (string)Data.Find("ItemTypes", (int)i.Attribute("TypeID"))?.Attribute("Name"),
-                        Description = (string)i.Attribute("Description"), Justification = (string)i.Attribute("Justification"),
-                        Dates = new ER.ItemDates { From = (DateTime)i.Attribute("From"), To = ExpenseReports.Date(i, "To") ?? DateTime.MinValue, ToSpecified = i.Attribute("To") != null, Days = (int)i.Attribute("Days") },
-                        DailyRate = (decimal?)i.Attribute("DailyRate") ?? 0, Total = (decimal)i.Attribute("Total"), Prepaid = (decimal?)i.Attribute("Prepaid") ?? 0,
-                        Receipts = new ER.Receipts { Verified = (bool)i.Attribute("Verified"), Required = (bool)i.Attribute("Required"), Available = (bool)i.Attribute("Available") },
-                        Mileage = new ER.Mileage { Miles = (int)i.Attribute("Miles"), Rate = (decimal)i.Attribute("Rate") }
+                        ID = (int)item.Attribute("ID"), TypeID = (int)item.Attribute("TypeID"), TypeText = (string)Data.Find("ItemTypes", (int)item.Attribute("TypeID"))?.Attribute("Name"),
+                        Description = (string)item.Attribute("Description"), Justification = (string)item.Attribute("Justification"),
+                        Dates = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.ItemDates { From = (DateTime)item.Attribute("From"), To = ExpenseReports.Date(item, "To") ?? DateTime.MinValue, ToSpecified = item.Attribute("To") != null, Days = (int)item.Attribute("Days") },
+                        DailyRate = (decimal?)item.Attribute("DailyRate") ?? 0, Total = (decimal)item.Attribute("Total"), Prepaid = (decimal?)item.Attribute("Prepaid") ?? 0,
+                        Receipts = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.Receipts { Verified = (bool)item.Attribute("Verified"), Required = (bool)item.Attribute("Required"), Available = (bool)item.Attribute("Available") },
+                        Mileage = new Ellavio.SOA.ServiceAgent.BluePrintGetExpenseReport.Mileage { Miles = (int)item.Attribute("Miles"), Rate = (decimal)item.Attribute("Rate") }
                     }).ToArray()
                 };
             }
@@ -137,32 +132,32 @@ namespace BluePrintServer
         /// <summary>No ID makes a new report; an ID the employee's saved or rejected report. A SubmittedDate other than 0001-01-01 submits it.</summary>
         [WebMethod]
         [SoapDocumentMethod(ExpenseReports.Ns + "ExpenseReportOrchestration_SaveRepot_WSSaveReportPort/SaveReport", RequestNamespace = ExpenseReports.Ns, ResponseNamespace = ExpenseReports.Ns, Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        [return: XmlElement("reportConfirmation", Namespace = ExpenseReports.HR)]
-        public SR.reportConfirmation SaveReport([XmlElement(Namespace = ExpenseReports.HR)] SR.saveReport saveReport)
+        [return: XmlElement("reportConfirmation", Namespace = Data.HRSystemNamespace)]
+        public Ellavio.SOA.ServiceAgent.BluePrintSaveReport.reportConfirmation SaveReport([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintSaveReport.saveReport saveReport)
         {
             lock (Data.Root)
             {
-                XElement r = ExpenseReports.Find(saveReport.ID);
-                if (saveReport.IDSpecified && (r == null || (int)r.Attribute("EmployeeID") != saveReport.EmployeeID
-                    || (ExpenseReports.Status(r) != ExpenseReportStatus.Saved && ExpenseReports.Status(r) != ExpenseReportStatus.ManagerAccountingRejected)))
+                XElement report = ExpenseReports.Find(saveReport.ID);
+                if (saveReport.IDSpecified && (report == null || (int)report.Attribute("EmployeeID") != saveReport.EmployeeID
+                    || (ExpenseReports.Status(report) != ExpenseReportStatus.Saved && ExpenseReports.Status(report) != ExpenseReportStatus.ManagerAccountingRejected)))
                     throw new SoapException("Expense report " + saveReport.ID + " can't be changed by employee " + saveReport.EmployeeID, SoapException.ClientFaultCode);
                 if (!saveReport.IDSpecified)
-                    ExpenseReports.All.Add(r = new XElement("Report", new XAttribute("ID", ExpenseReports.NextId(ExpenseReports.All.Elements())), new XAttribute("EmployeeID", saveReport.EmployeeID)));
+                    ExpenseReports.All.Add(report = new XElement("Report", new XAttribute("ID", ExpenseReports.NextId(ExpenseReports.All.Elements())), new XAttribute("EmployeeID", saveReport.EmployeeID)));
                 int nextItem = ExpenseReports.NextId(ExpenseReports.All.Elements().Elements());
                 bool submitted = saveReport.SubmittedDate != DateTime.MinValue;
-                r.ReplaceNodes((saveReport.Items ?? new SR.SaveReportItem[0]).Select(i => new XElement("Item",
-                    new XAttribute("ID", i.ID > 0 ? i.ID : nextItem++), new XAttribute("TypeID", i.TypeID), new XAttribute("Description", i.Description ?? ""),
-                    new XAttribute("Justification", i.Justification ?? ""), new XAttribute("Total", i.Total),
-                    i.DailyRateSpecified ? new XAttribute("DailyRate", i.DailyRate) : null, i.PrepaidSpecified ? new XAttribute("Prepaid", i.Prepaid) : null,
-                    new XAttribute("From", i.Dates?.From ?? DateTime.MinValue), i.Dates != null && i.Dates.ToSpecified ? new XAttribute("To", i.Dates.To) : null, new XAttribute("Days", i.Dates?.Days ?? 0),
-                    new XAttribute("Verified", false), new XAttribute("Required", i.Receipts?.Required ?? false), new XAttribute("Available", i.Receipts?.Available ?? false),
-                    new XAttribute("Miles", i.Mileage?.Miles ?? 0), new XAttribute("Rate", i.Mileage?.Rate ?? 0))));
-                r.SetAttributeValue("Title", saveReport.Title);
-                r.SetAttributeValue("Status", (int)(submitted ? ExpenseReportStatus.Submitted : ExpenseReportStatus.Saved));
-                r.SetAttributeValue("Submitted", submitted ? (object)saveReport.SubmittedDate : null);
+                report.ReplaceNodes((saveReport.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintSaveReport.SaveReportItem[0]).Select(item => new XElement("Item",
+                    new XAttribute("ID", item.ID > 0 ? item.ID : nextItem++), new XAttribute("TypeID", item.TypeID), new XAttribute("Description", item.Description ?? ""),
+                    new XAttribute("Justification", item.Justification ?? ""), new XAttribute("Total", item.Total),
+                    item.DailyRateSpecified ? new XAttribute("DailyRate", item.DailyRate) : null, item.PrepaidSpecified ? new XAttribute("Prepaid", item.Prepaid) : null,
+                    new XAttribute("From", item.Dates?.From ?? DateTime.MinValue), item.Dates != null && item.Dates.ToSpecified ? new XAttribute("To", item.Dates.To) : null, new XAttribute("Days", item.Dates?.Days ?? 0),
+                    new XAttribute("Verified", false), new XAttribute("Required", item.Receipts?.Required ?? false), new XAttribute("Available", item.Receipts?.Available ?? false),
+                    new XAttribute("Miles", item.Mileage?.Miles ?? 0), new XAttribute("Rate", item.Mileage?.Rate ?? 0))));
+                report.SetAttributeValue("Title", saveReport.Title);
+                report.SetAttributeValue("Status", (int)(submitted ? ExpenseReportStatus.Submitted : ExpenseReportStatus.Saved));
+                report.SetAttributeValue("Submitted", submitted ? (object)saveReport.SubmittedDate : null);
                 foreach (string cleared in new[] { "DeclinationReason", "ManagerApproved", "AccountingApproved" })
-                    r.SetAttributeValue(cleared, null);
-                return new SR.reportConfirmation { ID = (int)r.Attribute("ID"), Title = saveReport.Title };
+                    report.SetAttributeValue(cleared, null);
+                return new Ellavio.SOA.ServiceAgent.BluePrintSaveReport.reportConfirmation { ID = (int)report.Attribute("ID"), Title = saveReport.Title };
             }
         }
     }
@@ -178,30 +173,30 @@ namespace BluePrintServer
         /// </summary>
         [WebMethod]
         [SoapDocumentMethod(ExpenseReports.Ns + "ExpenseReportOrchestration_AuthorizeReport_WSAuthorizeReportPort/AuthorizeReport", RequestNamespace = ExpenseReports.Ns, ResponseNamespace = ExpenseReports.Ns, Use = System.Web.Services.Description.SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
-        [return: XmlElement("reportConfirmation", Namespace = ExpenseReports.HR)]
-        public AR.reportConfirmation AuthorizeReport([XmlElement(Namespace = ExpenseReports.HR)] AR.authorizeReport authorizeReport)
+        [return: XmlElement("reportConfirmation", Namespace = Data.HRSystemNamespace)]
+        public Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.reportConfirmation AuthorizeReport([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.authorizeReport authorizeReport)
         {
-            AR.Authorization a = authorizeReport.Authorization;
+            Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.Authorization authorization = authorizeReport.Authorization;
             lock (Data.Root)
             {
-                XElement r = ExpenseReports.Find(authorizeReport.ID);
-                bool manager = a.EmployeeIDType == AR.EmployeeTypeEnum.Manager;
-                if (r == null || !ExpenseReports.ActsOn(r, a.EmployeeID, a.EmployeeIDType.ToString()))
-                    throw new SoapException("Expense report " + authorizeReport.ID + " can't be authorized by " + a.EmployeeIDType + " " + a.EmployeeID, SoapException.ClientFaultCode);
-                if (a.Status == AR.ReportStatusEnum.Declined)
+                XElement report = ExpenseReports.Find(authorizeReport.ID);
+                bool manager = authorization.EmployeeIDType == Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.EmployeeTypeEnum.Manager;
+                if (report == null || !ExpenseReports.ActsOn(report, authorization.EmployeeID, authorization.EmployeeIDType.ToString()))
+                    throw new SoapException("Expense report " + authorizeReport.ID + " can't be authorized by " + authorization.EmployeeIDType + " " + authorization.EmployeeID, SoapException.ClientFaultCode);
+                if (authorization.Status == Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.ReportStatusEnum.Declined)
                 {
-                    r.SetAttributeValue("Status", (int)ExpenseReportStatus.ManagerAccountingRejected);
-                    r.SetAttributeValue("DeclinationReason", a.DeclinationReason);
+                    report.SetAttributeValue("Status", (int)ExpenseReportStatus.ManagerAccountingRejected);
+                    report.SetAttributeValue("DeclinationReason", authorization.DeclinationReason);
                 }
                 else
                 {
-                    r.SetAttributeValue("Status", (int)(manager ? ExpenseReportStatus.ManagerApproved : ExpenseReportStatus.Approved));
-                    r.SetAttributeValue(manager ? "ManagerApproved" : "AccountingApproved", DateTime.Now);
+                    report.SetAttributeValue("Status", (int)(manager ? ExpenseReportStatus.ManagerApproved : ExpenseReportStatus.Approved));
+                    report.SetAttributeValue(manager ? "ManagerApproved" : "AccountingApproved", DateTime.Now);
                     if (!manager)
-                        foreach (AR.AuthorizeReportItem i in authorizeReport.Items ?? new AR.AuthorizeReportItem[0])
-                            r.Elements().Where(e => (int)e.Attribute("ID") == i.ID).ToList().ForEach(e => e.SetAttributeValue("Verified", i.ReceiptsVerified));
+                        foreach (Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.AuthorizeReportItem item in authorizeReport.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.AuthorizeReportItem[0])
+                            report.Elements().Where(element => (int)element.Attribute("ID") == item.ID).ToList().ForEach(element => element.SetAttributeValue("Verified", item.ReceiptsVerified));
                 }
-                return new AR.reportConfirmation { ID = (int)r.Attribute("ID"), Title = (string)r.Attribute("Title") };
+                return new Ellavio.SOA.ServiceAgent.BluePrintAuthorizeReport.reportConfirmation { ID = (int)report.Attribute("ID"), Title = (string)report.Attribute("Title") };
             }
         }
     }
@@ -216,9 +211,9 @@ namespace BluePrintServer
         [return: XmlArray("ListOfTransactions"), XmlArrayItem("Transaction", IsNullable = false)]
         public GetTransactionsResponseTransaction[] GetTransactions(GetTransactionsRequest TransactionDetails)
         {
-            return Data.All("Transactions").Where(t => (int)t.Attribute("EmployeeID") == TransactionDetails.Employee.ID)
-                .Select(t => new GetTransactionsResponseTransaction { Date = DateTime.Today.AddDays(-(int)t.Attribute("DaysAgo")), Description = (string)t.Attribute("Description"), Amount = (decimal)t.Attribute("Amount") })
-                .Where(t => t.Date >= TransactionDetails.Dates.From.Date && t.Date <= TransactionDetails.Dates.To).ToArray();
+            return Data.All("Transactions").Where(transaction => (int)transaction.Attribute("EmployeeID") == TransactionDetails.Employee.ID)
+                .Select(transaction => new GetTransactionsResponseTransaction { Date = DateTime.Today.AddDays(-(int)transaction.Attribute("DaysAgo")), Description = (string)transaction.Attribute("Description"), Amount = (decimal)transaction.Attribute("Amount") })
+                .Where(transaction => transaction.Date >= TransactionDetails.Dates.From.Date && transaction.Date <= TransactionDetails.Dates.To).ToArray();
         }
     }
 }

@@ -8,20 +8,12 @@ using System.Web.Services;
 using System.Web.Services.Protocols;
 using System.Xml.Linq;
 using System.Xml.Serialization;
-using GRs = Ellavio.SOA.ServiceAgent.BluePrintGetReviews;
-using GR = Ellavio.SOA.ServiceAgent.BluePrintGetReview;
-using SR = Ellavio.SOA.ServiceAgent.BluePrintSaveReview;
-using SU = Ellavio.SOA.ServiceAgent.BluePrintSubmitReview;
-using VC = Ellavio.SOA.ServiceAgent.BluePrintVerifyCriteria;
-using RR = Ellavio.SOA.ServiceAgent.BluePrintRateReview;
-using VR = Ellavio.SOA.ServiceAgent.BluePrintVerifyRating;
-using PR = Ellavio.SOA.ServiceAgent.BluePrintProcessReview;
 
 namespace BluePrintServer
 {
     public static class Reviews
     {
-        public const string Ns = "http://Ellavio.EmployeeReviews/", Hr = "http://EllaVio.HRSystem";
+        public const string Ns = "http://Ellavio.EmployeeReviews/";
         // ReviewStatus numbers: Created 1 ... Completed 11.
         public const int Saved = 2, ConfirmCriteria = 3, CriteriaDisputed = 4, CriteriaConfirmed = 5, CriteriaAgreed = 6,
             Rated = 7, RatingsDisputed = 8, RatingsConfirmed = 9, Processing = 10;
@@ -41,9 +33,9 @@ namespace BluePrintServer
         /// <summary>HR in the review system (role 3 there).</summary>
         public static bool IsHR(int employeeId)
         {
-            string system = (string)Data.All("Systems").Single(s => (string)s.Attribute("Name") == "ReviewSystem").Attribute("ID");
-            XElement e = Data.Find("Employees", employeeId);
-            return e != null && e.Elements("Role").Any(r => (string)r.Attribute("SystemID") == system && (string)r.Attribute("RoleID") == "3");
+            string system = Data.SystemId("ReviewSystem");
+            XElement employee = Data.Find("Employees", employeeId);
+            return employee != null && employee.Elements("Role").Any(role => (string)role.Attribute("SystemID") == system && (string)role.Attribute("RoleID") == "3");
         }
 
         /// <summary>Saves a review's criteria (a new review when there's no id) with the given status; gives its id.</summary>
@@ -55,7 +47,7 @@ namespace BluePrintServer
                 XElement review = id.HasValue ? Find(id.Value) : null;
                 if (review == null)
                 {
-                    review = new XElement("Review", new XAttribute("ID", Data.All("Reviews").Select(r => (int)r.Attribute("ID")).DefaultIfEmpty(0).Max() + 1));
+                    review = new XElement("Review", new XAttribute("ID", Data.All("Reviews").Select(existing => (int)existing.Attribute("ID")).DefaultIfEmpty(0).Max() + 1));
                     Data.Root.Element("Reviews").Add(review);
                 }
                 review.SetAttributeValue("EmployeeID", employeeId);
@@ -68,12 +60,12 @@ namespace BluePrintServer
                     review.SetAttributeValue("ManagerComments", managerComments);
                 review.SetAttributeValue("StatusID", status);
                 review.Elements("Item").Remove();
-                int n = 0;
-                foreach (object[] i in items) // ItemID (a new item has none: its position), Description, Weighting, BonusItem, Goals
+                int position = 0;
+                foreach (object[] item in items) // ItemID (a new item has none: its position), Description, Weighting, BonusItem, Goals
                 {
-                    n++;
-                    review.Add(new XElement("Item", new XAttribute("ItemID", (int)i[0] > 0 ? (int)i[0] : n), new XAttribute("Description", i[1] ?? ""),
-                        new XAttribute("Weighting", i[2]), new XAttribute("BonusItem", i[3]), new XAttribute("Goals", i[4] ?? "")));
+                    position++;
+                    review.Add(new XElement("Item", new XAttribute("ItemID", (int)item[0] > 0 ? (int)item[0] : position), new XAttribute("Description", item[1] ?? ""),
+                        new XAttribute("Weighting", item[2]), new XAttribute("BonusItem", item[3]), new XAttribute("Goals", item[4] ?? "")));
                 }
                 return (int)review.Attribute("ID");
             }
@@ -94,7 +86,7 @@ namespace BluePrintServer
 
         public static XElement Item(int reviewId, int itemId)
         {
-            return Find(reviewId).Elements("Item").Single(i => (int)i.Attribute("ItemID") == itemId);
+            return Find(reviewId).Elements("Item").Single(item => (int)item.Attribute("ItemID") == itemId);
         }
     }
 
@@ -106,19 +98,18 @@ namespace BluePrintServer
         [WebMethod]
         [return: XmlElement("listOfReviews", Namespace = "http://EmployeeReviews.listOfReviews")]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_GetReviews_WSGetReviewsPort/GetReviews", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns, ParameterStyle = SoapParameterStyle.Bare)]
-        public GRs.listOfReviews GetReviews([XmlElement(Namespace = "http://EllaVio.com/HRSystem")] GRs.getReviews getReviews)
+        public Ellavio.SOA.ServiceAgent.BluePrintGetReviews.listOfReviews GetReviews([XmlElement(Namespace = "http://EllaVio.com/HRSystem")] Ellavio.SOA.ServiceAgent.BluePrintGetReviews.getReviews getReviews)
         {
-            GRs.getReviews q = getReviews;
-            string by = q.UserIDType == GRs.EmployeeTypeEnum.Employee ? "EmployeeID" : "ManagerID";
-            bool hr = q.UserIDType == GRs.EmployeeTypeEnum.HR, isHR = hr && Reviews.IsHR(q.UserID);
-            return new GRs.listOfReviews
+            string by = getReviews.UserIDType == Ellavio.SOA.ServiceAgent.BluePrintGetReviews.EmployeeTypeEnum.Employee ? "EmployeeID" : "ManagerID";
+            bool asHR = getReviews.UserIDType == Ellavio.SOA.ServiceAgent.BluePrintGetReviews.EmployeeTypeEnum.HR, isHR = asHR && Reviews.IsHR(getReviews.UserID);
+            return new Ellavio.SOA.ServiceAgent.BluePrintGetReviews.listOfReviews
             {
-                Reviews = Data.All("Reviews").Where(r => hr ? isHR : (int)r.Attribute(by) == q.UserID)
-                    .Select(r => new GRs.getReviewsItem
+                Reviews = Data.All("Reviews").Where(review => asHR ? isHR : (int)review.Attribute(by) == getReviews.UserID)
+                    .Select(review => new Ellavio.SOA.ServiceAgent.BluePrintGetReviews.getReviewsItem
                     {
-                        ID = (int)r.Attribute("ID"), SatusText = Reviews.Text(r),
-                        Employee = new GRs.GetReviewsEmployee { ID = (int)r.Attribute("EmployeeID"), FirstName = (string)r.Attribute("FirstName"), LastName = (string)r.Attribute("LastName") },
-                        BonusReview = (bool)r.Attribute("BonusReview"), StartDate = (DateTime)r.Attribute("StartDate"), StartDateSpecified = true
+                        ID = (int)review.Attribute("ID"), SatusText = Reviews.Text(review),
+                        Employee = new Ellavio.SOA.ServiceAgent.BluePrintGetReviews.GetReviewsEmployee { ID = (int)review.Attribute("EmployeeID"), FirstName = (string)review.Attribute("FirstName"), LastName = (string)review.Attribute("LastName") },
+                        BonusReview = (bool)review.Attribute("BonusReview"), StartDate = (DateTime)review.Attribute("StartDate"), StartDateSpecified = true
                     }).ToArray()
             };
         }
@@ -130,28 +121,28 @@ namespace BluePrintServer
     {
         /// <summary>One review with its items; the overall rating is the weighted mean of the item ratings once rated.</summary>
         [WebMethod]
-        [return: XmlElement("singleReview", Namespace = Reviews.Hr)]
+        [return: XmlElement("singleReview", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_GetReview_GetReviewPort/GetReview", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns, ParameterStyle = SoapParameterStyle.Bare)]
-        public GR.singleReview GetReview([XmlElement(Namespace = "http://EllaVio.com/HRSystem")] GR.getReview getReview)
+        public Ellavio.SOA.ServiceAgent.BluePrintGetReview.singleReview GetReview([XmlElement(Namespace = "http://EllaVio.com/HRSystem")] Ellavio.SOA.ServiceAgent.BluePrintGetReview.getReview getReview)
         {
-            XElement r = Reviews.Find(getReview.ReviewID);
-            XElement[] items = r.Elements("Item").ToArray();
-            bool rated = items.Length > 0 && items.All(i => i.Attribute("Rating") != null) && items.Sum(i => (int)i.Attribute("Weighting")) > 0;
-            return new GR.singleReview
+            XElement review = Reviews.Find(getReview.ReviewID);
+            XElement[] items = review.Elements("Item").ToArray();
+            bool rated = items.Length > 0 && items.All(item => item.Attribute("Rating") != null) && items.Sum(item => (int)item.Attribute("Weighting")) > 0;
+            return new Ellavio.SOA.ServiceAgent.BluePrintGetReview.singleReview
             {
                 ReviewID = getReview.ReviewID,
-                Status = new GR.Status { StatusID = (int)r.Attribute("StatusID"), StatusText = Reviews.Text(r) },
-                Employee = new GR.Employee { EmployeeID = (int)r.Attribute("EmployeeID"), FirstName = (string)r.Attribute("FirstName"), LastName = (string)r.Attribute("LastName") },
-                Dates = new GR.Dates { StartDate = (DateTime)r.Attribute("StartDate") },
-                BonusReview = (bool)r.Attribute("BonusReview"),
-                Comments = Data.Read<GR.Comments>(r),
-                OverallRating = rated ? Math.Round((decimal)items.Sum(i => (int)i.Attribute("Rating") * (int)i.Attribute("Weighting")) / items.Sum(i => (int)i.Attribute("Weighting")), 2) : 0,
+                Status = new Ellavio.SOA.ServiceAgent.BluePrintGetReview.Status { StatusID = (int)review.Attribute("StatusID"), StatusText = Reviews.Text(review) },
+                Employee = new Ellavio.SOA.ServiceAgent.BluePrintGetReview.Employee { EmployeeID = (int)review.Attribute("EmployeeID"), FirstName = (string)review.Attribute("FirstName"), LastName = (string)review.Attribute("LastName") },
+                Dates = new Ellavio.SOA.ServiceAgent.BluePrintGetReview.Dates { StartDate = (DateTime)review.Attribute("StartDate") },
+                BonusReview = (bool)review.Attribute("BonusReview"),
+                Comments = Data.Read<Ellavio.SOA.ServiceAgent.BluePrintGetReview.Comments>(review),
+                OverallRating = rated ? Math.Round((decimal)items.Sum(item => (int)item.Attribute("Rating") * (int)item.Attribute("Weighting")) / items.Sum(item => (int)item.Attribute("Weighting")), 2) : 0,
                 OverallRatingSpecified = rated,
-                Items = items.Select(i =>
+                Items = items.Select(stored =>
                 {
-                    GR.Item item = Data.Read<GR.Item>(i);
-                    item.RatingSpecified = i.Attribute("Rating") != null;
-                    item.Comments = Data.Read<GR.Comments>(i);
+                    Ellavio.SOA.ServiceAgent.BluePrintGetReview.Item item = Data.Read<Ellavio.SOA.ServiceAgent.BluePrintGetReview.Item>(stored);
+                    item.RatingSpecified = stored.Attribute("Rating") != null;
+                    item.Comments = Data.Read<Ellavio.SOA.ServiceAgent.BluePrintGetReview.Comments>(stored);
                     return item;
                 }).ToArray()
             };
@@ -163,16 +154,15 @@ namespace BluePrintServer
     public class SaveReviewService : WebService
     {
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_SaveReview_SaveReviewPort/SaveReview", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public SR.reviewConfirmation SaveReview([XmlElement(Namespace = Reviews.Hr)] SR.saveReview saveReview)
+        public Ellavio.SOA.ServiceAgent.BluePrintSaveReview.reviewConfirmation SaveReview([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintSaveReview.saveReview saveReview)
         {
-            SR.saveReview s = saveReview;
-            return new SR.reviewConfirmation
+            return new Ellavio.SOA.ServiceAgent.BluePrintSaveReview.reviewConfirmation
             {
-                ReviewID = Reviews.Store(s.ReviewIDSpecified ? s.ReviewID : (int?)null, s.Employee.EmployeeID, s.Employee.FirstName, s.Employee.LastName,
-                    s.ManagerID, s.Dates, s.BonusReview, s.ManagerComments,
-                    (s.Items ?? new SR.ShortItem[0]).Select(i => new object[] { i.ItemID, i.Description, i.Weighting, i.BonusItem, i.Goals }), Reviews.Saved)
+                ReviewID = Reviews.Store(saveReview.ReviewIDSpecified ? saveReview.ReviewID : (int?)null, saveReview.Employee.EmployeeID, saveReview.Employee.FirstName, saveReview.Employee.LastName,
+                    saveReview.ManagerID, saveReview.Dates, saveReview.BonusReview, saveReview.ManagerComments,
+                    (saveReview.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintSaveReview.ShortItem[0]).Select(item => new object[] { item.ItemID, item.Description, item.Weighting, item.BonusItem, item.Goals }), Reviews.Saved)
             };
         }
     }
@@ -183,16 +173,15 @@ namespace BluePrintServer
     {
         /// <summary>Saves the criteria and hands them to the employee to confirm.</summary>
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_SubmitReview_SubmitReviewPort/SubmitReview", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public SU.reviewConfirmation SubmitReview([XmlElement(Namespace = Reviews.Hr)] SU.submitReview submitReview)
+        public Ellavio.SOA.ServiceAgent.BluePrintSubmitReview.reviewConfirmation SubmitReview([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintSubmitReview.submitReview submitReview)
         {
-            SU.submitReview s = submitReview;
-            return new SU.reviewConfirmation
+            return new Ellavio.SOA.ServiceAgent.BluePrintSubmitReview.reviewConfirmation
             {
-                ReviewID = Reviews.Store(s.ReviewIDSpecified ? s.ReviewID : (int?)null, s.Employee.EmployeeID, s.Employee.FirstName, s.Employee.LastName,
-                    s.ManagerID, s.Dates.StartDate, s.BonusReview, null,
-                    (s.Items ?? new SU.submitReviewItem[0]).Select(i => new object[] { i.ItemID, i.Description, i.Weighting, i.BonusItem, i.Goals }), Reviews.ConfirmCriteria)
+                ReviewID = Reviews.Store(submitReview.ReviewIDSpecified ? submitReview.ReviewID : (int?)null, submitReview.Employee.EmployeeID, submitReview.Employee.FirstName, submitReview.Employee.LastName,
+                    submitReview.ManagerID, submitReview.Dates.StartDate, submitReview.BonusReview, null,
+                    (submitReview.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintSubmitReview.submitReviewItem[0]).Select(item => new object[] { item.ItemID, item.Description, item.Weighting, item.BonusItem, item.Goals }), Reviews.ConfirmCriteria)
             };
         }
     }
@@ -204,16 +193,15 @@ namespace BluePrintServer
         /// <summary>The employee confirms or HR agrees the criteria, or either disputes them: the employee's reason becomes
         /// the review's employee comments, HR's is kept as its HR comments.</summary>
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_VerifyCriteria_VerifyCriteriaPort/VerifyCriteria", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public VC.reviewConfirmation VerifyCriteria([XmlElement(Namespace = Reviews.Hr)] VC.verifyCriteria verifyCriteria)
+        public Ellavio.SOA.ServiceAgent.BluePrintVerifyCriteria.reviewConfirmation VerifyCriteria([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintVerifyCriteria.verifyCriteria verifyCriteria)
         {
-            VC.verifyCriteria v = verifyCriteria;
-            bool disputed = v.CriteriaReview == VC.ReviewActionEnum.Disputed;
-            int status = disputed ? Reviews.CriteriaDisputed : v.EmployeeIDSpecified ? Reviews.CriteriaConfirmed : Reviews.CriteriaAgreed;
-            return new VC.reviewConfirmation
+            bool disputed = verifyCriteria.CriteriaReview == Ellavio.SOA.ServiceAgent.BluePrintVerifyCriteria.ReviewActionEnum.Disputed;
+            int status = disputed ? Reviews.CriteriaDisputed : verifyCriteria.EmployeeIDSpecified ? Reviews.CriteriaConfirmed : Reviews.CriteriaAgreed;
+            return new Ellavio.SOA.ServiceAgent.BluePrintVerifyCriteria.reviewConfirmation
             {
-                ReviewID = disputed ? Reviews.Set(v.ReviewID, status, v.EmployeeIDSpecified ? "EmployeeComments" : "HRComments", v.DisputeReason) : Reviews.Set(v.ReviewID, status)
+                ReviewID = disputed ? Reviews.Set(verifyCriteria.ReviewID, status, verifyCriteria.EmployeeIDSpecified ? "EmployeeComments" : "HRComments", verifyCriteria.DisputeReason) : Reviews.Set(verifyCriteria.ReviewID, status)
             };
         }
     }
@@ -224,19 +212,19 @@ namespace BluePrintServer
     {
         /// <summary>The manager's rating and comments per item, and comments on the whole review.</summary>
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_RateReview_RateReviewPort/RateReview", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public RR.reviewConfirmation RateReview([XmlElement(Namespace = "http://EmployeeReviews.rateReview")] RR.rateReview rateReview)
+        public Ellavio.SOA.ServiceAgent.BluePrintRateReview.reviewConfirmation RateReview([XmlElement(Namespace = "http://EmployeeReviews.rateReview")] Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReview rateReview)
         {
             lock (Data.Root)
             {
-                foreach (RR.rateReviewItem i in rateReview.Items ?? new RR.rateReviewItem[0])
+                foreach (Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem rating in rateReview.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem[0])
                 {
-                    XElement item = Reviews.Item(rateReview.ReviewID, i.ID);
-                    item.SetAttributeValue("Rating", i.Rating);
-                    item.SetAttributeValue("ManagerComments", i.ManagerComments);
+                    XElement item = Reviews.Item(rateReview.ReviewID, rating.ID);
+                    item.SetAttributeValue("Rating", rating.Rating);
+                    item.SetAttributeValue("ManagerComments", rating.ManagerComments);
                 }
-                return new RR.reviewConfirmation { ReviewID = Reviews.Set(rateReview.ReviewID, Reviews.Rated, "ManagerComments", rateReview.Manager.Comments) };
+                return new Ellavio.SOA.ServiceAgent.BluePrintRateReview.reviewConfirmation { ReviewID = Reviews.Set(rateReview.ReviewID, Reviews.Rated, "ManagerComments", rateReview.Manager.Comments) };
             }
         }
     }
@@ -248,19 +236,18 @@ namespace BluePrintServer
         /// <summary>The employee confirms or disputes the ratings, with comments per item; a dispute's reason becomes the
         /// review's employee comments.</summary>
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_VerifyRating_VerifyRatingPort/VerifyRating", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public VR.reviewConfirmation VerifyRating([XmlElement(Namespace = "http://EmployeeReviews.verifyRating")] VR.verifyRating verifyRating)
+        public Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.reviewConfirmation VerifyRating([XmlElement(Namespace = "http://EmployeeReviews.verifyRating")] Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRating verifyRating)
         {
-            VR.verifyRating v = verifyRating;
-            bool disputed = v.RatingReview == VR.RatingReviewEnum.Disputed;
+            bool disputed = verifyRating.RatingReview == Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.RatingReviewEnum.Disputed;
             lock (Data.Root)
             {
-                foreach (VR.verifyRatingItem i in v.Items ?? new VR.verifyRatingItem[0])
-                    Reviews.Item(v.ReviewID, i.ID).SetAttributeValue("EmployeeComments", i.EmployeeComments);
-                return new VR.reviewConfirmation
+                foreach (Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem item in verifyRating.Items ?? new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem[0])
+                    Reviews.Item(verifyRating.ReviewID, item.ID).SetAttributeValue("EmployeeComments", item.EmployeeComments);
+                return new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.reviewConfirmation
                 {
-                    ReviewID = Reviews.Set(v.ReviewID, disputed ? Reviews.RatingsDisputed : Reviews.RatingsConfirmed, "EmployeeComments", disputed ? v.DisputeReason : v.Employee?.Comments)
+                    ReviewID = Reviews.Set(verifyRating.ReviewID, disputed ? Reviews.RatingsDisputed : Reviews.RatingsConfirmed, "EmployeeComments", disputed ? verifyRating.DisputeReason : verifyRating.Employee?.Comments)
                 };
             }
         }
@@ -272,15 +259,14 @@ namespace BluePrintServer
     {
         /// <summary>HR hands the review to payroll with the salary change and bonus granted.</summary>
         [WebMethod]
-        [return: XmlElement("reviewConfirmation", Namespace = Reviews.Hr)]
+        [return: XmlElement("reviewConfirmation", Namespace = Data.HRSystemNamespace)]
         [SoapDocumentMethod(Reviews.Ns + "EmployeeReviews_ProcessReview_ProcessReviewPort/ProcessReview", RequestNamespace = Reviews.Ns, ResponseNamespace = Reviews.Ns)]
-        public PR.reviewConfirmation ProcessReview([XmlElement(Namespace = Reviews.Hr)] PR.processReview processReview)
+        public Ellavio.SOA.ServiceAgent.BluePrintProcessReview.reviewConfirmation ProcessReview([XmlElement(Namespace = Data.HRSystemNamespace)] Ellavio.SOA.ServiceAgent.BluePrintProcessReview.processReview processReview)
         {
-            PR.processReview p = processReview;
-            return new PR.reviewConfirmation
+            return new Ellavio.SOA.ServiceAgent.BluePrintProcessReview.reviewConfirmation
             {
-                ReviewID = Reviews.Set(p.ID, Reviews.Processing, "HRRepID", p.HRRepID, "SalaryChange", p.SalaryChangeSpecified ? (object)p.SalaryChange : null,
-                    "BonusPayment", p.BonusPaymentSpecified ? (object)p.BonusPayment : null)
+                ReviewID = Reviews.Set(processReview.ID, Reviews.Processing, "HRRepID", processReview.HRRepID, "SalaryChange", processReview.SalaryChangeSpecified ? (object)processReview.SalaryChange : null,
+                    "BonusPayment", processReview.BonusPaymentSpecified ? (object)processReview.BonusPayment : null)
             };
         }
     }

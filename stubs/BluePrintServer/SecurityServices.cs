@@ -26,10 +26,7 @@ namespace BluePrintServer
                 && (string)u.Attribute("Password") == AuthenticationInfo.Password);
             if (user == null)
                 return new AuthenticateResponse { FailureReason = "The user name or password is incorrect." };
-            string token = Guid.NewGuid().ToString();
-            lock (Data.Root)
-                user.SetAttributeValue("AuthToken", token);
-            return new AuthenticateResponse { UserID = (int)user.Attribute("EmployeeID"), AuthToken = token };
+            return new AuthenticateResponse { UserID = (int)user.Attribute("EmployeeID"), AuthToken = Guid.NewGuid().ToString() };
         }
     }
 

@@ -79,8 +79,11 @@ namespace Ellavio.SOA.ServiceAgent.Tests
 
             Assert.Equal(4, agent.GetCategories("test").Category.Count);
             Assert.Equal(3, agent.GetProducts("test", "3").Product.Count);
-            Assert.Throws<ServiceAgentException>(() => agent.GetProducts("test", "4"));
-            Assert.Equal(MessageType.Error, messages.Cast<MessageEventArgs>().Last(m => m.Category == RequestCategory.Product).Type);
+            ServiceAgentException failed = Assert.Throws<ServiceAgentException>(() => agent.GetProducts("test", "4"));
+            MessageEventArgs error = messages.Cast<MessageEventArgs>().Last(m => m.Category == RequestCategory.Product);
+            Assert.Equal(MessageType.Error, error.Type);
+            Assert.Equal("test", error.CallerId);
+            Assert.Equal(error.FailureReason, failed.GetBaseException().Message);
 
             server.Stop();
             BluePrintServerFixture.WaitFor(() => !agent.IsOnline);

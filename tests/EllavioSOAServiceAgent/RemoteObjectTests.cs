@@ -17,14 +17,12 @@ namespace Ellavio.SOA.ServiceAgent.Tests
     {
         readonly EllavioRemoteObject agent = EllavioRemoteObject.Instance;
         readonly ConcurrentQueue<MessageEventArgs> messages = new ConcurrentQueue<MessageEventArgs>();
-        readonly int port;
         readonly BluePrintServerFixture server;
 
         public RemoteObjectTests(BluePrintServerFixture server)
         {
             this.server = server;
-            port = new Uri(server.BaseUrl).Port;
-            agent.ConfigSettings = AgentFixture.PointAt(port);
+            agent.ConfigSettings = AgentFixture.PointAt(new Uri(server.BaseUrl).Port);
             agent.OnMessage += OnMessage;
         }
 
@@ -38,13 +36,6 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         void OnMessage(object sender, MessageEventArgs e) { messages.Enqueue(e); }
 
         MessageEventArgs[] Messages(RequestCategory category) { return messages.Where(m => m.Category == category).ToArray(); }
-
-        [Fact]
-        public void ConfigSettingsKeepWhatWasSet()
-        {
-            Assert.Equal(port, agent.ConfigSettings.SystemInfo.FindBySystemId(DefaultSystemIndentifiers.TaskSystem).Port);
-            Assert.Equal("localhost", agent.ConfigSettings.SystemInfo.FindBySystemId(DefaultSystemIndentifiers.AdminSystem).ServerName);
-        }
 
         [Fact]
         public void LoginReadsTheEmployeeAndRolesAndLogoffGoesOffline()

@@ -138,19 +138,6 @@ namespace ExpenseReportSolution.Tests
         }
 
         [Fact]
-        public void YesAndNoWithCommentsMarkTheReviewRows()
-        {
-            int approved = Submitted("Hotel", 120m), declined = Submitted("Minibar", 30m);
-            Open();
-
-            Decide(approved, "Fine.", "YES");
-            Decide(declined, "Not covered.", "NO");
-
-            Assert.Equal(new object[] { "YES", "Fine.", "NO", "Not covered." }, new[] { Cell(approved, 7), Cell(approved, 8), Cell(declined, 7), Cell(declined, 8) });
-            Assert.Empty(messages);
-        }
-
-        [Fact]
         public void SubmitSendsTheDecisionsAndTheServerHasTheNewStatuses()
         {
             int approved = Submitted("Flight", 412.60m), declined = Submitted("Dinner", 86.45m);

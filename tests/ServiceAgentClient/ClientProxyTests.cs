@@ -41,18 +41,19 @@ namespace Ellavio.ServiceAgent.Client.Tests
 
         static int Logins(ArrayList received) { return received.Cast<MessageEventArgs>().Count(m => m.Category == RequestCategory.Login && m.Action == RequestAction.LoginPressed); }
 
-        /// <summary>What a call answers: its XML, or the agent's fault.</summary>
-        static string Answer(Func<string> call)
+        static XmlDocument Xml(DataSet data)
         {
-            try { return call(); }
-            catch (ServiceAgentException e) { return e.ExceptionType + ": " + e.InnerException.Message; }
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml(data.GetXml());
+            return doc;
         }
 
+        /// <summary>Both forms of a call answer with the same data, and there is some.</summary>
         static void SameBothWays(Func<XmlDocument> xml, Func<DataSet> dataSet)
         {
-            string fromDataSet = Answer(() => { XmlDocument doc = new XmlDocument(); doc.LoadXml(dataSet().GetXml()); return doc.OuterXml; });
-            Assert.Equal(fromDataSet, Answer(() => xml().OuterXml));
-            Assert.DoesNotContain(ServiceAgentExceptionType.Database + ":", fromDataSet);
+            DataSet data = dataSet();
+            Assert.Contains(data.Tables.Cast<DataTable>(), table => table.Rows.Count > 0);
+            Assert.Equal(Xml(data).OuterXml, xml().OuterXml);
         }
 
         [Fact]
@@ -90,15 +91,13 @@ namespace Ellavio.ServiceAgent.Client.Tests
             Assert.Contains(client.GetRoles(), r => r.RoleId == (int)EmployeeRole.Manager);
         }
 
-        /// <summary>
-        /// Served as the server's other systems are added: until then the agent's fault (from the
-        /// server's answer) reaches the caller, alike for both forms.
-        /// </summary>
         [Fact]
         public void CatalogTasksReviewsAndExpenseCallsAnswerAlikeAsXmlAndDataSet()
         {
             client.Login("dokafor", "daniel-02");
             client.ClearCache();
+            client.SaveReview(Xml(ReviewTests.Form(client.GetCurrentReviewId())));
+            client.SaveExpenseReport(Xml(ExpenseReportTests.NewReport(-1, "Client dinner")));
 
             SameBothWays(client.GetCategories, client.GetCategoriesDS);
             SameBothWays(() => client.GetProducts("1"), () => client.GetProductsDS("1"));
