@@ -32,8 +32,9 @@ namespace BluePrintServer
             int owner = (int)report.Attribute("EmployeeID");
             if (role == "Manager")
                 return Status(report) == ExpenseReportStatus.Submitted && (int?)Data.Find("Employees", owner).Attribute("ManagerID") == employeeId;
+            string system = Data.SystemId("ExpenseReportSystem");
             return role == "Accountant" && Status(report) == ExpenseReportStatus.ManagerApproved && owner != employeeId
-                && Data.Find("Employees", employeeId).Elements("Role").Any(employeeRole => (string)employeeRole.Attribute("SystemID") == Data.SystemId("ExpenseReportSystem") && (int)employeeRole.Attribute("RoleID") == (int)EmployeeRole.Accountant);
+                && Data.Find("Employees", employeeId).Elements("Role").Any(employeeRole => (string)employeeRole.Attribute("SystemID") == system && (int)employeeRole.Attribute("RoleID") == (int)EmployeeRole.Accountant);
         }
 
         public static DateTime? Date(XElement element, string name) { return element.Attribute(name) == null ? (DateTime?)null : (DateTime)element.Attribute(name); }
