@@ -66,7 +66,7 @@ namespace ProductCatalog
                 IXMLDOMNodeList categoryList= categoriesDoc.selectNodes("/ns1:CategoryInfo/ns1:CategoryList/ns1:Category/ns1:CategoryId");
                 
                 // One service call per category id; a product listed under several categories is
-                // added once per call that returns it.
+                // returned by each of their calls and added by the first.
                 foreach (IXMLDOMNode node in categoryList)
                 {
                     XmlDocument products = new XmlDocument();
@@ -100,11 +100,19 @@ namespace ProductCatalog
 
             foreach (XmlNode node in productNodes)
             {
+                // A product already in the form came from an earlier category and is not added again.
+                string productId = node.SelectSingleNode("./*[local-name()='Id']").InnerText;
+                bool listed = false;
+                foreach (IXMLDOMNode listedId in this.productsNode.selectNodes("./my:Product/my:ProductID"))
+                    listed = listed || (listedId.text == productId);
+                if (listed)
+                    continue;
+
                 IXMLDOMNode inProduct = this.baseProductNode.cloneNode(true);
 
                 // A product lacking any of these child elements makes SelectSingleNode return null
                 // and throws, which the ServiceAgentException handler does not catch.
-                inProduct.selectSingleNode("./my:ProductID").text = node.SelectSingleNode("./*[local-name()='Id']").InnerText;
+                inProduct.selectSingleNode("./my:ProductID").text = productId;
                 inProduct.selectSingleNode("./my:ProductName").text = node.SelectSingleNode("./*[local-name()='Name']").InnerText;
                 inProduct.selectSingleNode("./my:ShortDescription").text = node.SelectSingleNode("./*[local-name()='ShortDescription']").InnerText;
                 inProduct.selectSingleNode("./my:LongDescription").text = node.SelectSingleNode("./*[local-name()='LongDescription']").InnerText;

@@ -32,12 +32,12 @@ namespace ProductCatalog.Tests
         static string Text(IXMLDOMNode row, string field) { return row.selectSingleNode("my:" + field).text; }
 
         [Fact]
-        public void OnLoadFillsOneRowPerProductOfEachCategory()
+        public void OnLoadFillsOneRowPerProductWithAllItsCategories()
         {
             IXMLDOMNode[] rows = InfoPathHost.OpenForm().DOM.selectNodes("/my:CatalogForm/my:Products/my:Product").Cast<IXMLDOMNode>().ToArray();
 
-            // P-301 is listed under Laptops and Accessories, so it comes once per category.
-            Assert.Equal(new[] { "P-101", "P-102", "P-201", "P-202", "P-301", "P-301", "P-302", "P-303", "P-401", "P-402" }, rows.Select(r => Text(r, "ProductID")));
+            // P-301 is listed under Laptops and Accessories: one row, under the first, with both.
+            Assert.Equal(new[] { "P-101", "P-102", "P-201", "P-202", "P-301", "P-302", "P-303", "P-401", "P-402" }, rows.Select(r => Text(r, "ProductID")));
             IXMLDOMNode bag = rows[4];
             Assert.Equal("Laptop Sleeve Bag", Text(bag, "ProductName"));
             Assert.Equal("49.00", Text(bag, "Price"));
