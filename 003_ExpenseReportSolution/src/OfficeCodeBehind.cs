@@ -273,8 +273,9 @@ namespace ExpenseReportSolution
             {
 
                 // Protecting the sheet would otherwise lock the totals row. This runs in finally,
-                // so it also runs after a failed load, and it assumes the header list exists.
-                this.mainWorksheet.ListObjects[1].TotalsRowRange.Locked = false;
+                // so it also runs after a failed load, when the header list may not exist yet.
+                if (this.mainWorksheet.ListObjects.Count > 0)
+                    this.mainWorksheet.ListObjects[1].TotalsRowRange.Locked = false;
                 // userInterfaceOnly (the 7th argument) is true, so code can still edit the sheet.
                 // The last filter and pivot flags stay on for the user.
                 this.mainWorksheet.Protect(Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, true, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, Missing.Value, true, true, Missing.Value);
@@ -375,7 +376,9 @@ namespace ExpenseReportSolution
             }
             catch (Exception exc)
             {
-                currentPivotTable.PivotCache().Refresh();
+                Interaction.MsgBox(("Error importing report data\r\n" + exc.Message), MsgBoxStyle.OkOnly, null);
+                if (currentPivotTable != null)
+                    currentPivotTable.PivotCache().Refresh();
             }
         }
 

@@ -84,10 +84,10 @@ namespace ExpenseReportSolution.Tests
             client.ClearUserCache();
         }
 
-        void Open()
+        void Open(string file = "ExpenseReportUI.xls")
         {
             As("dokafor", "daniel-02");
-            book = new Excel.Workbook(new Excel.Application(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExpenseReportUI.xls"));
+            book = new Excel.Workbook(new Excel.Application(), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, file));
             code._Startup(book.Application, book);
             book.RaiseOpen();
             review = (Excel.Worksheet)book.Worksheets["Review"];
@@ -100,6 +100,17 @@ namespace ExpenseReportSolution.Tests
             for (int i = 1; ; i++)
                 if (Convert.ToInt32(rows[i, 1].get_Value(Missing.Value)) == id)
                     return rows[i, 1];
+        }
+
+        /// <summary>The workbook, its map's schema at <paramref name="schema"/>, and a sheet more if named.</summary>
+        static void SaveWith(string path, string schema, string sheet)
+        {
+            XmlDocument saved = new XmlDocument();
+            saved.Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "ExpenseReportUI.xls"));
+            ((XmlElement)saved.SelectSingleNode("/workbook/map")).SetAttribute("schema", schema);
+            if (sheet != null)
+                ((XmlElement)saved.DocumentElement.AppendChild(saved.CreateElement("sheet"))).SetAttribute("name", sheet);
+            saved.Save(path);
         }
 
         object Cell(int id, int column) { return Row(id)[1, column].get_Value(Missing.Value); }
@@ -135,6 +146,50 @@ namespace ExpenseReportSolution.Tests
             Excel.PivotTable pivot = (Excel.PivotTable)((Excel.Worksheet)book.Worksheets["Analysis"]).PivotTables(1);
             Assert.StartsWith("$A$1:$E$", (string)pivot.PivotCache().SourceData);
             Assert.Empty(messages);
+        }
+
+        [Fact]
+        public void ReopeningASavedWorkbookKeepsItsDetailSheetAndAddsNoOther()
+        {
+            int id = Submitted("Hotel", 180m);
+            string saved = Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "SavedExpenseReportUI.xls");
+            SaveWith(saved, "Data/ExpenseReportInfo.xsd", "Priya Raman_" + id);
+            try
+            {
+                Open("SavedExpenseReportUI.xls");
+            }
+            finally
+            {
+                File.Delete(saved);
+            }
+
+            Assert.Empty(messages);
+            Assert.Single(book.Sheets.Cast<Excel.Worksheet>(), s => s.Name == "Priya Raman_" + id);
+            Assert.DoesNotContain(book.Sheets.Cast<Excel.Worksheet>(), s => s.Name.StartsWith("Template ("));
+        }
+
+        [Fact]
+        public void OpenWithoutTheSchemaBesideTheWorkbookStillProtectsReviewAndTurnsScreenUpdatingBackOn()
+        {
+            // The workbook's own map keeps its schema; the folder it was copied to has no Data\.
+            string folder = Path.Combine(Path.GetTempPath(), "Workbook-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(folder);
+            SaveWith(Path.Combine(folder, "ExpenseReportUI.xls"), Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Data", "ExpenseReportInfo.xsd"), null);
+            As("dokafor", "daniel-02");
+            book = new Excel.Workbook(new Excel.Application(), Path.Combine(folder, "ExpenseReportUI.xls"));
+            code._Startup(book.Application, book);
+            try
+            {
+                book.RaiseOpen();
+            }
+            finally
+            {
+                Directory.Delete(folder, true);
+            }
+
+            Assert.StartsWith("Error adding XML Map:", messages.First());
+            Assert.True(((Excel.Worksheet)book.Worksheets["Review"]).ProtectContents);
+            Assert.True(book.Application.ScreenUpdating);
         }
 
         [Fact]
