@@ -96,8 +96,9 @@ namespace Ellavio.SOA.ServiceAgent
             requestingServiceAgentContext = new ServiceAgentContext(serviceAgentRequestingMethodToBeInvoked);
             sendingServiceAgentContext = new ServiceAgentContext(serviceAgentSendingMethodToBeInvoked);
 
-            resetEvents = new Hashtable();
-            results = new Hashtable();
+            // Written by caller and callback threads at once, so both tables are synchronized.
+            resetEvents = Hashtable.Synchronized(new Hashtable());
+            results = Hashtable.Synchronized(new Hashtable());
 
             requests = new RequestInfoPool();
 
@@ -220,15 +221,20 @@ namespace Ellavio.SOA.ServiceAgent
                     if (loginInstance.IsOnline)
                         loopCount += 1;
                     else
+                    {
+                        resetEvents.Remove(requestInfo.RequestNumber);
+                        resetEvent.Close();
                         throw new ServiceAgentException("System has gone offline",null,ServiceAgentExceptionType.TimedOut);
+                    }
                 }
             }
 
             Trace.WriteLine("Request Data request: " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat) + " finished");
 
-            // Removed on the normal path only; the offline throw above leaves the event in the
-            // table.
+            // Removed and closed here and before the offline throw above, so a late callback
+            // finds no event.
             resetEvents.Remove(requestInfo.RequestNumber);
+            resetEvent.Close();
 
             if (result == false)
             {
@@ -294,6 +300,7 @@ namespace Ellavio.SOA.ServiceAgent
 
                 results.Remove(requestInfo.RequestNumber);
                 resetEvents.Remove(requestInfo.RequestNumber);
+                waitHandle.Close();
             }
 
             return retVal;
@@ -358,36 +365,42 @@ namespace Ellavio.SOA.ServiceAgent
             if (requestInfo != null)
             {
                 Trace.WriteLine("DataAvailable processing request: " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat));
-                if (requestInfo.Success == true)
+                try
                 {
-                    lock (cacheLock)
+                    if (requestInfo.Success == true)
                     {
-                        RefreshCache(requestInfo);
+                        lock (cacheLock)
+                        {
+                            RefreshCache(requestInfo);
 
-                        RequestAction action = requestInfo.Action;
-                        // Subscribers see Action None during a refresh; the real action is
-                        // restored afterwards for the freeing step.
-                        requestInfo.Action = RequestAction.None;
+                            RequestAction action = requestInfo.Action;
+                            // Subscribers see Action None during a refresh; the real action is
+                            // restored afterwards for the freeing step.
+                            requestInfo.Action = RequestAction.None;
+                            MessageEventArgs args = FormatMessage(requestInfo);
+
+                            if (onMessageHandler != null)
+                                onMessageHandler(this, args);
+
+                            requestInfo.Action = action;
+                        }
+                    }
+                    else
+                    {
+                        if (requestInfo.FailureReason != null)
+                            Trace.WriteLine("DataAvailable: Request Failed - " + requestInfo.FailureReason);
+
                         MessageEventArgs args = FormatMessage(requestInfo);
-
                         if (onMessageHandler != null)
                             onMessageHandler(this, args);
-
-                        requestInfo.Action = action;
                     }
                 }
-                else
+                finally
                 {
-                    if (requestInfo.FailureReason != null)
-                        Trace.WriteLine("DataAvailable: Request Failed - " + requestInfo.FailureReason);
-
-                    MessageEventArgs args = FormatMessage(requestInfo);
-                    if (onMessageHandler != null)
-                        onMessageHandler(this, args);
+                    // Called on success and on failure, and even if a subscriber or the cache
+                    // refresh throws, so RequestData always wakes.
+                    FreeTheUserThread(requestInfo);
                 }
-
-                // Called on success and on failure, so RequestData always wakes.
-                FreeTheUserThread(requestInfo);
             }
             else
                 Trace.WriteLine("DataAvailable Error: No request info");
@@ -406,42 +419,50 @@ namespace Ellavio.SOA.ServiceAgent
                 Trace.WriteLine("DataUpdated for request: " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat));
                 Trace.WriteLine("DataUpdated success: " + requestInfo.Success.ToString());
 
-                MessageEventArgs message = FormatMessage(requestInfo);
-
-                // The cache changes before subscribers are notified, so handlers read the change.
-                switch (requestInfo.Action)
+                try
                 {
-                    case RequestAction.Create:
+                    MessageEventArgs message = FormatMessage(requestInfo);
 
-                        lock (cacheLock)
-                        {
-                            AddToCache(requestInfo);
-                        }
-                        break;
+                    // The cache changes before subscribers are notified, so handlers read the
+                    // change.
+                    switch (requestInfo.Action)
+                    {
+                        case RequestAction.Create:
 
-                    case RequestAction.Update:
+                            lock (cacheLock)
+                            {
+                                AddToCache(requestInfo);
+                            }
+                            break;
 
-                        lock (cacheLock)
-                        {
-                            UpdateCacheEntry(requestInfo, true);
-                        }
-                       
-                        break;
+                        case RequestAction.Update:
 
-                    case RequestAction.Delete:
+                            lock (cacheLock)
+                            {
+                                UpdateCacheEntry(requestInfo, true);
+                            }
+                           
+                            break;
 
-                        lock (cacheLock)
-                        {
-                            UpdateCacheEntry(requestInfo, false);
-                        }
-                       
-                        break;
+                        case RequestAction.Delete:
+
+                            lock (cacheLock)
+                            {
+                                UpdateCacheEntry(requestInfo, false);
+                            }
+                           
+                            break;
+                    }
+
+                    if (onMessageHandler != null)
+                        onMessageHandler(this, message);
                 }
-
-                if (onMessageHandler != null)
-                    onMessageHandler(this, message);
-
-                FreeTheUserThread(requestInfo);
+                finally
+                {
+                    // Runs even if a subscriber or a cache update throws, so the waiting send is
+                    // always released.
+                    FreeTheUserThread(requestInfo);
+                }
             }
 
             Trace.WriteLine("DataUpdatedCallBack exited");
@@ -457,13 +478,16 @@ namespace Ellavio.SOA.ServiceAgent
         {
             if (requestInfo.ConnectionStateIsOnline)
             {
-                // A duplicate request number here makes Add throw before the waiter is freed.
+                // Set, not added, so an entry left under the same number cannot keep the waiter
+                // from being freed.
                 if (requestInfo.Action != RequestAction.RequestData)
-                    results.Add(requestInfo.RequestNumber, requestInfo);
+                    results[requestInfo.RequestNumber] = requestInfo;
 
                 Trace.WriteLine("Freeing blocked thread for request: " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat));
                 ManualResetEvent handle = (ManualResetEvent)resetEvents[requestInfo.RequestNumber];
-                handle.Set();
+                // A data request that timed out or went offline has removed its event already.
+                if (handle != null)
+                    handle.Set();
             }
         }
         #endregion
