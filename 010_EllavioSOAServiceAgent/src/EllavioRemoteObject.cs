@@ -18,6 +18,7 @@ namespace Ellavio.SOA.ServiceAgent
         private int instanceId = 0;
 
         private static EllavioRemoteObject instance = null;
+        private static readonly object instanceLock = new object();
         /// <summary>
         /// An identifier that increases each time it is read
         /// </summary>
@@ -38,11 +39,13 @@ namespace Ellavio.SOA.ServiceAgent
         {
             get
             {
-                // This lazy creation takes no lock. Two threads that both see null can each
-                // construct an instance, and each one wires its own handlers onto the shared
-                // UserLogin.
-                if (instance == null)
-                    instance = new EllavioRemoteObject();
+                // Created under a lock, so two threads on first use build one instance and wire
+                // one set of handlers onto the shared UserLogin.
+                lock (instanceLock)
+                {
+                    if (instance == null)
+                        instance = new EllavioRemoteObject();
+                }
                 return instance;
             }
         }
@@ -818,9 +821,13 @@ namespace Ellavio.SOA.ServiceAgent
         /// </returns>
         public int GetCurrentExpenseReportId( string callerName )
         {
-            int newId = this.expenseReportId;
-            this.expenseReportId = CreateNewIdentifiers.CreateNewExpenseReportId;
-            return newId;
+            // Read and replaced under a lock, so two clients never get the same held value.
+            lock (this)
+            {
+                int newId = this.expenseReportId;
+                this.expenseReportId = CreateNewIdentifiers.CreateNewExpenseReportId;
+                return newId;
+            }
         }
 
         /// <summary>
@@ -831,7 +838,10 @@ namespace Ellavio.SOA.ServiceAgent
         /// </param>
         public void SetCurrentExpenseReportId( string callerName, int expenseReportId )
         {
-            this.expenseReportId = expenseReportId;
+            lock (this)
+            {
+                this.expenseReportId = expenseReportId;
+            }
         }
 
         public Ellavio.Common.ExpReportItemTypes GetExpenseReportItemTypes(string callerName)
@@ -1012,14 +1022,21 @@ namespace Ellavio.SOA.ServiceAgent
         #region Review Support
         public int GetCurrentReviewId( string callerName )
         {
-            int newId = this.employeeReviewId;
-            this.employeeReviewId = CreateNewIdentifiers.CreateNewEmployeeReviewId;
-            return newId;
+            // Read and replaced under a lock, so two clients never get the same held value.
+            lock (this)
+            {
+                int newId = this.employeeReviewId;
+                this.employeeReviewId = CreateNewIdentifiers.CreateNewEmployeeReviewId;
+                return newId;
+            }
         }
 
         public void SetCurrentReviewId( string callerName, int reviewId )
         {
-            this.employeeReviewId = reviewId;
+            lock (this)
+            {
+                this.employeeReviewId = reviewId;
+            }
         }
         
         public Ellavio.Common.ReviewInfo GetReviews( string callerName )
@@ -1027,6 +1044,8 @@ namespace Ellavio.SOA.ServiceAgent
             Ellavio.Common.ReviewInfo reviewInfo = null;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 reviewInfo = this.reviewAgent.GetReviews(callerName);
             }
             catch (Exception ex)
@@ -1049,6 +1068,8 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 reviewId = this.reviewAgent.SaveReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1072,6 +1093,8 @@ namespace Ellavio.SOA.ServiceAgent
             int reviewId = -1;
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 reviewId = this.reviewAgent.SubmitReview(callerName, review);
             }
             catch (Exception ex)
@@ -1100,6 +1123,8 @@ namespace Ellavio.SOA.ServiceAgent
 
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 this.reviewAgent.EmployeeVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1123,6 +1148,8 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 this.reviewAgent.HRVerifyReviewCriteria( callerName, reviewId, reviewAccepted,
                     disputeComments );
             }
@@ -1145,6 +1172,8 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 this.reviewAgent.RateReview(callerName, reviewInfo);
             }
             catch (Exception ex)
@@ -1182,6 +1211,8 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 this.reviewAgent.EmployeeVerifyReviewRating( callerName, reviewInfo,
                     reviewAccepted, disputeReason );
             }
@@ -1221,6 +1252,8 @@ namespace Ellavio.SOA.ServiceAgent
             
             try
             {
+                this.loginProcessLock.AcquireReaderLock(this.readLockWait);
+
                 this.reviewAgent.ProcessReview( callerName, reviewId, salaryChange, bonusPayment );
             }
             catch (Exception ex)
@@ -1249,9 +1282,10 @@ namespace Ellavio.SOA.ServiceAgent
         /// </param>
         private void subAgent_OnMessage( object sender, MessageEventArgs e )
         {
-            // The OnMessage invocation list is read twice, once for the null check and once when
-            // enumerating. A handler can unsubscribe on another thread between the two reads.
-            if( this.OnMessage != null )
+            // The OnMessage invocation list is read once, so a handler that unsubscribes on
+            // another thread cannot leave it null between the check and the enumeration.
+            MessageEventHandler onMessage = this.OnMessage;
+            if( onMessage != null )
             {
                 if (e != null)
                 {
@@ -1259,7 +1293,7 @@ namespace Ellavio.SOA.ServiceAgent
                     // Only the first handler that runs without throwing gets the message; the
                     // break below ends the loop after one success. A handler that throws is
                     // removed from OnMessage, and the next handler in the list is tried instead.
-                    foreach (Delegate del in this.OnMessage.GetInvocationList())
+                    foreach (Delegate del in onMessage.GetInvocationList())
                     {
                         try
                         {
