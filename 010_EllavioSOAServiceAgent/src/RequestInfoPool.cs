@@ -48,7 +48,10 @@ namespace Ellavio.SOA.ServiceAgent
 			if(info == null)
 			{
 				info = new RequestInfo();
-				requests.Add(info);
+				lock(this)
+				{
+					requests.Add(info);
+				}
 			}
 
 			info.Clear();

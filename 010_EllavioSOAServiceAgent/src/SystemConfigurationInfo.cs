@@ -54,7 +54,9 @@ namespace Ellavio.SOA.ServiceAgent
 				}
 				catch
 				{
+					// The old settings stay in effect, and the caller learns they were not kept.
 					config = oldValue;
+					throw;
 				}
 			}
 		}

@@ -201,6 +201,7 @@ namespace Ellavio.SOA.ServiceAgent
 					Exception thisException;
 
 					thisException = new Exception("An error occured while accessing the cache. You may need to flush the cache in order to use it. Please refer to readme.txt for additional information");
+					throw thisException;
 				}
 			}
 		}
