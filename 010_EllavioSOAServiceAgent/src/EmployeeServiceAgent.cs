@@ -240,9 +240,9 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 lock (cacheLock)
                 {
-                    // Rows are removed from the object returned by the cache; any later read of
-                    // the list sees only what this filter left.
-                    employeeListInfo = (EmployeeSummaryInfo)offlineBlockBuilderInstance.ReferenceDataCache.Retrieve(employeeListCacheKey);
+                    // Rows are removed from a copy of the cached list, so the cached list stays
+                    // whole for later searches and for ClearCache.
+                    employeeListInfo = (EmployeeSummaryInfo)((EmployeeSummaryInfo)offlineBlockBuilderInstance.ReferenceDataCache.Retrieve(employeeListCacheKey)).Copy();
                 }
                 int dataRowCount = employeeListInfo.Employee.Rows.Count;
                 // Rows are walked from last to first so removing a row does not shift the index of
