@@ -671,12 +671,12 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 requestInfo = GetRequestInfo();
                 requestInfo.ConnectionStateIsOnline = isOnline;
-                object[] args = new object[]{reviewInfo, disputedReason, EmployeeRole.Employee};
+                object[] args = new object[]{reviewInfo, disputedReason, EmployeeRole.HRAgent};
                 SetRequestInfo(requestInfo, isOnline, RequestAction.Update, args, "VerifyReviewRating", CacheKey, 
                     callerName);
                 if(reviewAccepted)
                 {
-                    requestInfo.RequestSubAction = (int)ReviewSubAction.EmployeeAcceptRating;
+                    requestInfo.RequestSubAction = (int)ReviewSubAction.AcceptRatings;
                     reviewInfo.Review[0].Status = (int)ReviewStatus.HRAgentAcceptedRating;
                     reviewInfo.Review[0].StatusText = ReviewStatus.HRAgentAcceptedRating.ToString();
                 }
