@@ -221,7 +221,6 @@ namespace Ellavio.SOA.ServiceAgent
 			
 			try
 			{
-				requestInfo = GetRequestInfo();
 				bool online = loginInstance.IsOnline;
 
 				requestInfo = GetRequestInfo();
@@ -308,7 +307,6 @@ namespace Ellavio.SOA.ServiceAgent
 			
 			try
 			{
-				requestInfo = GetRequestInfo();
 				bool online = loginInstance.IsOnline;
 
 				requestInfo = GetRequestInfo();
@@ -670,17 +668,9 @@ namespace Ellavio.SOA.ServiceAgent
 				// figure out what the cache info should be
 				if (reportInfo != null)
 				{
-					// add the new info to the existing cache
-					try
-					{
-						// If adding fails, the error is dropped, and the cache is stored without
-						// this report.
-						AddReportToReportInfo(reportInfo, expenseReport);
-					}
-					catch (Exception ee)
-					{
-						string temp = ee.Message;
-					}
+					// add the new info to the existing cache; if adding fails, nothing is stored
+					// and the cached list stays as it was
+					AddReportToReportInfo(reportInfo, expenseReport);
 				}
 				else if (requestInfo.ConnectionStateIsOnline)
 					return;	// no list cached: the next read fetches the whole list from the server
@@ -945,15 +935,23 @@ namespace Ellavio.SOA.ServiceAgent
 			statusRow.ReportRow		= reportRow;
 			reportInfo.Status.AddStatusRow(statusRow);
 			
-			ExpenseReportInfo.DatesRow datesRow = reportInfo.Dates.NewDatesRow();
-			CloneDatesRow(datesRow, newReport.Dates[0]);
-			datesRow.ReportRow		= reportRow;
-			reportInfo.Dates.AddDatesRow(datesRow);
+			// A report as the client builds it has no dates, payment, employee or role rows yet:
+			// those the new set has are copied.
+			if (newReport.Dates.Count > 0)
+			{
+				ExpenseReportInfo.DatesRow datesRow = reportInfo.Dates.NewDatesRow();
+				CloneDatesRow(datesRow, newReport.Dates[0]);
+				datesRow.ReportRow		= reportRow;
+				reportInfo.Dates.AddDatesRow(datesRow);
+			}
 			
-			ExpenseReportInfo.PaymentRow paymentRow = reportInfo.Payment.NewPaymentRow();
-			ClonePaymentRow(paymentRow, newReport.Payment[0]);
-			paymentRow.ReportRow		= reportRow;
-			reportInfo.Payment.AddPaymentRow(paymentRow);
+			if (newReport.Payment.Count > 0)
+			{
+				ExpenseReportInfo.PaymentRow paymentRow = reportInfo.Payment.NewPaymentRow();
+				ClonePaymentRow(paymentRow, newReport.Payment[0]);
+				paymentRow.ReportRow		= reportRow;
+				reportInfo.Payment.AddPaymentRow(paymentRow);
+			}
 			
 			// A single Items row collects all of the report's item rows.
 			ExpenseReportInfo.ItemsRow itemsRow = reportInfo.Items.NewItemsRow();
@@ -991,16 +989,22 @@ namespace Ellavio.SOA.ServiceAgent
 				reportInfo.Mileage.AddMileageRow(mileageRow);
 			}
 			
-			// The first Employee and Role rows of the new set are attached to the report.
-			ExpenseReportInfo.EmployeeRow employeeRow = reportInfo.Employee.NewEmployeeRow();
-			CloneEmployeeRow(employeeRow, newReport.Employee[0]);
-			employeeRow.ReportRow		= reportRow;
-			reportInfo.Employee.AddEmployeeRow(employeeRow);
+			// The first Employee and Role rows of the new set, if any, are attached to the report.
+			if (newReport.Employee.Count > 0)
+			{
+				ExpenseReportInfo.EmployeeRow employeeRow = reportInfo.Employee.NewEmployeeRow();
+				CloneEmployeeRow(employeeRow, newReport.Employee[0]);
+				employeeRow.ReportRow		= reportRow;
+				reportInfo.Employee.AddEmployeeRow(employeeRow);
+			}
 			
-			ExpenseReportInfo.RoleRow roleRow = reportInfo.Role.NewRoleRow();
-			CloneRoleRow(roleRow, newReport.Role[0]);
-			roleRow.ReportRow		= reportRow;
-			reportInfo.Role.AddRoleRow(roleRow);
+			if (newReport.Role.Count > 0)
+			{
+				ExpenseReportInfo.RoleRow roleRow = reportInfo.Role.NewRoleRow();
+				CloneRoleRow(roleRow, newReport.Role[0]);
+				roleRow.ReportRow		= reportRow;
+				reportInfo.Role.AddRoleRow(roleRow);
+			}
 		}
 
 		/// <summary>

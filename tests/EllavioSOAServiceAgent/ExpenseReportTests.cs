@@ -22,9 +22,11 @@ namespace Ellavio.SOA.ServiceAgent.Tests
 
         readonly EllavioRemoteObject agent = EllavioRemoteObject.Instance;
         readonly ArrayList messages = new ArrayList();
+        readonly BluePrintServerFixture server;
 
         public ExpenseReportTests(BluePrintServerFixture server)
         {
+            this.server = server;
             agent.ConfigSettings = AgentFixture.PointAt(new Uri(server.BaseUrl).Port);
             agent.OnMessage += OnMessage;
         }
@@ -120,6 +122,23 @@ namespace Ellavio.SOA.ServiceAgent.Tests
             Assert.Equal("Saved", listed.GetStatusRows()[0].StatusText);
             Assert.Equal("Airfare", listed.GetItemsRows()[0].GetItemRows()[0].GetItemTypeRows()[0].TypeText);
             Assert.Equal(312.60m, listed.GetPaymentRows()[0].Amount);
+        }
+
+        [Fact]
+        public void AReportSavedOfflineJoinsTheCachedListWithItsItems()
+        {
+            As("praman");
+            agent.GetExpenseReports("test");
+            server.Stop();
+            BluePrintServerFixture.WaitFor(() => !agent.IsOnline);
+
+            int id = agent.SaveExpenseReport("test", NewReport(-1, "Boston trip"));
+
+            ExpenseReportInfo.ReportRow cached = Find(agent.GetExpenseReports("test"), id);
+            Assert.Equal("Boston trip", cached.Title);
+            Assert.Equal("Flight SEA-SFO", cached.GetItemsRows().Single().GetItemRows().Single().Description);
+            server.Start();
+            BluePrintServerFixture.WaitFor(() => agent.IsOnline && OfflineBlockBuilder.Instance.QueueManager.Size == 0);
         }
 
         [Fact]
