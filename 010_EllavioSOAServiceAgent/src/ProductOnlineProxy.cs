@@ -84,94 +84,80 @@ namespace Ellavio.SOA.ServiceAgent
 		{
 			ProductInfo ds = null;
 
-			// Any failure part way through is swallowed and the partly filled DataSet is returned,
-			// so the result can hold fewer products than the response.
-			try
+			// A failure part way through, such as a failed detail call, reaches GetProducts, which
+			// marks the request failed.
+			ds = new ProductInfo();
+
+			ProductInfo.ProductsRow productsRow = ds.Products.NewProductsRow();
+			ds.Products.AddProductsRow(productsRow);
+
+			foreach(GetProductsResponseProduct responseProduct in response)
 			{
-				ds = new ProductInfo();
+				ProductInfo.ProductRow productRow = ds.Product.NewProductRow();
 
-				ProductInfo.ProductsRow productsRow = ds.Products.NewProductsRow();
-				ds.Products.AddProductsRow(productsRow);
+				productRow.ProductsRow = productsRow;
 
-				foreach(GetProductsResponseProduct responseProduct in response)
+				productRow.Id = responseProduct.Id;
+				productRow.Name = responseProduct.Name;
+				productRow.ShortDescription = responseProduct.ShortDescription;
+				productRow.Price = responseProduct.Price;            
+				GetProductResponse productDetail = GetProductInfo(productRow.Id, request);
+				productRow.LongDescription = productDetail.LongDescription;
+				productRow.Inventory = productDetail.Inventory;
+				productRow.ShippingDate = productDetail.ShippingDate;
+
+				// The product row has to be added before the keyword and category rows that
+				// point to it.
+				ds.Product.AddProductRow(productRow);
+
+				// set up keywords info
+				ProductInfo.KeywordsRow keywordsRow = ds.Keywords.NewKeywordsRow();
+				keywordsRow.ProductRow = productRow;
+				ds.Keywords.AddKeywordsRow(keywordsRow);
+				
+				// A product without keywords or categories comes without their element.
+				foreach(string keyword in productDetail.Keywords ?? new string[0])
 				{
-					ProductInfo.ProductRow productRow = ds.Product.NewProductRow();
-
-					productRow.ProductsRow = productsRow;
-
-					productRow.Id = responseProduct.Id;
-					productRow.Name = responseProduct.Name;
-					productRow.ShortDescription = responseProduct.ShortDescription;
-					productRow.Price = responseProduct.Price;            
-					// A failed detail call returns null, and reading its fields then ends the
-					// whole loop through the catch below.
-					GetProductResponse productDetail = GetProductInfo(productRow.Id, request);
-					productRow.LongDescription = productDetail.LongDescription;
-					productRow.Inventory = productDetail.Inventory;
-					productRow.ShippingDate = productDetail.ShippingDate;
-
-					// The product row has to be added before the keyword and category rows that
-					// point to it.
-					ds.Product.AddProductRow(productRow);
-
-					// set up keywords info
-					ProductInfo.KeywordsRow keywordsRow = ds.Keywords.NewKeywordsRow();
-					keywordsRow.ProductRow = productRow;
-					ds.Keywords.AddKeywordsRow(keywordsRow);
-					
-					foreach(string keyword in productDetail.Keywords)
-					{
-						ProductInfo.KeywordRow keywordRow = ds.Keyword.NewKeywordRow();
-						keywordRow.Word = keyword;
-						keywordRow.KeywordsRow = keywordsRow;
-						ds.Keyword.AddKeywordRow(keywordRow);
-					}
-
-					// set up categories info
-					ProductInfo.CategoriesRow categoriesRow = ds.Categories.NewCategoriesRow();
-					categoriesRow.ProductRow = productRow;
-					ds.Categories.AddCategoriesRow(categoriesRow);
-					
-					foreach (GetProductResponseCategory category in productDetail.Categories)
-					{
-						ProductInfo.CategoryRow categoryRow = ds.Category.NewCategoryRow();
-						categoryRow.ID = category.Id;
-						categoryRow.Name = category.Name;
-						categoryRow.CategoriesRow = categoriesRow;
-						ds.Category.AddCategoryRow(categoryRow);
-					}
+					ProductInfo.KeywordRow keywordRow = ds.Keyword.NewKeywordRow();
+					keywordRow.Word = keyword;
+					keywordRow.KeywordsRow = keywordsRow;
+					ds.Keyword.AddKeywordRow(keywordRow);
 				}
-			}
-			catch
-			{
+
+				// set up categories info
+				ProductInfo.CategoriesRow categoriesRow = ds.Categories.NewCategoriesRow();
+				categoriesRow.ProductRow = productRow;
+				ds.Categories.AddCategoriesRow(categoriesRow);
+				
+				foreach (GetProductResponseCategory category in productDetail.Categories ?? new GetProductResponseCategory[0])
+				{
+					ProductInfo.CategoryRow categoryRow = ds.Category.NewCategoryRow();
+					categoryRow.ID = category.Id;
+					categoryRow.Name = category.Name;
+					categoryRow.CategoriesRow = categoriesRow;
+					ds.Category.AddCategoryRow(categoryRow);
+				}
 			}
 
 			return ds;
 		}
 
 		/// <summary>
-		/// Returns null instead of throwing when the detail service fails.
+		/// A failure of the detail service is thrown to the caller.
 		/// </summary>
 		private GetProductResponse GetProductInfo(string productId, RequestInfo request)
 		{
 			GetProductResponse getProductResponse = null;
 			
-			try
-			{
-				GetProductService detailsService = new GetProductService();
-				detailsService.Credentials = CredentialCache.DefaultCredentials;
-				detailsService.Url = UrlConverter.UpdateUrl(detailsService.Url, sysConfigInstance.GetServerUrl(DefaultSystemIndentifiers.ProductSystem));
+			GetProductService detailsService = new GetProductService();
+			detailsService.Credentials = CredentialCache.DefaultCredentials;
+			detailsService.Url = UrlConverter.UpdateUrl(detailsService.Url, sysConfigInstance.GetServerUrl(DefaultSystemIndentifiers.ProductSystem));
 
-				GetProductRequest detailsServiceParams = new GetProductRequest();
-				detailsServiceParams.Id = productId;
+			GetProductRequest detailsServiceParams = new GetProductRequest();
+			detailsServiceParams.Id = productId;
 
-				System.Diagnostics.Trace.WriteLine("Calling SOA for product - " + productId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat));
-				getProductResponse = detailsService.GetProduct(detailsServiceParams);      
-			}
-			catch
-			{
-				getProductResponse = null;
-			}
+			System.Diagnostics.Trace.WriteLine("Calling SOA for product - " + productId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat));
+			getProductResponse = detailsService.GetProduct(detailsServiceParams);      
 
 			return getProductResponse;
 		}

@@ -73,7 +73,8 @@ namespace BluePrintServer
     [WebServiceBinding(Name = "GetProductServiceSoap", Namespace = "http://EllaVio.com/ProductSystem/GetProductService")]
     public class GetProductService : WebService
     {
-        /// <summary>A product with its keywords and categories; nothing for an unknown id.</summary>
+        /// <summary>A product with its keywords and categories (no Keywords element for a product without any);
+        /// nothing for an unknown id.</summary>
         [WebMethod]
         [SoapDocumentMethod("http://EllaVio.com/ProductSystem/GetProductService/GetProduct", RequestNamespace = "http://EllaVio.com/ProductSystem/GetProductService", ResponseNamespace = "http://EllaVio.com/ProductSystem/GetProductService", Use = SoapBindingUse.Literal, ParameterStyle = SoapParameterStyle.Wrapped)]
         [return: XmlElement("Product")]
@@ -83,7 +84,8 @@ namespace BluePrintServer
             if (p == null)
                 return null;
             GetProductResponse product = Data.Read<GetProductResponse>(p);
-            product.Keywords = p.Elements("Keyword").Select(k => k.Value).ToArray();
+            if (p.Elements("Keyword").Any())
+                product.Keywords = p.Elements("Keyword").Select(k => k.Value).ToArray();
             product.Categories = p.Elements("Category").Select(c => Data.Read<GetProductResponseCategory>(Catalog.Find("Categories", (string)c.Attribute("Id")))).ToArray();
             return product;
         }

@@ -67,6 +67,17 @@ namespace Ellavio.SOA.ServiceAgent.Tests
         }
 
         [Fact]
+        public void AProductWithoutKeywordsComesWithTheRestOfItsCategory()
+        {
+            ProductInfo info = agent.GetProducts("test", "4");
+
+            Assert.Equal(new[] { "P-401", "P-402" }, info.Product.Cast<ProductInfo.ProductRow>().Select(p => p.Id));
+            ProductInfo.ProductRow suite = info.Product.Cast<ProductInfo.ProductRow>().First();
+            Assert.Empty(suite.GetKeywordsRows().Single().GetKeywordRows());
+            Assert.Equal(new[] { "Software" }, suite.GetCategoriesRows().Single().GetCategoryRows().Select(c => c.Name));
+        }
+
+        [Fact]
         public void CachedAnswersOutliveTheServerAndUncachedOnesFail()
         {
             agent.GetCategories("test");
