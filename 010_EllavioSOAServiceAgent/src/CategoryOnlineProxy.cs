@@ -74,102 +74,88 @@ namespace Ellavio.SOA.ServiceAgent
         }
 
         /// <summary>
-        /// Builds one CategoryList row and hangs every category row off it; a failure partway is
-        /// swallowed and the partly filled or empty dataset is returned.
+        /// Builds one CategoryList row and hangs every category row off it; a failure partway
+        /// reaches GetCategories, which marks the request failed.
         /// </summary>
         private CategoryInfo GetCategoryInfoFromResponse(GetCategoriesResponseCategory[] response, RequestInfo request)
         {
             CategoryInfo info = null;
             
-            try
+            info = new CategoryInfo();
+            CategoryInfo.CategoryListRow row = info.CategoryList.NewCategoryListRow();
+            // The list row must be added before category rows point to it as their parent row.
+            info.CategoryList.AddCategoryListRow(row);
+
+            foreach (GetCategoriesResponseCategory respCat in response)
             {
-                info = new CategoryInfo();
-                CategoryInfo.CategoryListRow row = info.CategoryList.NewCategoryListRow();
-                // The list row must be added before category rows point to it as their parent row.
-                info.CategoryList.AddCategoryListRow(row);
+                CategoryInfo.CategoryRow cat = info.Category.NewCategoryRow();
+                cat.CategoryListRow = row;
+                cat.CategoryId = respCat.Id;
+                cat.Name = respCat.Name;
+                // Preset so the column is never left unset if reading the short description
+                // fails.
+                cat.ShortDescription = "";
 
-                foreach (GetCategoriesResponseCategory respCat in response)
+                try
+                { cat.ShortDescription = respCat.ShortDescription;}
+                catch{}
+
+                // One extra service call per category, so n categories cost n + 1 round trips;
+                // a category the service doesn't know yields null and the row keeps empty defaults.
+                GetCategoryResponse getCat = GetCategoryInfo(cat.CategoryId, request);
+
+                //Now populate with the additional services we get from getcategory
+                cat.LongDescription = "";
+                cat.ParentId = "";
+
+                if (getCat != null)
                 {
-                    CategoryInfo.CategoryRow cat = info.Category.NewCategoryRow();
-                    cat.CategoryListRow = row;
-                    cat.CategoryId = respCat.Id;
-                    cat.Name = respCat.Name;
-                    // Preset so the column is never left unset if reading the short description
-                    // fails.
-                    cat.ShortDescription = "";
-
                     try
-                    { cat.ShortDescription = respCat.ShortDescription;}
+                    {
+                        if (getCat.LongDescription != null)
+                            cat.LongDescription = getCat.LongDescription;
+                    }
                     catch{}
 
-                    // One extra service call per category, so n categories cost n + 1 round trips;
-                    // a failed call yields null and the row keeps empty defaults.
-                    GetCategoryResponse getCat = GetCategoryInfo(cat.CategoryId, request);
-
-                    //Now populate with the additional services we get from getcategory
-                    cat.LongDescription = "";
-                    cat.ParentId = "";
-
-                    if (getCat != null)
-                    {
-                        try
-                        {
-                            if (getCat.LongDescription != null)
-                                cat.LongDescription = getCat.LongDescription;
-                        }
-                        catch{}
-
-                        if (getCat.ParentCategory != null && getCat.ParentCategory.Id != null)
-                            cat.ParentId = getCat.ParentCategory.Id;
-                        else
-                            cat.ParentId = "";
-                    }
-                    // A row that fails to add, such as one with a duplicate key, is skipped and
-                    // traced while the rest still load.
-                    try
-                    {
-                        info.Category.AddCategoryRow(cat);
-                    }
-                    catch (Exception ex)
-                    {
-                        Trace.WriteLine("Error adding category row for " + cat.Name + " : " +  ex.Message);
-                    }
+                    if (getCat.ParentCategory != null && getCat.ParentCategory.Id != null)
+                        cat.ParentId = getCat.ParentCategory.Id;
+                    else
+                        cat.ParentId = "";
                 }
-            }
-            catch
-            {
-
+                // A row that fails to add, such as one with a duplicate key, is skipped and
+                // traced while the rest still load.
+                try
+                {
+                    info.Category.AddCategoryRow(cat);
+                }
+                catch (Exception ex)
+                {
+                    Trace.WriteLine("Error adding category row for " + cat.Name + " : " +  ex.Message);
+                }
             }
            
             return info;
         }
 
         /// <summary>
-        /// Returns null on any failure so one missing category does not fail the whole list.
+        /// Returns null for a category the service doesn't know, so one missing category does not
+        /// fail the whole list; a failed call is thrown to the caller.
         /// </summary>
         private GetCategoryResponse GetCategoryInfo(string categoryId, RequestInfo request)
         {
             GetCategoryResponse response = null;
 
-            try
-            {
+            GetCategoryService getCatService = new GetCategoryService();
+            getCatService.Credentials = CredentialCache.DefaultCredentials;
+            getCatService.Url = UrlConverter.UpdateUrl(getCatService.Url, config.GetServerUrl(DefaultSystemIndentifiers.ProductSystem));
 
-                GetCategoryService getCatService = new GetCategoryService();
-                getCatService.Credentials = CredentialCache.DefaultCredentials;
-                getCatService.Url = UrlConverter.UpdateUrl(getCatService.Url, config.GetServerUrl(DefaultSystemIndentifiers.ProductSystem));
+            GetCategoryRequest getCatRequest = new GetCategoryRequest();
+            getCatRequest.Id = categoryId;
 
-                GetCategoryRequest getCatRequest = new GetCategoryRequest();
-                getCatRequest.Id = categoryId;
-
-                // Formatting with a number format only makes sense if categoryId is numeric; for a
-                // string it is ignored.
-                Trace.WriteLine("Calling SOA for category - " + categoryId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat));
-                response = getCatService.GetCategory(getCatRequest);
-            }
-            catch
-            {
-                response = null;
-            }
+            // Formatting with a number format only makes sense if categoryId is numeric; for a
+            // string it is ignored.
+            Trace.WriteLine("Calling SOA for category - " + categoryId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat));
+            response = getCatService.GetCategory(getCatRequest);
             return response;
         }
     }

@@ -381,27 +381,23 @@ namespace Ellavio.SOA.ServiceAgent
 			Ellavio.SOA.ServiceAgent.BluePrintGetReview.EmployeeReviews_GetReview_GetReviewPortWse getReviewService = 
 				new Ellavio.SOA.ServiceAgent.BluePrintGetReview.EmployeeReviews_GetReview_GetReviewPortWse();
 
-			try
-			{
-				Ellavio.SOA.ServiceAgent.BluePrintGetReview.getReview getReview = 
-					new Ellavio.SOA.ServiceAgent.BluePrintGetReview.getReview();
-				getReview.ReviewID = reviewId;
-				getReviewService.Url = UrlConverter.UpdateUrl(getReviewService.Url,config.GetServerUrl(DefaultSystemIndentifiers.ReviewSystem));
-				getReviewService.Credentials = System.Net.CredentialCache.DefaultCredentials;
+			Ellavio.SOA.ServiceAgent.BluePrintGetReview.getReview getReview = 
+				new Ellavio.SOA.ServiceAgent.BluePrintGetReview.getReview();
+			getReview.ReviewID = reviewId;
+			getReviewService.Url = UrlConverter.UpdateUrl(getReviewService.Url,config.GetServerUrl(DefaultSystemIndentifiers.ReviewSystem));
+			getReviewService.Credentials = System.Net.CredentialCache.DefaultCredentials;
 
-				Microsoft.Web.Services2.Security.Tokens.UsernameToken userToken = new 
-					Microsoft.Web.Services2.Security.Tokens.UsernameToken(
-					loginInstance.UserId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat),
-					loginInstance.AuthToken,
-					Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText);
+			Microsoft.Web.Services2.Security.Tokens.UsernameToken userToken = new 
+				Microsoft.Web.Services2.Security.Tokens.UsernameToken(
+				loginInstance.UserId.ToString(System.Globalization.CultureInfo.CurrentCulture.NumberFormat),
+				loginInstance.AuthToken,
+				Microsoft.Web.Services2.Security.Tokens.PasswordOption.SendPlainText);
 
-				getReviewService.RequestSoapContext.Security.Tokens.Clear();
-				getReviewService.RequestSoapContext.Security.Tokens.Add(userToken);
-				getReviewService.PreAuthenticate = true;
+			getReviewService.RequestSoapContext.Security.Tokens.Clear();
+			getReviewService.RequestSoapContext.Security.Tokens.Add(userToken);
+			getReviewService.PreAuthenticate = true;
 
-				review = getReviewService.GetReview(getReview);
-			}
-			catch{}
+			review = getReviewService.GetReview(getReview);
 
 			return review;
 		}
@@ -672,28 +668,22 @@ namespace Ellavio.SOA.ServiceAgent
 		private Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReview  CreateReviewRating(ReviewInfo reviewInfo, RequestInfo request)
 		{
 			Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReview rateReview = null;
-			try
-			{
-				rateReview = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReview();
-				rateReview.EmployeeID = reviewInfo.Review[0].GetEmployeeRows()[0].EmployeeId;
-				rateReview.ReviewID = reviewInfo.Review[0].ReviewId;
-				rateReview.Manager = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.Manager();
-				rateReview.Manager.ManagerID = loginInstance.UserId;
-				rateReview.Manager.Comments = reviewInfo.Review[0].ManagerComments;
+			rateReview = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReview();
+			rateReview.EmployeeID = reviewInfo.Review[0].GetEmployeeRows()[0].EmployeeId;
+			rateReview.ReviewID = reviewInfo.Review[0].ReviewId;
+			rateReview.Manager = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.Manager();
+			rateReview.Manager.ManagerID = loginInstance.UserId;
+			rateReview.Manager.Comments = reviewInfo.Review[0].ManagerComments;
 
-				rateReview.Items = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem[reviewInfo.ReviewItem.Rows.Count];
-				for(int i = 0; i < reviewInfo.ReviewItem.Rows.Count; i++)
-				{
-					Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem itemRating = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem();
-					ReviewInfo.ReviewItemRow item = reviewInfo.ReviewItem[i];
-					itemRating.ID = item.ItemId;
-					itemRating.Rating = item.Rating;
-					itemRating.ManagerComments = item.ManagerComments;
-					rateReview.Items[i] = itemRating;
-				}
-			}
-			catch
+			rateReview.Items = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem[reviewInfo.ReviewItem.Rows.Count];
+			for(int i = 0; i < reviewInfo.ReviewItem.Rows.Count; i++)
 			{
+				Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem itemRating = new Ellavio.SOA.ServiceAgent.BluePrintRateReview.rateReviewItem();
+				ReviewInfo.ReviewItemRow item = reviewInfo.ReviewItem[i];
+				itemRating.ID = item.ItemId;
+				itemRating.Rating = item.Rating;
+				itemRating.ManagerComments = item.ManagerComments;
+				rateReview.Items[i] = itemRating;
 			}
 			return rateReview;
 		}
@@ -702,27 +692,21 @@ namespace Ellavio.SOA.ServiceAgent
 		private Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRating  CreateVerifyRating(ReviewInfo reviewInfo, RequestInfo request)
 		{
 			Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRating verifyRating = null;
-			try
-			{
-				verifyRating = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRating();
-				verifyRating.Employee = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.Employee();
-				verifyRating.Employee.ID = loginInstance.UserId;
-				verifyRating.Employee.Comments = reviewInfo.Review[0].EmployeeComments;
-				verifyRating.ReviewID = reviewInfo.Review[0].ReviewId;
+			verifyRating = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRating();
+			verifyRating.Employee = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.Employee();
+			verifyRating.Employee.ID = loginInstance.UserId;
+			verifyRating.Employee.Comments = reviewInfo.Review[0].EmployeeComments;
+			verifyRating.ReviewID = reviewInfo.Review[0].ReviewId;
 
-				verifyRating.Items = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem[reviewInfo.ReviewItem.Rows.Count];
-				for(int i = 0; i < reviewInfo.ReviewItem.Rows.Count; i++)
-				{
-					Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem itemVerification = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem();
-					ReviewInfo.ReviewItemRow item = reviewInfo.ReviewItem[i];
-					itemVerification.ID = item.ItemId;
-					itemVerification.Rating = item.Rating;
-					itemVerification.EmployeeComments = item.EmployeeComments;
-					verifyRating.Items[i] = itemVerification;
-				}
-			}
-			catch
+			verifyRating.Items = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem[reviewInfo.ReviewItem.Rows.Count];
+			for(int i = 0; i < reviewInfo.ReviewItem.Rows.Count; i++)
 			{
+				Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem itemVerification = new Ellavio.SOA.ServiceAgent.BluePrintVerifyRating.verifyRatingItem();
+				ReviewInfo.ReviewItemRow item = reviewInfo.ReviewItem[i];
+				itemVerification.ID = item.ItemId;
+				itemVerification.Rating = item.Rating;
+				itemVerification.EmployeeComments = item.EmployeeComments;
+				verifyRating.Items[i] = itemVerification;
 			}
 			return verifyRating;
 		}

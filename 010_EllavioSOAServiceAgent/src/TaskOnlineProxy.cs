@@ -307,9 +307,8 @@ namespace Ellavio.SOA.ServiceAgent
 		}
 
 		/// <summary>
-		/// A task whose detail fetch fails is left out of the results without any notice. The list
-		/// can therefore hold fewer rows than the service returned, and an empty response still
-		/// yields one TaskList row.
+		/// A task whose detail fetch fails fails the whole GetTasks request, and an empty response
+		/// still yields one TaskList row.
 		/// </summary>
 		private Ellavio.Common.TaskInfo GetTaskInfoFromTasksResponse( Ellavio.SOA.ServiceAgent.BluePrintGetTasks.GetTasksResponse response, RequestInfo request)
 		{
@@ -348,40 +347,33 @@ namespace Ellavio.SOA.ServiceAgent
 		}
 
 		/// <summary>
-		/// Returns null on any failure, whether from the network, authorization or a missing task,
-		/// and the exception is discarded.
+		/// A failure, whether from the network, authorization or a missing task, is thrown to the
+		/// caller.
 		/// </summary>
 		private Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskResponseTask GetTask(int taskId, RequestInfo request)
 		{
 			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskResponseTask taskResponse = null;
 
-			try
-			{
-				Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskServiceWse service = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskServiceWse();
-				service.Credentials = System.Net.CredentialCache.DefaultCredentials;
-				service.Url = UrlConverter.UpdateUrl(service.Url, config.GetServerUrl(DefaultSystemIndentifiers.TaskSystem));
-				
-				UsernameToken utoken = new UsernameToken( loginInstance.UserId.ToString(NumberFormatInfo.CurrentInfo), loginInstance.AuthToken, PasswordOption.SendPlainText);
-				service.RequestSoapContext.Security.Tokens.Clear();
-				service.RequestSoapContext.Security.Tokens.Add(utoken);
-				service.PreAuthenticate = true;
-
-				Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestTask soTask = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestTask();
-				soTask.Id = taskId;
-				Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestEmployee soEmployee = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestEmployee();
-				soEmployee.Id = loginInstance.UserId;
-				Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequest soRequest = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequest();
-				soRequest.Employee = soEmployee;
-				soRequest.Task = soTask;
-				
-				Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskResponse response = service.GetTask(soRequest);
+			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskServiceWse service = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskServiceWse();
+			service.Credentials = System.Net.CredentialCache.DefaultCredentials;
+			service.Url = UrlConverter.UpdateUrl(service.Url, config.GetServerUrl(DefaultSystemIndentifiers.TaskSystem));
 			
-				taskResponse = response.Task;
+			UsernameToken utoken = new UsernameToken( loginInstance.UserId.ToString(NumberFormatInfo.CurrentInfo), loginInstance.AuthToken, PasswordOption.SendPlainText);
+			service.RequestSoapContext.Security.Tokens.Clear();
+			service.RequestSoapContext.Security.Tokens.Add(utoken);
+			service.PreAuthenticate = true;
 
-			}
-			catch
-			{
-			}
+			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestTask soTask = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestTask();
+			soTask.Id = taskId;
+			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestEmployee soEmployee = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequestEmployee();
+			soEmployee.Id = loginInstance.UserId;
+			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequest soRequest = new Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskRequest();
+			soRequest.Employee = soEmployee;
+			soRequest.Task = soTask;
+			
+			Ellavio.SOA.ServiceAgent.BluePrintGetTask.GetTaskResponse response = service.GetTask(soRequest);
+		
+			taskResponse = response.Task;
 
 			return taskResponse;
 		}
