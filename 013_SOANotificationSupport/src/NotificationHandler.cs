@@ -100,8 +100,9 @@ namespace SOANotificationSupport
             {
                 try
                 {
-                    config = client.GetConfiguration();
+                    // Subscribed before the settings are read, so a failed read doesn't cost the messages.
                     client.OnMessage += new Ellavio.Common.MessageEventHandler(client_OnMessage);
+                    config = client.GetConfiguration();
                 }
                 catch
                 {
@@ -283,6 +284,7 @@ namespace SOANotificationSupport
                         notificationText = "The login failed due to: " + exp.Message;
                     }
                 }
+                logonForm.Dispose();
             }
             else
             {
@@ -448,6 +450,7 @@ namespace SOANotificationSupport
                 messagesForm.Messages = messages;
             }
             messagesForm.ShowDialog();
+            messagesForm.Dispose();
         }
 
         private void options_Click(object sender, EventArgs e)
@@ -476,6 +479,7 @@ namespace SOANotificationSupport
                     DisplayNotificationForm(setSettingsFailed, exp.Message);
                 }
             }
+            optionsForm.Dispose();
         }
 
         /// <summary>
@@ -565,6 +569,9 @@ namespace SOANotificationSupport
         /// </summary>
         public void Stop()
         {
+            // Without a proxy the constructor wired up no icon or form, so there is nothing to stop.
+            if (client == null)
+                return;
             appIcon.Visible = false;
             notificationForm.Close();
             try
