@@ -25,6 +25,7 @@ namespace Ellavio.ServiceAgent.Client
 		#region Declarations/Constructors
 		private Ellavio.ServiceAgent.Server.ServiceAgentProxy serviceAgent = null;
 		string callerName = null;
+		System.Diagnostics.TextWriterTraceListener myTraceListener = null;
 		#endregion
 
 		#region Properties
@@ -53,10 +54,10 @@ namespace Ellavio.ServiceAgent.Client
 
 		#region IDisposable Implementation
 		/// <summary>
-		/// Dispose is written never to throw. It unsubscribes, releases the server component and
-		/// flushes the trace, and any error from unsubscribing is only logged. Any call made after
-		/// Dispose uses a null serviceAgent, which the catch-all handlers report as a Database-type
-		/// ServiceAgentException.
+		/// Dispose is written never to throw. It unsubscribes, releases the server component,
+		/// flushes the trace and closes this proxy's log file, and any error from unsubscribing is
+		/// only logged. Any call made after Dispose uses a null serviceAgent, which the catch-all
+		/// handlers report as a Database-type ServiceAgentException.
 		/// </summary>
 		public void Dispose()
 		{
@@ -85,6 +86,11 @@ namespace Ellavio.ServiceAgent.Client
 				catch {}
 
 				System.Diagnostics.Trace.Flush();
+				if (myTraceListener != null)
+				{
+					System.Diagnostics.Trace.Listeners.Remove(myTraceListener);
+					myTraceListener.Close();
+				}
 			}
 		}
 		#endregion
@@ -107,8 +113,7 @@ namespace Ellavio.ServiceAgent.Client
 			// to whatever listeners already exist.
 			try
 			{
-				System.Diagnostics.TextWriterTraceListener myTraceListener =
-					new System.Diagnostics.TextWriterTraceListener(logFile);
+				myTraceListener = new System.Diagnostics.TextWriterTraceListener(logFile);
 				// AutoFlush is a global Trace setting. Turning it on here affects every listener
 				// in the process, not just this proxy's file.
 				System.Diagnostics.Trace.AutoFlush = true;
@@ -126,7 +131,7 @@ namespace Ellavio.ServiceAgent.Client
 			System.Diagnostics.Trace.WriteLine("Identity " + currentPrincipal.Name);
 			System.Diagnostics.Trace.WriteLine("AppDomain: " + currentDomain.FriendlyName );
 
-			// Stays false if anything before Activate throws. The check after the try block then
+			// Stays false if Activate reports a failure. The check after the try block then
 			// raises an Initialization error instead of leaving the client silently without
 			// notifications.
 			bool subscribedEvents = false;
@@ -144,12 +149,12 @@ namespace Ellavio.ServiceAgent.Client
 			catch (Exception e)
 			{
 				System.Diagnostics.Trace.WriteLine( "Client: " + callerName + " - Error in constructor - " + e.Message );
+				throw new Ellavio.Common.ServiceAgentException("Could not create the service agent", e, ServiceAgentExceptionType.Initialization);
 			}
-			// Initialize throws only when subscription was requested and Activate did not report
+			// Initialize also throws when subscription was requested and Activate did not report
 			// success. An exception from building or initializing the server proxy is logged and
-			// swallowed above, so with subscribeToEvents false the caller gets back an object
-			// whose serviceAgent may be null or half initialized, and the failure only shows on
-			// the first call.
+			// thrown above as an Initialization error with it as the inner exception, so the
+			// caller never gets back an object without a server proxy.
 			if (subscribeToEvents && (! subscribedEvents))
 				throw new Ellavio.Common.ServiceAgentException("Could not set subscription handlers", null, ServiceAgentExceptionType.Initialization);
 
@@ -163,7 +168,8 @@ namespace Ellavio.ServiceAgent.Client
 
 		/// <summary>
 		/// Errors are mapped with empty messages, and this method does not log. The caller only
-		/// learns the category and, for Database errors, the inner exception.
+		/// learns the category and, for Database errors, the inner exception; a service agent
+		/// error passes through unchanged.
 		/// </summary>
 		public void SetConfiguration(ServiceAgentConfiguration configSettings)
 		{
@@ -180,6 +186,10 @@ namespace Ellavio.ServiceAgent.Client
 			catch(System.Runtime.Remoting.RemotingException)
 			{
 				saExc = new ServiceAgentException("", null, ServiceAgentExceptionType.Connection);
+			}
+			catch(ServiceAgentException saException)
+			{
+				saExc = saException;
 			}
 			catch (Exception e)
 			{
@@ -212,6 +222,10 @@ namespace Ellavio.ServiceAgent.Client
 			catch(System.Runtime.Remoting.RemotingException)
 			{
 				saExc = new ServiceAgentException("Server Remoting Exception", null, ServiceAgentExceptionType.Connection);
+			}
+			catch(ServiceAgentException saException)
+			{
+				saExc = saException;
 			}
 			catch (Exception e)
 			{
@@ -2278,8 +2292,10 @@ namespace Ellavio.ServiceAgent.Client
 		/// </summary>
 		public void OnSendMessage(MessageEventArgs args)
 		{
-			// With no subscribers the notification is dropped without any trace line.
-			if (this.onMessage != null)
+			// With no subscribers the notification is dropped without any trace line. The handlers
+			// are read once, so one removed on another thread meanwhile leaves no null to call.
+			MessageEventHandler handler = this.onMessage;
+			if (handler != null)
 			{
 				try 
 				{
@@ -2295,7 +2311,7 @@ namespace Ellavio.ServiceAgent.Client
 						System.Diagnostics.Trace.Flush();
 						// The sender is passed as null, so handlers must read everything they need
 						// from args and cannot rely on the sender argument.
-						onMessage((object)null, args);
+						handler((object)null, args);
 						System.Diagnostics.Trace.WriteLine("Message sent from Client - "+ this.callerName + ": " + DateTime.Now.ToLongTimeString());
 					}
 					else
