@@ -24,9 +24,11 @@ namespace Ellavio.Common
 
     public void LocallyHandleConnectionChange(object sender, ConnectionChangedEventArgs e)
     {
-      // Does nothing when no listener is attached.
-      if (onConnectionChangedLocal != null)
-        onConnectionChangedLocal(sender, e);
+      // Does nothing when no listener is attached. Read once, so a listener removed on another
+      // thread meanwhile leaves no null to call.
+      ConnectionChangedEventHandler handler = onConnectionChangedLocal;
+      if (handler != null)
+        handler(sender, e);
     }
 
     /// <summary>
