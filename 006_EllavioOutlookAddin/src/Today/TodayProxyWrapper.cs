@@ -98,6 +98,7 @@ namespace Ellavio.OutlookAddin.Today
 					if (smKey == null)
 						return @"C:\Program Files\Ellavio\OutlookAddin\";
 					string strUserKey = (string)smKey.GetValue("InstallDir", @"C:\Program Files\Ellavio\OutlookAddin\");
+					smKey.Close();
 					return strUserKey;
 				}
 				catch(Exception ex)
@@ -123,6 +124,7 @@ namespace Ellavio.OutlookAddin.Today
 					// must end in a backslash. For example "D:\Forms\" gives
 					// "D:\Forms\ExpenseReport.xsn".
 					string strUserKey = (string)smKey.GetValue("FormTemplates", @"C:\Program Files\Ellavio\InfoPath Form Templates\") + @"ExpenseReport.xsn";
+					smKey.Close();
 					return strUserKey;
 				}
 				catch(Exception ex)
@@ -145,6 +147,7 @@ namespace Ellavio.OutlookAddin.Today
 						return @"C:\Program Files\Ellavio\InfoPath Form Templates\EmployeeReview.xsn";
 				
 					string strUserKey = (string)smKey.GetValue("FormTemplates", @"C:\Program Files\Ellavio\InfoPath Form Templates\") + @"EmployeeReview.xsn";
+					smKey.Close();
 					return strUserKey;
 				}
 				catch(Exception ex)
@@ -169,6 +172,7 @@ namespace Ellavio.OutlookAddin.Today
 					// InstallDirectory must end in a backslash, because the workbook name is
 					// appended directly.
 					string strUserKey = (string)smKey.GetValue("InstallDirectory", @"C:\Program Files\Ellavio\1.0\Smart Client\Ellavio Expense Report Client\") + @"ExpenseReportUI.xls";
+					smKey.Close();
 					return strUserKey;
 				}
 				catch(Exception ex)
@@ -191,6 +195,7 @@ namespace Ellavio.OutlookAddin.Today
 						return @"C:\Program Files\Ellavio\InfoPath Form Templates\ProductCatalog.xsn";
 				
 					string strUserKey = (string)smKey.GetValue("FormTemplates", @"C:\Program Files\Ellavio\InfoPath Form Templates\") + @"ProductCatalog.xsn";
+					smKey.Close();
 					return strUserKey;
 				}
 				catch(Exception ex)
