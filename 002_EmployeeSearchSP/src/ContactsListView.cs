@@ -23,7 +23,8 @@ namespace EmployeeSearchSP
 			//Graphics is needed to calculate the height of each row, which depends on 
 			//the font we will use. A bitmap's Graphics, since CreateGraphics would create the handle
 			//and resize the list while ItemHeight is still unset.
-			Graphics g = Graphics.FromImage(new Bitmap(1, 1));
+			Bitmap b = new Bitmap(1, 1);
+			Graphics g = Graphics.FromImage(b);
 			Font f = new Font(this.Font.Name, 10, FontStyle.Bold);
 			// The row height is the font height plus 10% padding. For example, a measured 16 px
 			// gives 17 px per row, so ItemHeight is 34.
@@ -32,6 +33,8 @@ namespace EmployeeSearchSP
 			//Our ItemHeight will be 2 times itemHeight because we need two rows per item.
 			this.ItemHeight = itemHeight*2;
 			g.Dispose();
+			b.Dispose();
+			f.Dispose();
 		}
 
 		/// <summary>
@@ -54,7 +57,9 @@ namespace EmployeeSearchSP
 			//Create an offscreen bitmap to use double buffering
 			
 			//Paint the background according to BackColor
-			graphics.FillRectangle(new SolidBrush(this.BackColor), ClientRectangle);
+			SolidBrush backBrush = new SolidBrush(this.BackColor);
+			graphics.FillRectangle(backBrush, ClientRectangle);
+			backBrush.Dispose();
 		
 			int top  = 0;
 			Color c;
@@ -66,19 +71,22 @@ namespace EmployeeSearchSP
 				if (i == SelectedIndex)
 				{
 					//It is important to filll the whole row. 
+					SolidBrush highlightBrush = new SolidBrush(SystemColors.Highlight);
 					graphics.FillRectangle(
-						new SolidBrush(SystemColors.Highlight), 
+						highlightBrush, 
 						0, 
 						top, 
 						this.ClientSize.Width -(VScrollBar.Visible?VScrollBar.Width:0),	//Don't overlap the vertical scrollbar
 						this.ItemHeight);
+					highlightBrush.Dispose();
 					c = GetTextColor(SystemColors.Highlight);
 				}
 				else
 					c = this.ForeColor;
 
+				Pen separatorPen = new Pen(Color.DarkGray);
 				graphics.DrawLine(
-					new Pen(Color.DarkGray), 
+					separatorPen, 
 					1, 
 					top+this.ItemHeight, 
 					this.ClientSize.Width -(VScrollBar.Visible?VScrollBar.Width:2),	//Don't overlap the vertical scrollbar
@@ -109,14 +117,20 @@ namespace EmployeeSearchSP
 				graphics.DrawImage(bitmap, imageRect, 0, 0, bitmap.Width, bitmap.Height, GraphicsUnit.Pixel, imageAttr);
 				
 				// draw the name (column 2)
-				graphics.DrawString(string.Format("{0} {1}", employee.FirstName, employee.LastName), theFont, new SolidBrush(c), Column2Left, top);
+				SolidBrush textBrush = new SolidBrush(c);
+				graphics.DrawString(string.Format("{0} {1}", employee.FirstName, employee.LastName), theFont, textBrush, Column2Left, top);
 				
 				// draw the phone (column 2, second row)
-				graphics.DrawString(employee.Phone == null ? "<no number>" : employee.Phone, theFont, new SolidBrush(c), Column2Left, top + ItemHeight / 2);
+				graphics.DrawString(employee.Phone == null ? "<no number>" : employee.Phone, theFont, textBrush, Column2Left, top + ItemHeight / 2);
 				
 				
 				theFont.Dispose();
+				textBrush.Dispose();
+				separatorPen.Dispose();
+				imageAttr.Dispose();
 				bitmap.Dispose();
+				// The bitmap reads from the stream until it is disposed, so the stream is closed after it.
+				bmpStream.Close();
 
 				top +=this.ItemHeight;
 			}

@@ -200,6 +200,9 @@ namespace EmployeeSearchSP
 
 			vscroll.Bounds = new Rectangle(this.ClientSize.Width - scrollWidth, 0, scrollWidth, this.ClientSize.Height); 
 			
+			// Released once the new size's bitmap replaces it (a scrollbar change below may repaint).
+			Bitmap previous = bmpCache;
+
 			//Calculate whether the scroll bar has to be visible.
 			if(items.Count > id)
 			{
@@ -216,6 +219,8 @@ namespace EmployeeSearchSP
 				vscroll.LargeChange = items.Count;
 				bmpCache = new Bitmap(this.ClientSize.Width, this.ClientSize.Height);
 			}
+			if (previous != null)
+				previous.Dispose();
 
 			// With no items this is -1.
 			vscroll.Maximum = items.Count-1;
