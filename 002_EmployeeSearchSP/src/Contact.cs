@@ -26,10 +26,9 @@ namespace EmployeeSearchSP
 			// result, so a failed create or logon ends construction before a contact is requested.
 			NativeMethods.ThrowExceptionForHR(NativeMethods.CreateOutlookApp(ref pApp));
 			NativeMethods.ThrowExceptionForHR(NativeMethods.Logon(pApp, 0));
-			// The result of CreateContact is not checked, so pContact can stay IntPtr.Zero and the
-			// first property setter is then where a failure shows up.
+			// A failed CreateContact throws too; the finalizer releases the application.
 			if (pApp != IntPtr.Zero)
-				NativeMethods.CreateContact(pApp, ref pContact);
+				NativeMethods.ThrowExceptionForHR(NativeMethods.CreateContact(pApp, ref pContact));
 		}
 
 		/// <summary>
@@ -56,13 +55,15 @@ namespace EmployeeSearchSP
 		}
 
 		/// <summary>
-		/// Only pApp is released here; pContact is just cleared. After this call both handles are
-		/// zero, so a later call releases nothing twice.
+		/// pContact and then pApp are released here. After this call both handles are zero, so a
+		/// later call releases nothing twice.
 		/// </summary>
 		protected void Dispose(bool disposing) 
 		{
 			// we can release unmanaged resources here
 			// but cannot touch managed objects!
+			if (disposing && pContact != IntPtr.Zero)
+				NativeMethods.ReleaseComObject(pContact);
 			if (disposing && pApp != IntPtr.Zero)
 				NativeMethods.ReleaseComObject(pApp);
 			pContact = IntPtr.Zero;
@@ -76,6 +77,8 @@ namespace EmployeeSearchSP
 		~Contact()
 		{
 			// destructor cleans up unmanaged code
+			if (pContact != IntPtr.Zero)
+				NativeMethods.ReleaseComObject(pContact);
 			if (pApp != IntPtr.Zero)
 				NativeMethods.ReleaseComObject(pApp);
 			Dispose(false);
