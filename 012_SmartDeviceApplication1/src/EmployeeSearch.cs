@@ -218,19 +218,25 @@ namespace SmartDeviceApplication1
 		private void DataGrid1_Click(object sender, EventArgs e)
 		{
 			int currentrow = DataGrid1.CurrentRowIndex;
+			// Only an employee's row has an ID to look up: an empty grid has no current row (-1, or
+			// the new row on Mono's grid).
+			if (currentrow < 0 || currentrow >= EmployeeTable.Rows.Count) {
+				return;
+			}
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
 
-			if ((FindEmployeeResponse == null)) {
+			if ((FindEmployeeResponse == null || FindEmployeeResponse.Employee == null)) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
+				return;
 			}
 			
             else
             {
                 MessageBox.Show(FindEmployeeResponse.Employee.Title);
             }
-            // The response is handed over and the form shown even when it is null.
+            // Only a single-employee response reaches the details form, which reads its Employee.
             EmployeeDetailsForm.EmployeeResponse = FindEmployeeResponse;
             EmployeeDetailsForm.Show();
             EmployeeDetailsForm.RefreshEmployee();

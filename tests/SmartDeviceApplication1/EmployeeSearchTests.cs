@@ -114,6 +114,17 @@ namespace SmartDeviceApplication1.Tests
         }
 
         [Fact]
+        public void ClickingTheEmptyGridLooksNothingUp()
+        {
+            Run(form =>
+            {
+                Click(form.DataGrid1, Cell(form.DataGrid1, 0));
+
+                Assert.False(Details(form).Visible);
+            });
+        }
+
+        [Fact]
         public void SearchWithTheServiceDownThrows()
         {
             Run(form =>
