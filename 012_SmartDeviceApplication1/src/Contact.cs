@@ -18,27 +18,37 @@ namespace SmartDeviceApplication1
 		private string email;
 
         /// <summary>
-        /// Create and Logon throw on failure, but the CreateContact result is not checked, so
-        /// pContact can stay zero.
+        /// Create, Logon and CreateContact throw on failure; what was created before a failure is
+        /// released first.
         /// </summary>
         private Contact() {
 			NativeMethods.ThrowExceptionForHR(NativeMethods.CreateOutlookApp(ref pApp));
-			NativeMethods.ThrowExceptionForHR(NativeMethods.Logon(pApp, 0));
-            if (pApp != IntPtr.Zero) {
-                NativeMethods.CreateContact(pApp, ref pContact);
-            }
+			try {
+				NativeMethods.ThrowExceptionForHR(NativeMethods.Logon(pApp, 0));
+				if (pApp != IntPtr.Zero) {
+					NativeMethods.ThrowExceptionForHR(NativeMethods.CreateContact(pApp, ref pContact));
+				}
+			} catch {
+				Dispose();
+				throw;
+			}
 		}
 
         public Contact(SmartDeviceApplication1.FindEmployeeProxy.FindEmployeeResponseEmployee employee)
             : this() {
-			FirstName = employee.FirstName;
-			Lastname = employee.LastName;
-			JobTitle = employee.Title;
-			// employee.Department must be non-null or this throws after the native objects are
-			// already created.
-			Department = employee.Department.Name;
-			TelephoneNumber = employee.BusinessPhone;
-			EmailAddress = employee.Email;
+			try {
+				FirstName = employee.FirstName;
+				Lastname = employee.LastName;
+				JobTitle = employee.Title;
+				// employee.Department must be non-null or this throws, after releasing the native
+				// objects already created.
+				Department = employee.Department.Name;
+				TelephoneNumber = employee.BusinessPhone;
+				EmailAddress = employee.Email;
+			} catch {
+				Dispose();
+				throw;
+			}
 		}
 
 		protected void Dispose() {
@@ -50,11 +60,14 @@ namespace SmartDeviceApplication1
 		}
 		
 		/// <summary>
-		/// Only the application pointer is released; both fields are zeroed afterwards so a second
-		/// Dispose does not release again.
+		/// The contact and then the application are released; both fields are zeroed afterwards so a
+		/// second Dispose does not release again.
 		/// </summary>
 		protected virtual void Dispose(bool disposing) {
             if (disposing) {
+                if (pContact != IntPtr.Zero) {
+                    NativeMethods.ReleaseComObject(pContact);
+                }
                 if (pApp != IntPtr.Zero) {
                     NativeMethods.ReleaseComObject(pApp);
                 }
