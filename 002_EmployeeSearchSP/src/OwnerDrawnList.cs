@@ -196,7 +196,7 @@ namespace EmployeeSearchSP
 		{
 			// ItemHeight must already be positive here. The base default of -1 gives a negative
 			// row count, and 0 would divide by zero.
-			int id = this.ClientSize.Height/this.ItemHeight;
+			int visibleItems = this.ClientSize.Height/this.ItemHeight;
 
 			vscroll.Bounds = new Rectangle(this.ClientSize.Width - scrollWidth, 0, scrollWidth, this.ClientSize.Height); 
 			
@@ -204,12 +204,12 @@ namespace EmployeeSearchSP
 			Bitmap previous = bmpCache;
 
 			//Calculate whether the scroll bar has to be visible.
-			if(items.Count > id)
+			if(items.Count > visibleItems)
 			{
 				vscroll.Visible = true;
 				// LargeChange is the number of whole rows that fit, which MaxItemCount uses as the
 				// page size.
-				vscroll.LargeChange = id;
+				vscroll.LargeChange = visibleItems;
 				// The bitmap excludes the scrollbar width only while the scrollbar is visible.
 				bmpCache = new Bitmap(this.ClientSize.Width - scrollWidth, this.ClientSize.Height);
 			}
