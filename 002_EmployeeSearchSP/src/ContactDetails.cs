@@ -171,7 +171,7 @@ namespace EmployeeSearchSP
 			// If Save throws, the message box below is never shown.
 			employee.Save();
 
-			DialogResult result = MessageBox.Show(
+			MessageBox.Show(
 				"Employee succesfully saved to your Contacts.",
 				"Save Complete",
 				MessageBoxButtons.OK,
