@@ -15,10 +15,10 @@ namespace EmployeeSearchSP
 		public static extern uint Failed(int hResult);
 
 		[DllImport("ContactsShim.dll", EntryPoint = "ContactsShim_ReleaseComObject")]
-		public static extern uint ReleaseComObject(IntPtr pApp);
+		public static extern uint ReleaseComObject(IntPtr pObject);
 
 		[DllImport("ContactsShim.dll", EntryPoint = "BSTR_SysFreeString")]
-		public static extern void SysFreeString(IntPtr pApp);
+		public static extern void SysFreeString(IntPtr bstr);
 
 		/// <summary>
 		/// Any failing HRESULT becomes a plain Exception that carries no code, so callers cannot
