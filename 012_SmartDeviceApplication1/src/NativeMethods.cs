@@ -17,9 +17,9 @@ namespace SmartDeviceApplication1
 		[DllImport("ContactsShim.dll", EntryPoint = "ContactsShim_IsFailure")]
 		public static extern int Failed(int hResult);
 		[DllImport("ContactsShim.dll", EntryPoint = "ContactsShim_ReleaseComObject")]
-		public static extern int ReleaseComObject(nint pApp);
+		public static extern int ReleaseComObject(nint pObject);
 		[DllImport("ContactsShim.dll", EntryPoint = "BSTR_SysFreeString")]
-		public static extern void SysFreeString(nint pApp);
+		public static extern void SysFreeString(nint bstr);
 		[DllImport("ContactsShim.dll", EntryPoint = "ContactsShim_Create")]
 		public static extern int CreateOutlookApp(ref nint pApp);
 		[DllImport("ContactsShim.dll", EntryPoint = "IPOutlookApp_Logon")]
