@@ -39,7 +39,7 @@ namespace SmartDeviceApplication1
 		
 		/// <summary>
 		/// Position of the EmployeeID column, which is added fourth in EmployeeSearch_Load; the
-		/// click handler uses the literal 3 for the same cell.
+		/// click handler reads the ID cell by it.
 		/// </summary>
 		private const int columnNumberofID = 3;
 
@@ -225,7 +225,7 @@ namespace SmartDeviceApplication1
 			}
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
-            FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
+            FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, columnNumberofID]));
 
 			if ((FindEmployeeResponse == null || FindEmployeeResponse.Employee == null)) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
