@@ -23,10 +23,8 @@ namespace SmartDeviceApplication1
 		/// </summary>
 		public object EmployeeSearch(string NameOrID) {
 			FindEmployeeRequest Request = new FindEmployeeRequest();
-			FindEmployeeResponse Response = new FindEmployeeResponse();
 			Request.NameOrID = NameOrID;
-			Response = FindEmployeeService.FindEmployee(Request);
-			return Response;
+			return FindEmployeeService.FindEmployee(Request);
 		}
 	}
 }
