@@ -187,9 +187,9 @@ namespace SmartDeviceApplication1
 
             // A null Employees array is read as a single match returned in Employee, which carries
             // BusinessPhone instead of Phone; with neither there is no match.
-            if ((FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null)) {
+            if (FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null) {
                 MessageBox.Show("No employees found.", "EllaVio");
-            } else if ((FindEmployeeResponse.Employees == null)) {
+            } else if (FindEmployeeResponse.Employees == null) {
                 EmployeeRow = EmployeeTable.NewRow();
                 EmployeeRow["EmployeeID"] = FindEmployeeResponse.Employee.ID;
                 EmployeeRow["FirstName"] = FindEmployeeResponse.Employee.FirstName;
@@ -227,7 +227,7 @@ namespace SmartDeviceApplication1
             // back in the single-employee shape.
             FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, columnNumberofID]));
 
-			if ((FindEmployeeResponse == null || FindEmployeeResponse.Employee == null)) {
+			if (FindEmployeeResponse == null || FindEmployeeResponse.Employee == null) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
 				return;
 			}

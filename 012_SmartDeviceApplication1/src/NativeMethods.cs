@@ -53,7 +53,7 @@ namespace SmartDeviceApplication1
 		/// message, so callers cannot tell which step failed.
 		/// </summary>
 		public static void ThrowExceptionForHR(int hr) {
-			if ((Failed(hr) != 0)) {
+			if (Failed(hr) != 0) {
 				throw new Exception();
 			}
 		}
