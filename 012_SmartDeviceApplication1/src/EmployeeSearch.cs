@@ -39,7 +39,7 @@ namespace SmartDeviceApplication1
 		
 		/// <summary>
 		/// Position of the EmployeeID column, which is added fourth in EmployeeSearch_Load; the
-		/// click handler uses the literal 3 for the same cell.
+		/// click handler reads the ID cell by it.
 		/// </summary>
 		private const int columnNumberofID = 3;
 
@@ -187,9 +187,9 @@ namespace SmartDeviceApplication1
 
             // A null Employees array is read as a single match returned in Employee, which carries
             // BusinessPhone instead of Phone; with neither there is no match.
-            if ((FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null)) {
+            if (FindEmployeeResponse.Employees == null && FindEmployeeResponse.Employee == null) {
                 MessageBox.Show("No employees found.", "EllaVio");
-            } else if ((FindEmployeeResponse.Employees == null)) {
+            } else if (FindEmployeeResponse.Employees == null) {
                 EmployeeRow = EmployeeTable.NewRow();
                 EmployeeRow["EmployeeID"] = FindEmployeeResponse.Employee.ID;
                 EmployeeRow["FirstName"] = FindEmployeeResponse.Employee.FirstName;
@@ -225,9 +225,9 @@ namespace SmartDeviceApplication1
 			}
             // The ID cell is sent back as the search text, so the lookup by ID is expected to come
             // back in the single-employee shape.
-            FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, 3]));
+            FindEmployeeResponse = (FindEmployeeProxy.FindEmployeeResponse)FindEmpService.EmployeeSearch(Conversions.ToString(DataGrid1[currentrow, columnNumberofID]));
 
-			if ((FindEmployeeResponse == null || FindEmployeeResponse.Employee == null)) {
+			if (FindEmployeeResponse == null || FindEmployeeResponse.Employee == null) {
 				MessageBox.Show("Could not load employee information", "EllaVio Error");
 				return;
 			}
