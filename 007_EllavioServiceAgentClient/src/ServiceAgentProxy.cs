@@ -2311,7 +2311,7 @@ namespace Ellavio.ServiceAgent.Client
 						System.Diagnostics.Trace.Flush();
 						// The sender is passed as null, so handlers must read everything they need
 						// from args and cannot rely on the sender argument.
-						handler((object)null, args);
+						handler(null, args);
 						System.Diagnostics.Trace.WriteLine("Message sent from Client - "+ this.callerName + ": " + DateTime.Now.ToLongTimeString());
 					}
 					else
