@@ -406,9 +406,9 @@ namespace Ellavio.ServiceAgent.Client
 
 			try
 			{
-				ProductInfo catInfo = serviceAgent.GetProducts(categoryId);
+				ProductInfo prodInfo = serviceAgent.GetProducts(categoryId);
 				xmlProds = new XmlDocument();
-				xmlProds.LoadXml(catInfo.GetXml());
+				xmlProds.LoadXml(prodInfo.GetXml());
 
 			}
 			catch(System.Runtime.Remoting.RemotingTimeoutException)
