@@ -1661,19 +1661,18 @@ namespace Ellavio.ServiceAgent.Client
 
 
 		/// <summary>
-		/// The transaction dataset is converted to XML. The variable name differs from the data it
-		/// holds.
+		/// The transaction dataset is converted to XML.
 		/// </summary>
 		public XmlDocument GetExpenseReportTransactions()
 		{
-			XmlDocument xmlAccountingCodes = null;
+			XmlDocument xmlTransactions = null;
 			ServiceAgentException saExc = null;
 
 			try
 			{
 				ExpReportTransactionInfo transInfos = serviceAgent.GetExpenseReportTransactions();
-				xmlAccountingCodes = new XmlDocument();
-				xmlAccountingCodes.LoadXml(transInfos.GetXml());
+				xmlTransactions = new XmlDocument();
+				xmlTransactions.LoadXml(transInfos.GetXml());
 			}
 			catch(System.Runtime.Remoting.RemotingTimeoutException)
 			{
@@ -1699,7 +1698,7 @@ namespace Ellavio.ServiceAgent.Client
 				throw saExc;
 			}
 			System.Diagnostics.Trace.Flush();
-			return xmlAccountingCodes;
+			return xmlTransactions;
 		}
 
 		/// <summary>
