@@ -220,9 +220,9 @@ namespace SOANotificationSupport
             // This local hides the field of the same name, so only the local is set here; the
             // field changes through Session messages.
             bool isOnline;
-            // Stays 0 on the logoff path, so the check before the notice only suppresses it when
+            // Stays None on the logoff path, so the check before the notice only suppresses it when
             // the login dialog is cancelled.
-            DialogResult result = 0;
+            DialogResult result = DialogResult.None;
 
             System.Diagnostics.Trace.WriteLine("LoginLogoff entered - " + System.DateTime.Now.ToLongTimeString());
             System.Diagnostics.Trace.Flush();
