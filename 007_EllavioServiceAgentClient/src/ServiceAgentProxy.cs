@@ -406,9 +406,9 @@ namespace Ellavio.ServiceAgent.Client
 
 			try
 			{
-				ProductInfo catInfo = serviceAgent.GetProducts(categoryId);
+				ProductInfo prodInfo = serviceAgent.GetProducts(categoryId);
 				xmlProds = new XmlDocument();
-				xmlProds.LoadXml(catInfo.GetXml());
+				xmlProds.LoadXml(prodInfo.GetXml());
 
 			}
 			catch(System.Runtime.Remoting.RemotingTimeoutException)
@@ -1661,19 +1661,18 @@ namespace Ellavio.ServiceAgent.Client
 
 
 		/// <summary>
-		/// The transaction dataset is converted to XML. The variable name differs from the data it
-		/// holds.
+		/// The transaction dataset is converted to XML.
 		/// </summary>
 		public XmlDocument GetExpenseReportTransactions()
 		{
-			XmlDocument xmlAccountingCodes = null;
+			XmlDocument xmlTransactions = null;
 			ServiceAgentException saExc = null;
 
 			try
 			{
 				ExpReportTransactionInfo transInfos = serviceAgent.GetExpenseReportTransactions();
-				xmlAccountingCodes = new XmlDocument();
-				xmlAccountingCodes.LoadXml(transInfos.GetXml());
+				xmlTransactions = new XmlDocument();
+				xmlTransactions.LoadXml(transInfos.GetXml());
 			}
 			catch(System.Runtime.Remoting.RemotingTimeoutException)
 			{
@@ -1699,7 +1698,7 @@ namespace Ellavio.ServiceAgent.Client
 				throw saExc;
 			}
 			System.Diagnostics.Trace.Flush();
-			return xmlAccountingCodes;
+			return xmlTransactions;
 		}
 
 		/// <summary>
@@ -2311,7 +2310,7 @@ namespace Ellavio.ServiceAgent.Client
 						System.Diagnostics.Trace.Flush();
 						// The sender is passed as null, so handlers must read everything they need
 						// from args and cannot rely on the sender argument.
-						handler((object)null, args);
+						handler(null, args);
 						System.Diagnostics.Trace.WriteLine("Message sent from Client - "+ this.callerName + ": " + DateTime.Now.ToLongTimeString());
 					}
 					else
