@@ -122,57 +122,43 @@ namespace Ellavio.ServiceAgent.Server
 
         public ServiceAgentConfiguration GetConfiguration()
         {
-            ServiceAgentConfiguration instance = null;
-            instance = serviceAgent.ConfigSettings;
-            return instance;
+            return serviceAgent.ConfigSettings;
         }
 
         public Ellavio.Common.CategoryInfo GetCategories()
         {
-            CategoryInfo instance = null;
-            instance = serviceAgent.GetCategories(callerName);
-            return instance;
+            return serviceAgent.GetCategories(callerName);
         }
 
 
         public System.Drawing.Bitmap GetCategorySmallImage(string categoryId)
         {
-            Bitmap instance = null;
-            return instance;
+            return null;
         }
 
         public System.Drawing.Bitmap GetCategoryLargeImage(string categoryId)
         {
-            Bitmap instance = null;
-            return instance;
+            return null;
         }
 
         public Ellavio.Common.ProductInfo GetProducts(string categoryId)
         {
-            ProductInfo instance = null;
-            instance = serviceAgent.GetProducts(callerName, categoryId);
-            return instance;
+            return serviceAgent.GetProducts(callerName, categoryId);
         }
 
         public Ellavio.Common.EmployeeSummaryInfo FindEmployees(string nameToFind)
         {
-            EmployeeSummaryInfo instance = null;
-            instance = serviceAgent.FindEmployees(callerName,nameToFind);
-            return instance;
+            return serviceAgent.FindEmployees(callerName,nameToFind);
         }
 
         public Ellavio.Common.EmployeeDetailInfo GetEmployee(int employeeId)
         {
-            EmployeeDetailInfo instance = null;
-            instance = serviceAgent.GetEmployee(callerName, employeeId);
-            return instance;
+            return serviceAgent.GetEmployee(callerName, employeeId);
         }
 
         public CurrentEmployeeInfo GetCurrentEmployeeInfo()
         {
-            CurrentEmployeeInfo instance = null;
-            instance = serviceAgent.GetCurrentEmployeeInfo(callerName);
-            return instance;
+            return serviceAgent.GetCurrentEmployeeInfo(callerName);
         }
 
         public void SetCurrentReviewId(int reviewId)
@@ -182,32 +168,22 @@ namespace Ellavio.ServiceAgent.Server
 
         public int GetCurrentReviewId()
         {
-            // The -1 is always overwritten by the agent's result; an agent exception propagates
-            // instead of returning it.
-            int instance = -1;
-            instance = serviceAgent.GetCurrentReviewId(callerName);
-            return instance;
+            return serviceAgent.GetCurrentReviewId(callerName);
         }
 
         public Ellavio.Common.ReviewInfo GetReviews()
         {
-            ReviewInfo instance = null;
-            instance = serviceAgent.GetReviews(callerName);
-            return instance;
+            return serviceAgent.GetReviews(callerName);
         }
 
         public int SaveReview(Ellavio.Common.ReviewInfo review)
         {
-            int instance = -1;
-            instance = serviceAgent.SaveReview(callerName, review);
-            return instance;
+            return serviceAgent.SaveReview(callerName, review);
         }
 
         public int SubmitReview(Ellavio.Common.ReviewInfo review)
         {
-            int instance = -1;
-            instance = serviceAgent.SubmitReview(callerName, review);
-            return instance;
+            return serviceAgent.SubmitReview(callerName, review);
         }
 
         public void EmployeeVerifyReviewCriteria(int reviewId, bool reviewAccepted, string disputeComments)
@@ -238,31 +214,22 @@ namespace Ellavio.ServiceAgent.Server
 
         public int AddTask(string subject, string description, DateTime dueDate, Ellavio.Common.TaskStatus status)
         {
-            int instance = -1;
-            instance = serviceAgent.AddTask(callerName, subject, description, dueDate, status);
-            return instance;
+            return serviceAgent.AddTask(callerName, subject, description, dueDate, status);
         }
 
         public bool UpdateTask(int taskId, string subject, string description, DateTime dueDate, Ellavio.Common.TaskStatus status, DateTime completionDate)
         {
-            // The initial value is always replaced by the agent's result.
-            bool instance = true;
-            instance = serviceAgent.UpdateTask(callerName, taskId, subject, description, dueDate, status, completionDate);
-            return instance;
+            return serviceAgent.UpdateTask(callerName, taskId, subject, description, dueDate, status, completionDate);
         }
 
         public bool DeleteTask(int taskId)
         {
-            bool instance = true;
-            instance = serviceAgent.DeleteTask(callerName, taskId);
-            return instance;
+            return serviceAgent.DeleteTask(callerName, taskId);
         }
 
         public TaskInfo GetTasks()
         {
-            TaskInfo instance = null;
-            instance = serviceAgent.GetTasks(callerName);
-            return instance;
+            return serviceAgent.GetTasks(callerName);
         }
 
         public void SetCurrentExpenseReportId(int expenseReportId)
@@ -272,44 +239,32 @@ namespace Ellavio.ServiceAgent.Server
 
         public int GetCurrentExpenseReportId()
         {
-            int instance = -1;
-            instance = serviceAgent.GetCurrentExpenseReportId(callerName);
-            return instance;
+            return serviceAgent.GetCurrentExpenseReportId(callerName);
         }
 
         public ExpReportItemTypes GetExpenseReportItemTypes()
         {
-            ExpReportItemTypes instance = null;
-            instance = serviceAgent.GetExpenseReportItemTypes(callerName);
-            return instance;
+            return serviceAgent.GetExpenseReportItemTypes(callerName);
         }
 
         public ExpReportTransactionInfo GetExpenseReportTransactions()
         {
-            ExpReportTransactionInfo instance = null;
-            instance = serviceAgent.GetExpenseReportTransactions(callerName);
-            return instance;
+            return serviceAgent.GetExpenseReportTransactions(callerName);
         }
 
         public Ellavio.Common.ExpenseReportInfo GetExpenseReports()
         {
-            ExpenseReportInfo instance = null;
-            instance = serviceAgent.GetExpenseReports(callerName);
-            return instance;
+            return serviceAgent.GetExpenseReports(callerName);
         }
 
         public int SaveExpenseReport(Ellavio.Common.ExpenseReportInfo expenseReportInfo)
         {
-            int instance = -1;
-            instance = serviceAgent.SaveExpenseReport(callerName, expenseReportInfo);
-            return instance;
+            return serviceAgent.SaveExpenseReport(callerName, expenseReportInfo);
         }
 
         public int SubmitExpenseReport(Ellavio.Common.ExpenseReportInfo expenseReportInfo)
         {
-            int instance = -1;
-            instance = serviceAgent.SubmitExpenseReport(callerName, expenseReportInfo);
-            return instance;
+            return serviceAgent.SubmitExpenseReport(callerName, expenseReportInfo);
         }
 
         public void ManagerAuthorizeReport(int expenseReportId, bool reportAccepted, string disputedReason)
@@ -329,9 +284,7 @@ namespace Ellavio.ServiceAgent.Server
         {
             get
             {
-                bool instance = false;
-                instance = serviceAgent.IsOnline;
-                return instance;
+                return serviceAgent.IsOnline;
             }
         }
 
@@ -361,9 +314,7 @@ namespace Ellavio.ServiceAgent.Server
 
         public CurrentEmployeeRole[] GetRoles()
         {
-            CurrentEmployeeRole[] instance = null;
-            instance = serviceAgent.GetRoles(callerName);
-            return instance;
+            return serviceAgent.GetRoles(callerName);
         }
 
 
