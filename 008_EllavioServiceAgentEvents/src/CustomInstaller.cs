@@ -47,11 +47,11 @@ namespace Ellavio.ServiceAgent.Events
 		{
 			try
 			{
-				string appID,partSetFieldId,dllName;
-				// Null IDs let RegistrationHelper pick or create the target application; it fills
-				// them in through the ref parameters.
+				string appID,tlb,dllName;
+				// A null application ID and type library let RegistrationHelper pick or create the
+				// target application; it fills them in through the ref parameters.
 				appID = null;
-				partSetFieldId = null;
+				tlb = null;
 
 				// Get the path to the DLL.
 				dllName = this.GetType().Assembly.Location;
@@ -62,7 +62,7 @@ namespace Ellavio.ServiceAgent.Events
 				RegistrationHelper helper = new RegistrationHelper();
 				// FindOrCreateTargetApplication reuses an existing COM+ application, so running
 				// the installer again does not add a second one.
-				helper.InstallAssembly(dllName, ref appID, ref partSetFieldId, flags);
+				helper.InstallAssembly(dllName, ref appID, ref tlb, flags);
 
 				// Store the ID of the application and the dll name.
 				stateSaver.Add("AppID",appID);
