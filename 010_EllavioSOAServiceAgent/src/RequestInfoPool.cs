@@ -23,9 +23,8 @@ namespace Ellavio.SOA.ServiceAgent
 				request.RequestNumber = i;
 				availableRequests.Enqueue(request);
 			}
-			// Matches MAXINITIALREQUESTS, so numbers handed out by Lease start just past the
-			// initial ones.
-			nextRequestNumber = 10;
+			// Numbers handed out by Lease start just past the initial ones.
+			nextRequestNumber = MAXINITIALREQUESTS;
 		}
 
 		/// <summary>
