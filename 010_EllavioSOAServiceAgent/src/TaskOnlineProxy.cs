@@ -149,7 +149,7 @@ namespace Ellavio.SOA.ServiceAgent
 				
 				// CompletedDate is sent only for completed tasks. The value assigned in the other
 				// branch is not serialized, because CompletedDateSpecified is false.
-				if  ( soUpdateTaskRequest.Task.Status == ((TaskStatus)TaskStatus.Completed).ToString())
+				if  ( soUpdateTaskRequest.Task.Status == TaskStatus.Completed.ToString())
 				{
 					soUpdateTaskRequest.Task.CompletedDate = taskRow.CompletionDate;
 					soUpdateTaskRequest.Task.CompletedDateSpecified = true;
@@ -278,7 +278,7 @@ namespace Ellavio.SOA.ServiceAgent
 			
 				Ellavio.SOA.ServiceAgent.BluePrintGetTasks.GetTasksRequestEmployee soRequestEmployee = new Ellavio.SOA.ServiceAgent.BluePrintGetTasks.GetTasksRequestEmployee();
 				soRequestEmployee.Id = loginInstance.UserId;			
-				soRequestEmployee.Status = new string[]{((TaskStatus)TaskStatus.NotStarted).ToString(),((TaskStatus)TaskStatus.InProgress).ToString(), ((TaskStatus)TaskStatus.Completed).ToString()};
+				soRequestEmployee.Status = new string[]{TaskStatus.NotStarted.ToString(),TaskStatus.InProgress.ToString(), TaskStatus.Completed.ToString()};
 
 				Ellavio.SOA.ServiceAgent.BluePrintGetTasks.GetTasksRequest soRequest = new Ellavio.SOA.ServiceAgent.BluePrintGetTasks.GetTasksRequest();
 				soRequest.Employee = soRequestEmployee;	
