@@ -560,8 +560,7 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                employeeSummaryInfo = (Ellavio.Common.EmployeeSummaryInfo)
-                    this.employeeAgent.FindEmployees(callerName, nameToFind);
+                employeeSummaryInfo = this.employeeAgent.FindEmployees(callerName, nameToFind);
             }
             catch (Exception ex)
             {
@@ -630,8 +629,7 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                categoryInfo = (Ellavio.Common.CategoryInfo)
-                    this.categoryAgent.GetCategories(callerName);
+                categoryInfo = this.categoryAgent.GetCategories(callerName);
             }
             catch (Exception ex)
             {
@@ -666,8 +664,7 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                productInfo = (Ellavio.Common.ProductInfo)
-                    this.productAgent.GetProducts(callerName, categoryId);
+                productInfo = this.productAgent.GetProducts(callerName, categoryId);
             }
             catch (Exception ex)
             {
@@ -792,8 +789,7 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                tasks = (Ellavio.Common.TaskInfo)
-                    this.tasksAgent.GetTasks(callerName);
+                tasks = this.tasksAgent.GetTasks(callerName);
             }
             catch (Exception ex)
             {
@@ -881,8 +877,7 @@ namespace Ellavio.SOA.ServiceAgent
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                expenseReport = (Ellavio.Common.ExpReportTransactionInfo)
-                    this.expenseReportAgent.GetExpenseReportTransactions(callerName);
+                expenseReport = this.expenseReportAgent.GetExpenseReportTransactions(callerName);
             }
             catch (Exception ex)
             {
