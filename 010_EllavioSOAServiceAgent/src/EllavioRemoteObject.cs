@@ -872,12 +872,12 @@ namespace Ellavio.SOA.ServiceAgent
         /// </exception> 
         public Ellavio.Common.ExpReportTransactionInfo GetExpenseReportTransactions(string callerName)
         {
-            Ellavio.Common.ExpReportTransactionInfo expenseReport = null;
+            Ellavio.Common.ExpReportTransactionInfo transactions = null;
             try
             {
                 this.loginProcessLock.AcquireReaderLock(this.readLockWait);
 
-                expenseReport = this.expenseReportAgent.GetExpenseReportTransactions(callerName);
+                transactions = this.expenseReportAgent.GetExpenseReportTransactions(callerName);
             }
             catch (Exception ex)
             {
@@ -890,7 +890,7 @@ namespace Ellavio.SOA.ServiceAgent
                     this.loginProcessLock.ReleaseReaderLock();
             }
             
-            return expenseReport;
+            return transactions;
         }
 
         public Ellavio.Common.ExpenseReportInfo GetExpenseReports(string callerName)
