@@ -49,16 +49,16 @@ namespace Ellavio.SOA.ServiceAgent
                 ReviewInfo reviewInfo = (ReviewInfo)requestInfo.Arguments[0];
                 int reviewId = reviewInfo.Review[0].ReviewId;
 
-                int itemCount = 0;
-                // Only an Add carries a new id to report; every other action reports 0 items.
+                int newId = 0;
+                // Only an Add carries a new id to report; every other action reports 0.
                 if(requestInfo.Action == RequestAction.Add)
-                    itemCount = (int)requestInfo.NewId;
+                    newId = (int)requestInfo.NewId;
 
                 RequestAction action = requestInfo.Action;
                 RequestCategory category = RequestCategory.EmployeeReview; 
 
                 e = new MessageEventArgs(reviewId.ToString(CultureInfo.CurrentCulture.NumberFormat), 
-                    itemCount.ToString(CultureInfo.CurrentCulture.NumberFormat), 
+                    newId.ToString(CultureInfo.CurrentCulture.NumberFormat), 
                     category, action, -1, 
                     requestInfo.FailureReason, 
                     messageType, requestInfo.CallerId);
