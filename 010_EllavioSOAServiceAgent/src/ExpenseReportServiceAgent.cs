@@ -806,8 +806,8 @@ namespace Ellavio.SOA.ServiceAgent
 						{
 							foreach (ExpenseReportInfo._ItemRow myItemRow in itemsRow.GetItemRows())
 							{
-								foreach (ExpenseReportInfo.ItemTypeRow itemRow in myItemRow.GetItemTypeRows()) 
-									reportInfo.ItemType.RemoveItemTypeRow(itemRow);
+								foreach (ExpenseReportInfo.ItemTypeRow itemTypeRow in myItemRow.GetItemTypeRows()) 
+									reportInfo.ItemType.RemoveItemTypeRow(itemTypeRow);
 
 								foreach (ExpenseReportInfo.ItemDatesRow itemDateRow in myItemRow.GetItemDatesRows()) 
 									reportInfo.ItemDates.RemoveItemDatesRow(itemDateRow);
@@ -882,8 +882,8 @@ namespace Ellavio.SOA.ServiceAgent
 						{
 							foreach (ExpenseReportInfo._ItemRow myItemRow in itemsRow.GetItemRows())
 							{
-								foreach (ExpenseReportInfo.ItemTypeRow itemRow in myItemRow.GetItemTypeRows()) 
-									reportInfo.ItemType.RemoveItemTypeRow(itemRow);
+								foreach (ExpenseReportInfo.ItemTypeRow itemTypeRow in myItemRow.GetItemTypeRows()) 
+									reportInfo.ItemType.RemoveItemTypeRow(itemTypeRow);
 
 								foreach (ExpenseReportInfo.ItemDatesRow itemDateRow in myItemRow.GetItemDatesRows()) 
 									reportInfo.ItemDates.RemoveItemDatesRow(itemDateRow);
@@ -963,29 +963,29 @@ namespace Ellavio.SOA.ServiceAgent
 			foreach (ExpenseReportInfo._ItemRow receivedItemsRow in newReport._Item.Rows)
 			{
 				//Items
-				ExpenseReportInfo._ItemRow itemsRow1 = reportInfo._Item.New_ItemRow();
-				this.CloneReportItemRow(itemsRow1, receivedItemsRow);
-				itemsRow1.ItemsRow			= itemsRow;
-				reportInfo._Item.Add_ItemRow(itemsRow1);
+				ExpenseReportInfo._ItemRow itemRow = reportInfo._Item.New_ItemRow();
+				this.CloneReportItemRow(itemRow, receivedItemsRow);
+				itemRow.ItemsRow			= itemsRow;
+				reportInfo._Item.Add_ItemRow(itemRow);
 				
-				ExpenseReportInfo.ItemTypeRow itemRow = reportInfo.ItemType.NewItemTypeRow();
-				CloneItemTypeRow(itemRow, receivedItemsRow.GetItemTypeRows()[0]);
-				itemRow._ItemRow	= itemsRow1;
-				reportInfo.ItemType.AddItemTypeRow(itemRow);
+				ExpenseReportInfo.ItemTypeRow itemTypeRow = reportInfo.ItemType.NewItemTypeRow();
+				CloneItemTypeRow(itemTypeRow, receivedItemsRow.GetItemTypeRows()[0]);
+				itemTypeRow._ItemRow	= itemRow;
+				reportInfo.ItemType.AddItemTypeRow(itemTypeRow);
 				
 				ExpenseReportInfo.ItemDatesRow itemDatesRow = reportInfo.ItemDates.NewItemDatesRow();
 				CloneItemDatesRow(itemDatesRow, receivedItemsRow.GetItemDatesRows()[0]);
-				itemDatesRow._ItemRow	= itemsRow1;
+				itemDatesRow._ItemRow	= itemRow;
 				reportInfo.ItemDates.AddItemDatesRow(itemDatesRow);
 				
 				ExpenseReportInfo.ReceiptsRow receiptsRow = reportInfo.Receipts.NewReceiptsRow();
 				CloneReceiptsRow(receiptsRow, receivedItemsRow.GetReceiptsRows()[0]);
-				receiptsRow._ItemRow	= itemsRow1;
+				receiptsRow._ItemRow	= itemRow;
 				reportInfo.Receipts.AddReceiptsRow(receiptsRow);
 				
 				ExpenseReportInfo.MileageRow mileageRow = reportInfo.Mileage.NewMileageRow();
 				CloneMileageRow(mileageRow, receivedItemsRow.GetMileageRows()[0]);
-				mileageRow._ItemRow = itemsRow1;
+				mileageRow._ItemRow = itemRow;
 				reportInfo.Mileage.AddMileageRow(mileageRow);
 			}
 			
