@@ -192,16 +192,11 @@ namespace Ellavio.SOA.ServiceAgent
 
 					ReferenceDataDefinition refDataDefinition = new ReferenceDataDefinition(requestInfo.CacheKey, null);
 
-					object results = requestInfo.Results;
-				
-					offlineBlockBuilderInstance.ReferenceDataCache.Store(refDataDefinition, results);
+					offlineBlockBuilderInstance.ReferenceDataCache.Store(refDataDefinition, requestInfo.Results);
 				}
 				catch
 				{
-					Exception thisException;
-
-					thisException = new Exception("An error occured while accessing the cache. You may need to flush the cache in order to use it. Please refer to readme.txt for additional information");
-					throw thisException;
+					throw new Exception("An error occured while accessing the cache. You may need to flush the cache in order to use it. Please refer to readme.txt for additional information");
 				}
 			}
 		}

@@ -65,10 +65,7 @@ namespace Ellavio.SOA.ServiceAgent
 
 				GetPossibleSystemsResponse response = service.GetPossibleSystems();
 
-				PossibleSystemsAndRoles results;
-				results = GetSystemsAndRoles(response, request);
-
-				request.Results = results;
+				request.Results = GetSystemsAndRoles(response, request);
 				request.Success = true;
 			
 			}
