@@ -213,11 +213,11 @@ namespace Ellavio.SOA.ServiceAgent
                 // Expiration comes from the employee directory system's refresh setting, and the
                 // proxy context lets the cache fetch the data again through the same online
                 // method.
-                ReferenceDataDefinition fixedData = new ReferenceDataDefinition(requestInfo.CacheKey, SystemConfigurationInfo.Instance.GetRefreshExpiration(DefaultSystemIndentifiers.EmployeeDirectorySystem), localProxyContext, requestInfo);
+                ReferenceDataDefinition dataDefinition = new ReferenceDataDefinition(requestInfo.CacheKey, SystemConfigurationInfo.Instance.GetRefreshExpiration(DefaultSystemIndentifiers.EmployeeDirectorySystem), localProxyContext, requestInfo);
 
                 try
                 {
-                    offlineBlockBuilderInstance.ReferenceDataCache.Store(fixedData, data);
+                    offlineBlockBuilderInstance.ReferenceDataCache.Store(dataDefinition, data);
                 }
                 catch (Exception ex)
                 {
