@@ -260,7 +260,7 @@ namespace Ellavio.SOA.ServiceAgent
             if (requestInfo == null)
                 throw new ArgumentNullException("requestInfo");
 
-            bool state = requestInfo.ConnectionStateIsOnline;
+            bool isOnline = requestInfo.ConnectionStateIsOnline;
             object retVal = null;
 
             Trace.WriteLine("Send Data building request: " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat) + " - " + requestInfo.Action.ToString() + " - " + requestInfo.OnlineProxyMethodName);
@@ -278,7 +278,7 @@ namespace Ellavio.SOA.ServiceAgent
             ManualResetEvent waitHandle = null;
 
             // The wait handle is registered before Enqueue so the callback always finds it.
-            if (state)
+            if (isOnline)
             {
                 waitHandle = new ManualResetEvent(false);
                 resetEvents.Add(requestInfo.RequestNumber, waitHandle);
@@ -288,7 +288,7 @@ namespace Ellavio.SOA.ServiceAgent
 
             offlineBlockBuilderInstance.PayloadConsumer.Enqueue(updatePayload);
 
-            if (state)
+            if (isOnline)
             {
                 Trace.WriteLine("Send Data Waiting on request : " + requestInfo.RequestNumber.ToString(CultureInfo.CurrentCulture.NumberFormat));
                 waitHandle.WaitOne();
