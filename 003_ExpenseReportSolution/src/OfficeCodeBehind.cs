@@ -201,7 +201,7 @@ namespace ExpenseReportSolution
             
             try
             {
-                return ((object)(((OLEObject)(sheet.OLEObjects(name))).Object));
+                return ((OLEObject)(sheet.OLEObjects(name))).Object;
             }
             catch (Exception ex)
             {
