@@ -447,8 +447,8 @@ namespace ExpenseReportSolution
 
         private void CreateWorksheets()
         {
-            string employeeFirstName;
-            string lastName;
+            string employeeName;
+            string reportId;
             string sheetName;
             try
             {
@@ -457,11 +457,11 @@ namespace ExpenseReportSolution
 
                 for (int i = 1; (i <= reportHeaders.ListRows.Count); i++)
                 {
-                    employeeFirstName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 2])).get_Value(Missing.Value));
+                    employeeName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 2])).get_Value(Missing.Value));
                     // This reads column 1, which holds the report id. That value is passed to
                     // AddWorksheetTab as the id of the report to import.
-                    lastName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 1])).get_Value(Missing.Value));
-                    sheetName = (employeeFirstName + ("_" + lastName));
+                    reportId = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 1])).get_Value(Missing.Value));
+                    sheetName = (employeeName + ("_" + reportId));
 
                     bool sheetExists = false;
                     foreach (Worksheet workSheet in this.thisWorkbook.Sheets)
@@ -473,7 +473,7 @@ namespace ExpenseReportSolution
                         }
                     }
                     if (!sheetExists)
-                        this.AddWorksheetTab(sheetName, lastName);
+                        this.AddWorksheetTab(sheetName, reportId);
                     // Links each employee cell to A1 of that report's sheet. The sheet name is
                     // quoted so that names with spaces still resolve.
                     this.mainWorksheet.Hyperlinks.Add(reportHeaders.DataBodyRange[i, 2], "", ("\'" + (sheetName + "\'!A1")), Missing.Value, Missing.Value);
