@@ -414,7 +414,7 @@ namespace ExpenseReportSolution
                     {
                         return;
                     }
-                    string tmpValue;
+                    string itemTotal;
                     decimal reportTotal;
                     for(int i = 1; i <= reportHeaders.DataBodyRange.Rows.Count; i++)
                     {
@@ -431,9 +431,9 @@ namespace ExpenseReportSolution
                             // The element is looked up by local name and namespace URI, not by the
                             // "c" prefix. It must match the namespace registered above. A missing
                             // Total element makes this line throw.
-                            tmpValue = reportLine["Total", "http://Ellavio/ExpenseReport.xsd"].InnerText;
+                            itemTotal = reportLine["Total", "http://Ellavio/ExpenseReport.xsd"].InnerText;
                             // Each item total is added to the running total as a decimal.
-                            reportTotal = reportTotal + decimal.Parse(tmpValue);
+                            reportTotal = reportTotal + decimal.Parse(itemTotal);
                         }
                         ((Range)(reportHeaders.DataBodyRange[i, 6])).set_Value(Missing.Value, reportTotal);
                     }
