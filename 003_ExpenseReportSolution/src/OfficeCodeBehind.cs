@@ -229,7 +229,6 @@ namespace ExpenseReportSolution
                 this.dataWorksheet = ((Worksheet)(this.thisWorkbook.Worksheets["Data"]));
                 this.approvalbutton = ((CommandButton)(this.FindControl("approveButton")));
                 this.mainWorksheet.Unprotect(Missing.Value);
-                System.Xml.Schema.XmlSchema schema = new System.Xml.Schema.XmlSchema();
                 string rootElementName = "ExpenseReportInfo";
                 this.xmlMapHeader = this.AddSchema((this.workbookPath + OfficeCodeBehind.REPORTSCHEMA_PATH), rootElementName, "ExpenseHeader_Map");
                 this.xmlMapHeader.Name = "ExpenseHeader_Map";
@@ -794,8 +793,6 @@ namespace ExpenseReportSolution
                 xDoc.Load(xmlDocPath);
                 XslTransform xSLT = new XslTransform();
                 xSLT.Load((workbookPath + "\\datetransform.xslt"), null);
-                XmlNamespaceManager namespaceMgr = new XmlNamespaceManager(xDoc.NameTable);
-                namespaceMgr.AddNamespace("c", "http://Ellavio/ExpenseReport.xsd");
                 // The transform reads the saved file and writes transformedDoc.xml next to the
                 // workbook. The result is parsed again with no resolver.
                 xSLT.Transform(xmlDocPath, (this.workbookPath + "\\transformedDoc.xml"), null);
