@@ -662,8 +662,8 @@ namespace ExpenseReportSolution
                 Microsoft.Office.Interop.Excel.Border listBorder;
                 // Border indexes 7 to 12 cover the left, top, bottom and right edges and the
                 // inside vertical and horizontal lines, so the whole list gets a thin grey grid.
-                int i = 7;
-                for (; (i <= 12); i++)
+                int i = (int)XlBordersIndex.xlEdgeLeft;
+                for (; (i <= (int)XlBordersIndex.xlInsideHorizontal); i++)
                 {
                     listBorder = listObjectItem.Range.Borders[((Microsoft.Office.Interop.Excel.XlBordersIndex)(i))];
                     listBorder.Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlThin;

@@ -15,7 +15,7 @@ namespace Microsoft.Office.Interop.Excel
 	public enum XlReferenceStyle { xlA1 = 1 }
 	public enum XlSheetVisibility { xlSheetHidden = 0, xlSheetVisible = -1 }
 	public enum XlHAlign { xlHAlignCenter = -4108 }
-	public enum XlBordersIndex { xlEdgeLeft = 7 }
+	public enum XlBordersIndex { xlEdgeLeft = 7, xlInsideHorizontal = 12 }
 	public enum XlBorderWeight { xlThin = 2 }
 	public enum XlFormatConditionType { xlCellValue = 1 }
 	public enum XlFormatConditionOperator { xlEqual = 3 }
