@@ -731,7 +731,7 @@ namespace ExpenseReportSolution
                             // reported and not sent again.
                             if(((status == "ManagerApproved") || (status == "Declined")))
                             {
-                                Interaction.MsgBox("Report Id#"+ reportId.ToString()+" has already been reviewed.", MsgBoxStyle.OkOnly, null);
+                                Interaction.MsgBox("Report Id#"+ reportId+" has already been reviewed.", MsgBoxStyle.OkOnly, null);
                             }
                             
                             else
@@ -752,7 +752,7 @@ namespace ExpenseReportSolution
                                 // without one.
                                 if((((comment == null) || (comment.Length == 0)) && !approved))
                                 {
-                                    Interaction.MsgBox("You need to supply comments for report Id#" + reportId.ToString() + "!", MsgBoxStyle.OkOnly, null);
+                                    Interaction.MsgBox("You need to supply comments for report Id#" + reportId + "!", MsgBoxStyle.OkOnly, null);
                                 }
                         
                                 else
