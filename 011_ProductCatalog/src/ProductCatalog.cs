@@ -41,10 +41,7 @@ namespace ProductCatalog
             {
                 proxy = new ServiceAgentProxy();
                 proxy.Initialize("ProductCatalog", false);
-                XmlDocument categories = new XmlDocument();
-
-
-                categories = proxy.GetCategories();
+                XmlDocument categories = proxy.GetCategories();
 
                 IXMLDOMDocument3 categoriesDoc = (IXMLDOMDocument3)thisXDocument.DataObjects["categories"].DOM;
                 // SelectionNamespaces must be set before the category XPath on this DOM can
@@ -69,10 +66,7 @@ namespace ProductCatalog
                 // returned by each of their calls and added by the first.
                 foreach (IXMLDOMNode node in categoryList)
                 {
-                    XmlDocument products = new XmlDocument();
-                    products = proxy.GetProducts(node.text);
-
-                    AddProducts(products);
+                    AddProducts(proxy.GetProducts(node.text));
                 }
             }
             catch (ServiceAgentException ex)
@@ -90,9 +84,6 @@ namespace ProductCatalog
 
         private void AddProducts(XmlDocument productDoc)
         {
-
-            XmlNameTable nt = new NameTable();
-
 
             // local-name() matching ignores namespaces, so product documents are read whatever
             // namespace the service returns.
