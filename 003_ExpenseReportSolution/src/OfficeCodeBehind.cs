@@ -201,7 +201,7 @@ namespace ExpenseReportSolution
             
             try
             {
-                return ((object)(((OLEObject)(sheet.OLEObjects(name))).Object));
+                return ((OLEObject)(sheet.OLEObjects(name))).Object;
             }
             catch (Exception ex)
             {
@@ -229,7 +229,6 @@ namespace ExpenseReportSolution
                 this.dataWorksheet = ((Worksheet)(this.thisWorkbook.Worksheets["Data"]));
                 this.approvalbutton = ((CommandButton)(this.FindControl("approveButton")));
                 this.mainWorksheet.Unprotect(Missing.Value);
-                System.Xml.Schema.XmlSchema schema = new System.Xml.Schema.XmlSchema();
                 string rootElementName = "ExpenseReportInfo";
                 this.xmlMapHeader = this.AddSchema((this.workbookPath + OfficeCodeBehind.REPORTSCHEMA_PATH), rootElementName, "ExpenseHeader_Map");
                 this.xmlMapHeader.Name = "ExpenseHeader_Map";
@@ -414,7 +413,7 @@ namespace ExpenseReportSolution
                     {
                         return;
                     }
-                    string tmpValue;
+                    string itemTotal;
                     decimal reportTotal;
                     for(int i = 1; i <= reportHeaders.DataBodyRange.Rows.Count; i++)
                     {
@@ -431,9 +430,9 @@ namespace ExpenseReportSolution
                             // The element is looked up by local name and namespace URI, not by the
                             // "c" prefix. It must match the namespace registered above. A missing
                             // Total element makes this line throw.
-                            tmpValue = reportLine["Total", "http://Ellavio/ExpenseReport.xsd"].InnerText;
+                            itemTotal = reportLine["Total", "http://Ellavio/ExpenseReport.xsd"].InnerText;
                             // Each item total is added to the running total as a decimal.
-                            reportTotal = reportTotal + decimal.Parse(tmpValue);
+                            reportTotal = reportTotal + decimal.Parse(itemTotal);
                         }
                         ((Range)(reportHeaders.DataBodyRange[i, 6])).set_Value(Missing.Value, reportTotal);
                     }
@@ -447,8 +446,8 @@ namespace ExpenseReportSolution
 
         private void CreateWorksheets()
         {
-            string employeeFirstName;
-            string lastName;
+            string employeeName;
+            string reportId;
             string sheetName;
             try
             {
@@ -457,11 +456,11 @@ namespace ExpenseReportSolution
 
                 for (int i = 1; (i <= reportHeaders.ListRows.Count); i++)
                 {
-                    employeeFirstName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 2])).get_Value(Missing.Value));
+                    employeeName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 2])).get_Value(Missing.Value));
                     // This reads column 1, which holds the report id. That value is passed to
                     // AddWorksheetTab as the id of the report to import.
-                    lastName = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 1])).get_Value(Missing.Value));
-                    sheetName = (employeeFirstName + ("_" + lastName));
+                    reportId = Convert.ToString(((Range)(reportHeaders.DataBodyRange[i, 1])).get_Value(Missing.Value));
+                    sheetName = (employeeName + ("_" + reportId));
 
                     bool sheetExists = false;
                     foreach (Worksheet workSheet in this.thisWorkbook.Sheets)
@@ -473,7 +472,7 @@ namespace ExpenseReportSolution
                         }
                     }
                     if (!sheetExists)
-                        this.AddWorksheetTab(sheetName, lastName);
+                        this.AddWorksheetTab(sheetName, reportId);
                     // Links each employee cell to A1 of that report's sheet. The sheet name is
                     // quoted so that names with spaces still resolve.
                     this.mainWorksheet.Hyperlinks.Add(reportHeaders.DataBodyRange[i, 2], "", ("\'" + (sheetName + "\'!A1")), Missing.Value, Missing.Value);
@@ -663,8 +662,8 @@ namespace ExpenseReportSolution
                 Microsoft.Office.Interop.Excel.Border listBorder;
                 // Border indexes 7 to 12 cover the left, top, bottom and right edges and the
                 // inside vertical and horizontal lines, so the whole list gets a thin grey grid.
-                int i = 7;
-                for (; (i <= 12); i++)
+                int i = (int)XlBordersIndex.xlEdgeLeft;
+                for (; (i <= (int)XlBordersIndex.xlInsideHorizontal); i++)
                 {
                     listBorder = listObjectItem.Range.Borders[((Microsoft.Office.Interop.Excel.XlBordersIndex)(i))];
                     listBorder.Weight = Microsoft.Office.Interop.Excel.XlBorderWeight.xlThin;
@@ -732,7 +731,7 @@ namespace ExpenseReportSolution
                             // reported and not sent again.
                             if(((status == "ManagerApproved") || (status == "Declined")))
                             {
-                                Interaction.MsgBox("Report Id#"+ reportId.ToString()+" has already been reviewed.", MsgBoxStyle.OkOnly, null);
+                                Interaction.MsgBox("Report Id#"+ reportId+" has already been reviewed.", MsgBoxStyle.OkOnly, null);
                             }
                             
                             else
@@ -753,7 +752,7 @@ namespace ExpenseReportSolution
                                 // without one.
                                 if((((comment == null) || (comment.Length == 0)) && !approved))
                                 {
-                                    Interaction.MsgBox("You need to supply comments for report Id#" + reportId.ToString() + "!", MsgBoxStyle.OkOnly, null);
+                                    Interaction.MsgBox("You need to supply comments for report Id#" + reportId + "!", MsgBoxStyle.OkOnly, null);
                                 }
                         
                                 else
@@ -794,8 +793,6 @@ namespace ExpenseReportSolution
                 xDoc.Load(xmlDocPath);
                 XslTransform xSLT = new XslTransform();
                 xSLT.Load((workbookPath + "\\datetransform.xslt"), null);
-                XmlNamespaceManager namespaceMgr = new XmlNamespaceManager(xDoc.NameTable);
-                namespaceMgr.AddNamespace("c", "http://Ellavio/ExpenseReport.xsd");
                 // The transform reads the saved file and writes transformedDoc.xml next to the
                 // workbook. The result is parsed again with no resolver.
                 xSLT.Transform(xmlDocPath, (this.workbookPath + "\\transformedDoc.xml"), null);
