@@ -138,7 +138,7 @@ namespace Ellavio.OutlookAddin
         public bool FolderExists(string folderName, Outlook.MAPIFolder container)
         {
             //get the deleted items folder, which is skipped
-            Outlook.MAPIFolder rootFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
+            Outlook.MAPIFolder deletedItemsFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
                 Outlook.OlDefaultFolders.olFolderDeletedItems);
 
             // Depth-first search: each child's subtree is searched before its next sibling.
@@ -146,7 +146,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Deleted Items and everything beneath it are skipped, so a deleted folder with
                 // the same name does not count.
-                if (rootFolder.EntryID != child.EntryID)
+                if (deletedItemsFolder.EntryID != child.EntryID)
                 {
                     // Name comparison is exact and case-sensitive; a match at any depth returns
                     // true at once.
@@ -186,7 +186,7 @@ namespace Ellavio.OutlookAddin
         public Outlook.MAPIFolder FindFolder(string folderName, Outlook.MAPIFolder container)
         {
             //get the deleted items folder, which is skipped
-            Outlook.MAPIFolder rootFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
+            Outlook.MAPIFolder deletedItemsFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
                 Outlook.OlDefaultFolders.olFolderDeletedItems);
 
             // First match in depth-first order wins; if several folders share the name, the one
@@ -195,7 +195,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Compared by EntryID, not by name, so a user folder that happens to be called
                 // like Deleted Items is still searched.
-                if (rootFolder.EntryID != child.EntryID)
+                if (deletedItemsFolder.EntryID != child.EntryID)
                 {
                     if (child.Name == folderName)
                     {
