@@ -61,12 +61,8 @@ namespace Ellavio.OutlookAddin
         {
             // Looked up by name directly under the mailbox root only, not searched recursively; an
             // absent folder makes the indexer throw rather than return null.
-            Outlook.MAPIFolder folder = null;
-
             // Get a reference for the ellavio folder.
-            folder = this._mailbox.Folders[OutlookUtil.ellavioFolderName];
-
-            return folder;
+            return this._mailbox.Folders[OutlookUtil.ellavioFolderName];
         }
 
         /// <summary>
@@ -77,12 +73,8 @@ namespace Ellavio.OutlookAddin
         {
             // The task folder must sit directly inside the Ellavio folder; if either level is
             // absent the indexer throws.
-            Outlook.MAPIFolder folder = null;
-
             // Get a reference for the ellavio task folder.
-            folder = this._mailbox.Folders[OutlookUtil.ellavioFolderName].Folders[OutlookUtil.ellavioTaskFolderName];
-
-            return folder;
+            return this._mailbox.Folders[OutlookUtil.ellavioFolderName].Folders[OutlookUtil.ellavioTaskFolderName];
         }
 
         /// <summary>
@@ -94,8 +86,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Can be null when no explorer window is open, for example when Outlook runs
                 // without a visible window.
-                Outlook.Explorer exp = this._outlookApplication.ActiveExplorer();
-                return exp;
+                return this._outlookApplication.ActiveExplorer();
             }
         }
 
@@ -107,8 +98,7 @@ namespace Ellavio.OutlookAddin
             get
             {
                 // Throws a null reference when there is no active explorer.
-                Outlook.MAPIFolder folder = CurrentExplorer.CurrentFolder;
-                return folder;
+                return CurrentExplorer.CurrentFolder;
             }
         }
 
