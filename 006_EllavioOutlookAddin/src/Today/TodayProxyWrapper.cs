@@ -1192,7 +1192,6 @@ namespace Ellavio.OutlookAddin.Today
 		/// </summary>
 		private static string getExpenseStatusAsLongString(int status)
 		{
-			ExpenseReportStatus reportStatus = (ExpenseReportStatus)status;
 			string strStatus = System.Enum.GetName(typeof(ExpenseReportStatus), status);
 			switch(strStatus)
 			{
@@ -1214,7 +1213,6 @@ namespace Ellavio.OutlookAddin.Today
 
 		private static string getTaskStatusAsString(int status)
 		{
-			Ellavio.Common.TaskStatus reportStatus = (Ellavio.Common.TaskStatus)status;
 			return System.Enum.GetName(typeof(Ellavio.Common.TaskStatus), status);
 		}
 
@@ -1224,7 +1222,6 @@ namespace Ellavio.OutlookAddin.Today
 		/// </summary>
 		private static string getTaskStatusAsLongString(int status)
 		{
-			Ellavio.Common.TaskStatus reportStatus = (Ellavio.Common.TaskStatus)status;
 			string strStatus = System.Enum.GetName(typeof(Ellavio.Common.TaskStatus), status);
 			switch(strStatus)
 			{
