@@ -683,8 +683,8 @@ namespace Ellavio.OutlookAddin.Today
 				{
 					// This only returns a row while the service is available. Otherwise, or when
 					// no row has the id, null is returned.
-					foreach (TaskInfo.TaskRow tRow in ((TaskInfo.TaskDataTable)tasks.Task).Rows)
-						if ((tRow).TaskId == TaskId)
+					foreach (TaskInfo.TaskRow tRow in tasks.Task.Rows)
+						if (tRow.TaskId == TaskId)
 							return tRow;
 				}
 			}
@@ -874,7 +874,7 @@ namespace Ellavio.OutlookAddin.Today
 				tasksGrid.ID = "my-tasks";
 				tasksGrid.HeaderTemplate = new EllavioUiHeaderTemplate(cols, colWidths);
 				tasksGrid.ItemTemplate = new EllavioTaskItemTemplate();
-				tasksGrid.DataSource = ((TaskInfo.TaskDataTable)tasks.Task).Rows;
+				tasksGrid.DataSource = tasks.Task.Rows;
 				tasksGrid.DataBind();
 
 				tableControlHtml = GetControlAsHtml(tasksGrid);
