@@ -356,29 +356,29 @@ namespace Ellavio.OutlookAddin.Today
 			}
 		}
 
-		private bool IsInRole(string rollName, CurrentEmployeeRole[] roles)
+		private bool IsInRole(string roleName, CurrentEmployeeRole[] roles)
 		{
 			if (roles == null || roles.Length == 0)
 				return false;
 
-			if (rollName == null || rollName.Length == 0)
+			if (roleName == null || roleName.Length == 0)
 				return false;
 
 			for (int i = 0; i < roles.Length; i++)
-				if (roles[i].Name == rollName)
+				if (roles[i].Name == roleName)
 					return true;
 
 			return false;
 		}
 
-		public bool IsInRole(string rollName)
+		public bool IsInRole(string roleName)
 		{
-			EllavioTrace.TraceMStart(rollName);
+			EllavioTrace.TraceMStart(roleName);
 			bool result = false;
 			try
 			{
 				CurrentEmployeeRole[] roles = _SAProxy.GetRoles();
-				result = IsInRole(rollName, roles);
+				result = IsInRole(roleName, roles);
 			}
 			catch(Exception ex)
 			{
