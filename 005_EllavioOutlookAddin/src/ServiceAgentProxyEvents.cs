@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Ellavio.Common;
 using Ellavio.ServiceAgent.Client;
 using Ellavio.OutlookAddin.Today;
-using Events = ServiceAgentProxyEvents;
 using ProxyWrapper = Ellavio.OutlookAddin.Today.TodayProxyWrapper;
 using Office = Microsoft.Office.Core;
 using Outlook = Microsoft.Office.Interop.Outlook;
@@ -78,7 +77,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 				string clientId = e.CallerId;
 
 				// ignore if we sent the message
-				if ((Events.ellavioTaskEventsEnabled) && (clientId != clientName))
+				if ((ellavioTaskEventsEnabled) && (clientId != clientName))
 				{
 					switch (e.Action)
 					{
@@ -257,7 +256,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 						{
 							// Muted so that item changes made during resynchronization are not
 							// handled as incoming messages.
-							Events.ellavioTaskEventsEnabled = false;
+							ellavioTaskEventsEnabled = false;
 							try
 							{
 								ProxyWrapper wrapper = EllavioOutlookAddin.ServiceAgentProxyWrapper;
@@ -270,7 +269,7 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 							}
 							finally
 							{
-								Events.ellavioTaskEventsEnabled = true;
+								ellavioTaskEventsEnabled = true;
 							}
 						}
 						break;
