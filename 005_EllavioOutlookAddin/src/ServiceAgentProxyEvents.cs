@@ -217,27 +217,27 @@ using Outlook = Microsoft.Office.Interop.Outlook;
 									if (SOATask > 0)
 									{
 										ProxyWrapper wrapper = EllavioOutlookAddin.ServiceAgentProxyWrapper;
-										Outlook.TaskItem addTask = wrapper.FindEllavioTask(SOATask);
+										Outlook.TaskItem folderTask = wrapper.FindEllavioTask(SOATask);
 
 										//get the row
-										Ellavio.Common.TaskInfo.TaskRow newTask = wrapper.GetTaskRow(SOATask);
+										Ellavio.Common.TaskInfo.TaskRow taskRow = wrapper.GetTaskRow(SOATask);
 
 										// If no matching Outlook item exists, the update is
 										// dropped rather than creating one.
-										if ((newTask != null) && (addTask != null))
+										if ((taskRow != null) && (folderTask != null))
 										{
 											//setup the id
-											addTask.UserProperties["SOATaskId"].Value = SOATask;
+											folderTask.UserProperties["SOATaskId"].Value = SOATask;
 											
 											//update the outlook entry 
-											if (!newTask.IsCompletionDateNull()) addTask.DateCompleted= newTask.CompletionDate;
-											if (!newTask.IsStatusNull())		 addTask.Status			= ProxyWrapper.GetOutlookTaskStatus((Ellavio.Common.TaskStatus)newTask.Status);
-											if (!newTask.IsDescriptionNull())	 addTask.Body			= newTask.Description;
-											if (!newTask.IsDueDateNull())		 addTask.DueDate		= newTask.DueDate;
-											if (!newTask.IsSubjectNull())		 addTask.Subject		= newTask.Subject;
+											if (!taskRow.IsCompletionDateNull()) folderTask.DateCompleted= taskRow.CompletionDate;
+											if (!taskRow.IsStatusNull())		 folderTask.Status			= ProxyWrapper.GetOutlookTaskStatus((Ellavio.Common.TaskStatus)taskRow.Status);
+											if (!taskRow.IsDescriptionNull())	 folderTask.Body			= taskRow.Description;
+											if (!taskRow.IsDueDateNull())		 folderTask.DueDate		= taskRow.DueDate;
+											if (!taskRow.IsSubjectNull())		 folderTask.Subject		= taskRow.Subject;
 
 											//save it
-											addTask.Save();
+											folderTask.Save();
 										}									
 									}
 								}
