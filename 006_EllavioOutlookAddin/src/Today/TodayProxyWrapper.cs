@@ -322,9 +322,7 @@ namespace Ellavio.OutlookAddin.Today
 					// ApplicationPath is expected to end in a backslash so the htm folder can be
 					// appended directly. If it returns empty after a registry error, the result is
 					// a relative path.
-					string webView = this.ApplicationPath + @"htm\" + webViewFileName;
-
-					return webView;
+					return this.ApplicationPath + @"htm\" + webViewFileName;
 				}
 				catch(Exception ex)
 				{
@@ -768,8 +766,7 @@ namespace Ellavio.OutlookAddin.Today
 			EllavioTrace.TraceMStart();
 			try
 			{
-				MAPIFolder tasksFolder = ellavioTaskFolder;
-				TaskItem theTask = (TaskItem) tasksFolder.Items.Add(OlItemType.olTaskItem);
+				TaskItem theTask = (TaskItem) ellavioTaskFolder.Items.Add(OlItemType.olTaskItem);
 				theTask.Display(false);
 			}
 			catch(Exception ex)
