@@ -61,12 +61,8 @@ namespace Ellavio.OutlookAddin
         {
             // Looked up by name directly under the mailbox root only, not searched recursively; an
             // absent folder makes the indexer throw rather than return null.
-            Outlook.MAPIFolder folder = null;
-
             // Get a reference for the ellavio folder.
-            folder = this._mailbox.Folders[OutlookUtil.ellavioFolderName];
-
-            return folder;
+            return this._mailbox.Folders[OutlookUtil.ellavioFolderName];
         }
 
         /// <summary>
@@ -77,12 +73,8 @@ namespace Ellavio.OutlookAddin
         {
             // The task folder must sit directly inside the Ellavio folder; if either level is
             // absent the indexer throws.
-            Outlook.MAPIFolder folder = null;
-
             // Get a reference for the ellavio task folder.
-            folder = this._mailbox.Folders[OutlookUtil.ellavioFolderName].Folders[OutlookUtil.ellavioTaskFolderName];
-
-            return folder;
+            return this._mailbox.Folders[OutlookUtil.ellavioFolderName].Folders[OutlookUtil.ellavioTaskFolderName];
         }
 
         /// <summary>
@@ -94,8 +86,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Can be null when no explorer window is open, for example when Outlook runs
                 // without a visible window.
-                Outlook.Explorer exp = this._outlookApplication.ActiveExplorer();
-                return exp;
+                return this._outlookApplication.ActiveExplorer();
             }
         }
 
@@ -107,8 +98,7 @@ namespace Ellavio.OutlookAddin
             get
             {
                 // Throws a null reference when there is no active explorer.
-                Outlook.MAPIFolder folder = CurrentExplorer.CurrentFolder;
-                return folder;
+                return CurrentExplorer.CurrentFolder;
             }
         }
 
@@ -138,7 +128,7 @@ namespace Ellavio.OutlookAddin
         public bool FolderExists(string folderName, Outlook.MAPIFolder container)
         {
             //get the deleted items folder, which is skipped
-            Outlook.MAPIFolder rootFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
+            Outlook.MAPIFolder deletedItemsFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
                 Outlook.OlDefaultFolders.olFolderDeletedItems);
 
             // Depth-first search: each child's subtree is searched before its next sibling.
@@ -146,7 +136,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Deleted Items and everything beneath it are skipped, so a deleted folder with
                 // the same name does not count.
-                if (rootFolder.EntryID != child.EntryID)
+                if (deletedItemsFolder.EntryID != child.EntryID)
                 {
                     // Name comparison is exact and case-sensitive; a match at any depth returns
                     // true at once.
@@ -186,7 +176,7 @@ namespace Ellavio.OutlookAddin
         public Outlook.MAPIFolder FindFolder(string folderName, Outlook.MAPIFolder container)
         {
             //get the deleted items folder, which is skipped
-            Outlook.MAPIFolder rootFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
+            Outlook.MAPIFolder deletedItemsFolder = (Outlook.MAPIFolder)this._mapiNamespace.GetDefaultFolder(
                 Outlook.OlDefaultFolders.olFolderDeletedItems);
 
             // First match in depth-first order wins; if several folders share the name, the one
@@ -195,7 +185,7 @@ namespace Ellavio.OutlookAddin
             {
                 // Compared by EntryID, not by name, so a user folder that happens to be called
                 // like Deleted Items is still searched.
-                if (rootFolder.EntryID != child.EntryID)
+                if (deletedItemsFolder.EntryID != child.EntryID)
                 {
                     if (child.Name == folderName)
                     {

@@ -322,9 +322,7 @@ namespace Ellavio.OutlookAddin.Today
 					// ApplicationPath is expected to end in a backslash so the htm folder can be
 					// appended directly. If it returns empty after a registry error, the result is
 					// a relative path.
-					string webView = this.ApplicationPath + @"htm\" + webViewFileName;
-
-					return webView;
+					return this.ApplicationPath + @"htm\" + webViewFileName;
 				}
 				catch(Exception ex)
 				{
@@ -356,29 +354,29 @@ namespace Ellavio.OutlookAddin.Today
 			}
 		}
 
-		private bool IsInRole(string rollName, CurrentEmployeeRole[] roles)
+		private bool IsInRole(string roleName, CurrentEmployeeRole[] roles)
 		{
 			if (roles == null || roles.Length == 0)
 				return false;
 
-			if (rollName == null || rollName.Length == 0)
+			if (roleName == null || roleName.Length == 0)
 				return false;
 
 			for (int i = 0; i < roles.Length; i++)
-				if (roles[i].Name == rollName)
+				if (roles[i].Name == roleName)
 					return true;
 
 			return false;
 		}
 
-		public bool IsInRole(string rollName)
+		public bool IsInRole(string roleName)
 		{
-			EllavioTrace.TraceMStart(rollName);
+			EllavioTrace.TraceMStart(roleName);
 			bool result = false;
 			try
 			{
 				CurrentEmployeeRole[] roles = _SAProxy.GetRoles();
-				result = IsInRole(rollName, roles);
+				result = IsInRole(roleName, roles);
 			}
 			catch(Exception ex)
 			{
@@ -683,8 +681,8 @@ namespace Ellavio.OutlookAddin.Today
 				{
 					// This only returns a row while the service is available. Otherwise, or when
 					// no row has the id, null is returned.
-					foreach (TaskInfo.TaskRow tRow in ((TaskInfo.TaskDataTable)tasks.Task).Rows)
-						if ((tRow).TaskId == TaskId)
+					foreach (TaskInfo.TaskRow tRow in tasks.Task.Rows)
+						if (tRow.TaskId == TaskId)
 							return tRow;
 				}
 			}
@@ -768,8 +766,7 @@ namespace Ellavio.OutlookAddin.Today
 			EllavioTrace.TraceMStart();
 			try
 			{
-				MAPIFolder tasksFolder = ellavioTaskFolder;
-				TaskItem theTask = (TaskItem) tasksFolder.Items.Add(OlItemType.olTaskItem);
+				TaskItem theTask = (TaskItem) ellavioTaskFolder.Items.Add(OlItemType.olTaskItem);
 				theTask.Display(false);
 			}
 			catch(Exception ex)
@@ -874,7 +871,7 @@ namespace Ellavio.OutlookAddin.Today
 				tasksGrid.ID = "my-tasks";
 				tasksGrid.HeaderTemplate = new EllavioUiHeaderTemplate(cols, colWidths);
 				tasksGrid.ItemTemplate = new EllavioTaskItemTemplate();
-				tasksGrid.DataSource = ((TaskInfo.TaskDataTable)tasks.Task).Rows;
+				tasksGrid.DataSource = tasks.Task.Rows;
 				tasksGrid.DataBind();
 
 				tableControlHtml = GetControlAsHtml(tasksGrid);
@@ -1192,7 +1189,6 @@ namespace Ellavio.OutlookAddin.Today
 		/// </summary>
 		private static string getExpenseStatusAsLongString(int status)
 		{
-			ExpenseReportStatus reportStatus = (ExpenseReportStatus)status;
 			string strStatus = System.Enum.GetName(typeof(ExpenseReportStatus), status);
 			switch(strStatus)
 			{
@@ -1214,7 +1210,6 @@ namespace Ellavio.OutlookAddin.Today
 
 		private static string getTaskStatusAsString(int status)
 		{
-			Ellavio.Common.TaskStatus reportStatus = (Ellavio.Common.TaskStatus)status;
 			return System.Enum.GetName(typeof(Ellavio.Common.TaskStatus), status);
 		}
 
@@ -1224,7 +1219,6 @@ namespace Ellavio.OutlookAddin.Today
 		/// </summary>
 		private static string getTaskStatusAsLongString(int status)
 		{
-			Ellavio.Common.TaskStatus reportStatus = (Ellavio.Common.TaskStatus)status;
 			string strStatus = System.Enum.GetName(typeof(Ellavio.Common.TaskStatus), status);
 			switch(strStatus)
 			{
