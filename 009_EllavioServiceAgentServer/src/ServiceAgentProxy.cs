@@ -4,7 +4,6 @@ namespace Ellavio.ServiceAgent.Server
     using System.Diagnostics;
     using System.Runtime.InteropServices;
     using System.EnterpriseServices;
-    using System.Drawing;
 
     using Ellavio.Common;
     using Ellavio.ServiceAgent.Events;
